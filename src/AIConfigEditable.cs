@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for AIConfig.
+/// </summary>
+public class AIConfigEditable : BaseEditable<AIConfig> { }

@@ -1,0 +1,5 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class BattleSkillConfig : BaseSkillConfig { public SkillBattleGroup Group; public int MaxLevel; }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for BonusConfigs.
+/// </summary>
+public class BonusConfigsEditable : BaseEditable<BonusConfigs> { }

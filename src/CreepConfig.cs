@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public class CreepConfig : MovableUnitConfig
+{
+    public CreepConfig() {
+    }
+}

@@ -1,0 +1,7 @@
+namespace DORLAVEL.Test
+{
+    public interface IRunnable
+    {
+        void Run(float x);
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for animation configs.
+/// </summary>
+public class HeroAnimationConfigsEditable : BaseEditable<HeroAnimationConfigs> { }

@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for HeroCommonConfig.
+/// </summary>
+public class HeroCommonConfigEditable : BaseEditable<HeroCommonConfig> { }

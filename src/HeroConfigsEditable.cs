@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for HeroConfigs.
+/// </summary>
+public class HeroConfigsEditable : BaseEditable<HeroConfigs> { }

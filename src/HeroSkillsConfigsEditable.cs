@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for hero skills.
+/// </summary>
+public class HeroSkillsConfigsEditable : BaseEditable<HeroSkillsConfigs> { }

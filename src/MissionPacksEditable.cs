@@ -1,0 +1,7 @@
+/// <summary>
+/// Editor holder for mission packs.
+/// </summary>
+public class MissionPacksEditable: BaseEditable<MissionPacksConfig>
+{
+
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for MobConfigs.
+/// </summary>
+public class MobConfigsEditable : BaseEditable<MobConfigs> { }

@@ -1,0 +1,6 @@
+using Rpg.Behavior;
+
+/// <summary>
+/// Editor holder for NewItemConfigs.
+/// </summary>
+public class NewItemConfigsEditable : BaseEditable<NewItemConfigs>{ }

@@ -1,0 +1,4 @@
+using System;
+
+[Serializable]
+public class ParameterPairMinMax : PairMinMax { public ParameterType Type; }

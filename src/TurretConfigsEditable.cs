@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for TurretConfigs.
+/// </summary>
+public class TurretConfigsEditable : BaseEditable<TurretConfigs> { }

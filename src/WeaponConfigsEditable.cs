@@ -1,0 +1,4 @@
+/// <summary>
+/// Editor holder for WeaponConfigs.
+/// </summary>
+public class WeaponConfigsEditable : BaseEditable<WeaponConfigs> { }
