@@ -1,4 +1,3 @@
-using Core.Behavior;
 using System;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Rpg.Behavior;
-using Rpg.General.Helpers;
 
 namespace Rpg.Behavior
 {

@@ -1,0 +1,23 @@
+// The start: plays the Unity player's part on the console. It registers the scenes and prefabs, loads the
+// first scene, then runs the typed lines of standard input until `quit` or the end of input.
+using System;
+using UnityEngine;
+
+namespace GamePlayer
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Scenes.Register();
+			Engine.LoadLevel(Scenes.First);
+			Engine.Step(1f / 30f);
+			Console.WriteLine(TypedLines.Help);
+			string line;
+			while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
+				if (!TypedLines.Run(line, Console.Out)) break;
+			PlayerPrefs.Save();
+			return 0;
+		}
+	}
+}

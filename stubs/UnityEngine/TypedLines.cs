@@ -1,0 +1,74 @@
+// Stand-in for the device and screen of the Unity player (the engine is not on this machine): the typed
+// lines the console player reads, and what `show` prints of the screen. Not a Unity type.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+	/// <summary>A component that puts text on the screen; `show` prints it under the object's path.</summary>
+	internal interface IShown
+	{
+		string Shown { get; }
+	}
+
+	public static class TypedLines
+	{
+		public const string Help = "typed lines: show | wait SECONDS | key NAME | quit";
+
+		/// <summary>Runs one typed line; false once the player should end.</summary>
+		public static bool Run(string line, TextWriter output)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return true;
+			string rest = words.Length > 1 ? words[1].Trim() : "";
+			switch (words[0])
+			{
+				case "quit":
+					return false;
+				case "show":
+					Show(output);
+					return true;
+				case "wait":
+					float seconds;
+					if (!float.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out seconds) || seconds < 0f)
+					{
+						output.WriteLine("wait takes a number of seconds");
+						return true;
+					}
+					Engine.Run(seconds);
+					break;
+				case "key":
+					KeyCode key;
+					if (!Enum.TryParse(rest, out key))
+					{
+						output.WriteLine("no such key: " + rest);
+						return true;
+					}
+					Input.PressKey(key);
+					Engine.Step(1f / 30f);
+					break;
+				default:
+					output.WriteLine("unknown line: " + line.Trim() + " (" + Help + ")");
+					return true;
+			}
+			return !Engine.QuitRequested;
+		}
+
+		/// <summary>Prints the scene's name, then each active object's visible texts by path.</summary>
+		public static void Show(TextWriter output)
+		{
+			output.WriteLine("[scene " + Engine.LoadedLevel + "]");
+			int shown = 0;
+			foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
+				foreach (IShown c in go.Components.OfType<IShown>())
+				{
+					if (!((Behaviour)c).enabled || c.Shown == null) continue;
+					output.WriteLine(Engine.PathOf(go) + ": " + c.Shown);
+					shown++;
+				}
+			if (shown == 0) output.WriteLine("(nothing shown)");
+		}
+	}
+}
