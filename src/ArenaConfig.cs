@@ -24,4 +24,8 @@ public partial class ArenaConfig : IDatabaseConfig {
         }
         return true;
     }
+
+    public bool ResolveReferences(ref string message) {
+        return true;
+    }
 }

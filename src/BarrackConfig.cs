@@ -24,4 +24,9 @@ public partial class BarrackConfig : IDatabaseConfig
     {
         return true;
     }
+
+    public bool ResolveReferences(ref string message)
+    {
+        return true;
+    }
 }

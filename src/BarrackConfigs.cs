@@ -36,4 +36,9 @@ public partial class BarrackConfigs : IDatabaseConfig
         }
         return success;
     }
+
+    public bool ResolveReferences(ref string message)
+    {
+        return true;
+    }
 }

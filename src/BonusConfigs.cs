@@ -40,9 +40,7 @@ public class BonusConfigs : IDatabaseConfig
 
             if (!bonus.Initialize(ref message))
             {
-                // Uses assignment instead of +=, so this replaces any text the bonus itself added
-                // to message.
-                message = string.Format("BonusConfigs | Initialize Buff {0} error\n!", bonus.ID);
+                message += string.Format("BonusConfigs | Initialize Buff {0} error\n!", bonus.ID);
                 return false;
             }
 
@@ -53,13 +51,11 @@ public class BonusConfigs : IDatabaseConfig
 
     public bool ResolveReferences(ref string message)
     {
-        // Runs each bonus's Initialize a second time during the reference pass; Dictionary is not
-        // rebuilt here.
         for (int i = 0; i < Bonuses.Length; i++)
         {
-            if (!Bonuses[i].Initialize(ref message))
+            if (!Bonuses[i].ResolveReferences(ref message))
             {
-                message = string.Format("BonusConfigs | ResolveReferences Buff {0} error\n!", Bonuses[i].ID);
+                message += string.Format("BonusConfigs | ResolveReferences Buff {0} error\n!", Bonuses[i].ID);
                 return false;
             }
         }

@@ -1,10 +1,8 @@
 using Rpg.Behavior;
-using Rpg.Utility;
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
 using System.Collections.Generic;
-using Common;
 
 /// <summary>
 /// Item name lookup. Dictionary is built at runtime, so it is kept out of XML and the inspector.

@@ -1,4 +1,3 @@
-using Common;
 using System;
 using System.Reflection;
 using System.Text.RegularExpressions;

@@ -1,6 +1,4 @@
-using Common;
 using Rpg.Behavior;
-using Rpg.Utility;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

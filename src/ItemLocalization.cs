@@ -32,6 +32,6 @@ public class ItemLocalization : IComparable<ItemLocalization>
 	/// </summary>
 	public int CompareTo(ItemLocalization other)
 	{
-		return Rpg.Utility.ConfigHelper.AlphanumericComparison(this.Type, other.Type);
+		return ConfigHelper.AlphanumericComparison(this.Type, other.Type);
 	}
 }

@@ -37,4 +37,8 @@ public partial class MissionConfig : IDatabaseConfig {
         }
         return !hasErrors;
     }
+
+    public bool ResolveReferences(ref string message) {
+        return true;
+    }
 }

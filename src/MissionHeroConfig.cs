@@ -18,4 +18,9 @@ public partial class MissionHeroConfig : IDatabaseConfig {
     {
         return true;
     }
+
+    public bool ResolveReferences(ref string message)
+    {
+        return true;
+    }
 }

@@ -34,4 +34,8 @@ public partial class MissionPackConfig : IDatabaseConfig {
         }
         return !hasErrors;
     }
+
+    public bool ResolveReferences(ref string message) {
+        return true;
+    }
 }

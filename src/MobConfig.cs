@@ -24,6 +24,8 @@ public class MobConfig : MovableUnitConfig {
             Speed = Speed * difficulty,
             SpeedPerLevel = SpeedPerLevel * difficulty,
             
+            ID = ID,
+            SoundDeath = SoundDeath,
             VisibililtyZone = VisibililtyZone,
             WeaponID = WeaponID,
             Armors = Armors,

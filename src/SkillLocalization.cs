@@ -41,7 +41,7 @@ public class SkillLocalization : IComparable<SkillLocalization>
 
 	public int CompareTo(SkillLocalization cfg)
 	{
-		return Rpg.Utility.ConfigHelper.AlphanumericComparison(this.Skill, cfg.Skill);
+		return ConfigHelper.AlphanumericComparison(this.Skill, cfg.Skill);
 	}
 
 	/// <summary>

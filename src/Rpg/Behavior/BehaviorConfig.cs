@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Rpg.Database;
 
 namespace Rpg.Behavior
 {
@@ -40,8 +39,7 @@ namespace Rpg.Behavior
         }
 
         /// <summary>
-        /// A name that parses as a number is refused. A null ContainersList throws here, even
-        /// though ResolveReferences allows null.
+        /// A name that parses as a number is refused.
         /// </summary>
         public virtual bool Initialize(ref string message)
         {
@@ -51,7 +49,7 @@ namespace Rpg.Behavior
                 message += "Behavior " + Name + " cannot be a number!";
                 return false;
             }
-            for (int i = 0; i < ContainersList.Length; i++)
+            for (int i = 0; ContainersList != null && i < ContainersList.Length; i++)
             {
                 if (string.IsNullOrEmpty(ContainersList[i]))
                 {

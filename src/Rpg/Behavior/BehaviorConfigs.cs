@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Rpg.Database;
 using System;
 using System.Xml.Serialization;
 using UnityEngine;
@@ -36,6 +35,7 @@ namespace Rpg.Behavior
         public WeaponChangedRangeBehaviorConfig[] WeaponChangedRange;
         public EventStateBehaviorConfig[] EventState;
         public WeaponStackBonusBehaviorConfig[] WeaponStackBonus;
+        public RespawnBehaviorConfig[] Respawn;
         
 
         [XmlIgnore, HideInInspector]// Don't export it!
@@ -90,6 +90,7 @@ namespace Rpg.Behavior
             AddBehaviors(WeaponChangedRange, ref message);
             AddBehaviors(EventState, ref message);
             AddBehaviors(WeaponStackBonus, ref message);
+            AddBehaviors(Respawn, ref message);
 
             return string.IsNullOrEmpty(message);
         }

@@ -34,5 +34,6 @@ namespace Rpg.Behavior
         WeaponChangedRange = 23,
         EventState = 24,
         WeaponStackBonus = 25,
+        Respawn = 26,
     }
 }

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Rpg.Database;
-using Rpg.Basic;
 
 namespace Rpg.Behavior
 {

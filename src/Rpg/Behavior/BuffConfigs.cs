@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Rpg.Database;
 using System.Xml.Serialization;
-using Rpg.Basic;
 using System.Collections.Generic;
 
 namespace Rpg.Behavior

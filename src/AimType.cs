@@ -1,0 +1,8 @@
+/// <summary>
+/// How a usable item is aimed.
+/// </summary>
+public enum AimType
+{
+    Target,
+    Area
+}

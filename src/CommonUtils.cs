@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Small helpers shared by the game's code.
+/// </summary>
+public static class CommonUtils
+{
+    /// <summary>
+    /// Puts the list in a random order, in place.
+    /// </summary>
+    public static void Shuffle<T>(List<T> list)
+    {
+        for (int i = list.Count - 1; i > 0; i--)
+        {
+            int j = UnityEngine.Random.Range(0, i + 1);
+            T tmp = list[i];
+            list[i] = list[j];
+            list[j] = tmp;
+        }
+    }
+}

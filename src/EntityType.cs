@@ -1,0 +1,10 @@
+/// <summary>
+/// Kinds of entities.
+/// </summary>
+public enum EntityType
+{
+    Hero,
+    Mob,
+    Turret,
+    Count
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of mobs; the names prefix their sprite animations.
+/// </summary>
+public enum MobType
+{
+    Soldier,
+    Heavy
+}

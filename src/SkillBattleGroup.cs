@@ -1,0 +1,8 @@
+/// <summary>
+/// Groups of battle skills.
+/// </summary>
+public enum SkillBattleGroup
+{
+    Attack,
+    Defense
+}

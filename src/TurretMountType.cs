@@ -1,0 +1,9 @@
+/// <summary>
+/// Where a turret stands.
+/// </summary>
+public enum TurretMountType
+{
+    Field,
+    Barrack,
+    Basement
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of weapons.
+/// </summary>
+public enum WeaponType
+{
+    Rifle,
+    Cannon
+}
