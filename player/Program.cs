@@ -1,5 +1,6 @@
 // The start: plays the Unity player's part on the console. It registers the scenes and prefabs, loads the
-// first scene, then runs the typed lines of standard input until `quit` or the end of input.
+// first scene, then runs the typed lines of standard input until `quit` or the end of input. With
+// `-editor NAME` it plays the editor's part for the config holder NAME instead.
 using System;
 using UnityEngine;
 
@@ -9,6 +10,9 @@ namespace GamePlayer
 	{
 		public static int Main(string[] args)
 		{
+			int editor = Array.IndexOf(args, "-editor");
+			if (editor >= 0 && editor + 1 < args.Length)
+				return Editor.Run(args[editor + 1], Console.Out);
 			Scenes.Register();
 			Engine.LoadLevel(Scenes.First);
 			Engine.Step(1f / 30f);

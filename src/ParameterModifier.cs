@@ -253,8 +253,9 @@ public class ParameterModifier
             }
         }
 
-        // Recalculates with the old A and B, which are not recomputed here.
-        Update();
+        _ModificatorCount = 0;
+        Update(ParameterModifierType.AbsoluteStackable);
+        Update(ParameterModifierType.RelativeStackable);
     }
 
     // ====================================================================================== //

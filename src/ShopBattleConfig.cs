@@ -130,9 +130,8 @@ public class ShopBattleConfig : IDatabaseConfig {
                 si.ItemName = cfg.Name;
                 if (!cfg.Unlimited)
                 {
-                    // Unity's integer Random.Range excludes its upper bound, so AmountMax is never
-                    // rolled unless it equals AmountMin.
-                    si.StartAmount = si.Amount = Random.Range(cfg.AmountMin, cfg.AmountMax);
+                    // Unity's integer Random.Range excludes its upper bound.
+                    si.StartAmount = si.Amount = Random.Range(cfg.AmountMin, cfg.AmountMax + 1);
                 }
                 itemsList.Add(si);
                 // Removing the item prevents the same config being offered twice.
