@@ -1,0 +1,48 @@
+using System;
+using System.Globalization;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LocalizationTests : EngineTest
+	{
+		[Theory]
+		[InlineData("ru-RU", LanguageType.Ru)]
+		[InlineData("be-BY", LanguageType.Ru)]
+		[InlineData("en-US", LanguageType.En)]
+		[InlineData("de-DE", LanguageType.En)]
+		public void InitGivesEveryTextInTheSystemLanguage(string culture, LanguageType expected)
+		{
+			CultureInfo previous = CultureInfo.CurrentUICulture;
+			CultureInfo.CurrentUICulture = new CultureInfo(culture);
+			try
+			{
+				Assert.Empty(TestData.LoadDatabase());
+				TestData.ForgetLocalization();
+				Localization.Init();
+
+				Assert.Equal(expected, Localization.Instance.Language);
+				foreach (StringName name in Enum.GetValues(typeof(StringName)))
+					if (name != StringName.Count)
+						Assert.False(string.IsNullOrEmpty(Localization.Get(name)) || Localization.Get(name) == "---", name.ToString());
+				Assert.False(string.IsNullOrEmpty(Localization.GetRandomTip()));
+				foreach (HeroType hero in Config.AvailableHeroes)
+					Assert.Equal(hero, Localization.GetHero(hero).Hero);
+				foreach (string skill in DataBase.SkillConfigs.Dictionary.Keys)
+					Assert.False(string.IsNullOrEmpty(Localization.GetSkill(skill).Description), skill);
+				foreach (string item in DataBase.ItemConfigs.Dictionary.Keys)
+					Assert.NotNull(Localization.GetItem(item));
+				foreach (MissionTaskGoal goal in Enum.GetValues(typeof(MissionTaskGoal)))
+					Assert.Equal(goal, Localization.GetTaskGoal(goal).TaskGoal);
+				for (ItemType type = 0; type < ItemType.Count; type++)
+					Assert.False(string.IsNullOrEmpty(Localization.GetItem(type)), type.ToString());
+				Assert.Contains("12", Localization.Get(StringName.NameLength, 12));
+			}
+			finally
+			{
+				CultureInfo.CurrentUICulture = previous;
+				TestData.ForgetLocalization();
+			}
+		}
+	}
+}
