@@ -1,7 +1,10 @@
 // The start: plays the Unity player's part on the console. It registers the scenes and prefabs, loads the
-// first scene, then runs the typed lines of standard input until `quit` or the end of input. With
+// first scene, then runs the typed lines of standard input until `quit` or the end of input. The game's
+// account server runs in this process, on this machine (stubs/Server). With
 // `-editor NAME` it plays the editor's part for the config holder NAME instead.
 using System;
+using System.IO;
+using Server;
 using UnityEngine;
 
 namespace GamePlayer
@@ -13,6 +16,15 @@ namespace GamePlayer
 			int editor = Array.IndexOf(args, "-editor");
 			if (editor >= 0 && editor + 1 < args.Length)
 				return Editor.Run(args[editor + 1], Console.Out);
+			using (var accounts = new AccountServer(Path.Combine(Application.persistentDataPath, "accounts.json")))
+			{
+				Scenes.AccountServerPort = accounts.Start();
+				return Play();
+			}
+		}
+
+		static int Play()
+		{
 			Scenes.Register();
 			Engine.LoadLevel(Scenes.First);
 			Engine.Step(1f / 30f);

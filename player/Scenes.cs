@@ -12,6 +12,11 @@ namespace GamePlayer
 	{
 		public const string First = "Start";
 
+		/// <summary>Where the game's account server is: the player and the tests point it at the stand-in on this
+		/// machine (the host name in the game's code is never called).</summary>
+		public static string AccountServerHost = "127.0.0.1";
+		public static int AccountServerPort;
+
 		static readonly List<Component> _Added = new List<Component>();
 
 		public static void Register()
@@ -19,6 +24,26 @@ namespace GamePlayer
 			Scene("Start", () =>
 			{
 				Add<StartSceneComponent>(new GameObject("Start")).SceneName = "Loader";
+			});
+
+			Scene("Loader", () =>
+			{
+				Add<UIManager>(new GameObject("UIManager"));
+				var server = new GameObject("BelnotiaServer");
+				Add<DontDestroyOnLoadBehaviour>(server);
+				var belnotia = Add<Net.Core.BelnotiaServer>(server);
+				belnotia.ServerName = AccountServerHost;
+				belnotia.ServerPort = AccountServerPort;
+
+				var loader = Add<Loader>(new GameObject("Loader"));
+				loader.Materials = new List<Material>();
+				loader.DefaultMaterials = new Material[0];
+				loader.LoadingGUI = Add<LoadingGUI>(new GameObject("LoadingGUI"));
+				loader.ParseNotification = Add<ParseNotifications>(new GameObject("ParseNotifications"));
+				var box = Add<MessageBoxGUI>(new GameObject("MessageBoxGUI"));
+				box.OkButton = Button(box, "OkButton", "OnOK");
+				box.CloseButton = Button(box, "CloseButton", "OnClose");
+				loader.MessageBoxGUI = box;
 			});
 		}
 
@@ -39,6 +64,17 @@ namespace GamePlayer
 			T c = go.AddComponent<T>();
 			_Added.Add(c);
 			return c;
+		}
+
+		/// <summary>A button child of the component that calls its method of that name when pressed.</summary>
+		static UIButton Button(MonoBehaviour owner, string name, string method)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(owner.transform, false);
+			var button = Add<UIButton>(go);
+			button.scriptWithMethodToInvoke = owner;
+			button.methodToInvoke = method;
+			return button;
 		}
 
 		static void FillBlanks()

@@ -42,17 +42,16 @@ public class MessageBoxGUI : MonoBehaviour
 
     public void Update()
     {
-        // Re-checked every frame so OK enables as soon as the typed text becomes valid.
-        OkButton.controlIsEnabled = IsValidText();
+        if (_Type != MessageBoxType.InputText)
+        {
+            OkButton.controlIsEnabled = true;
+            return;
+        }
 
-        if (TextInput.Text.Length > 0)
-        {
-            WarningMessage.Hide(true);
-        }
-        else
-        {
-            WarningMessage.Hide(false);
-        }
+        // Re-checked every frame so OK enables as soon as the typed text becomes valid, and the
+        // warning shows while it is not.
+        OkButton.controlIsEnabled = IsValidText();
+        WarningMessage.Hide(OkButton.controlIsEnabled);
     }
 
 	public void Hide()

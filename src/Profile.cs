@@ -126,12 +126,16 @@ public class Profile
 		}
 		
 		// Data that fails to load or parse is replaced by a new default profile, which is written
-		// out at once. Loaded data is not handed to Init in this method.
+		// out at once.
 		if (data == null)
 		{
 			data = CreateProfileData();
 			Init(data);
 			Instance.SaveToFile();
+		}
+		else
+		{
+			Init(data);
 		}
 	}
 

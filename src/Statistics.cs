@@ -4,7 +4,7 @@ using UnityEngine;
 /// Static facade that forwards each play event to the analytics loggers, so game code reports an
 /// event once rather than calling each service itself.
 /// </summary>
-public static class Statistics
+public static partial class Statistics
 {
     #region Missions
 
@@ -29,11 +29,6 @@ public static class Statistics
         FlurryLogger.StartPvpBattle();
     }
 
-    public static void EndPvpBattle(PvpBattleInfo battleInfo)
-    {
-        ParseLogger.EndPvpBattle(battleInfo);
-        FlurryLogger.EndPvpBattle(battleInfo);
-    }
 
 
     /// <summary>

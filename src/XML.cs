@@ -53,6 +53,22 @@ public static class XML
     }
 
     /// <summary>
+    /// The object's XML, compressed, as Base64 text.
+    /// </summary>
+    public static string SerializeToBinaryString(object obj)
+    {
+        using (var memory = new MemoryStream())
+        {
+            using (var zip = new System.IO.Compression.GZipStream(memory, System.IO.Compression.CompressionLevel.Optimal))
+            {
+                byte[] data = Encoding.UTF8.GetBytes(SerializeToString(obj));
+                zip.Write(data, 0, data.Length);
+            }
+            return System.Convert.ToBase64String(memory.ToArray());
+        }
+    }
+
+    /// <summary>
     /// The object of the XML text; the default for an empty text.
     /// </summary>
     public static T DeserializeFromString<T>(string data)

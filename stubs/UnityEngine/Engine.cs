@@ -344,11 +344,18 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames of 1/30 s for the given seconds (at least one frame).</summary>
+		/// <summary>Runs frames of 1/30 s for the given seconds (at least one frame), paced to real time so that
+		/// downloads and other work outside the frame loop go on meanwhile.</summary>
 		public static void Run(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds * 30f));
-			for (int i = 0; i < frames && !QuitRequested; i++) Step(1f / 30f);
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (int i = 0; i < frames && !QuitRequested; i++)
+			{
+				Step(1f / 30f);
+				int ahead = (int)((i + 1) * 1000L / 30 - clock.ElapsedMilliseconds);
+				if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+			}
 		}
 
 		/// <summary>The path of an object from its root, names joined by '/'.</summary>

@@ -13,9 +13,21 @@ namespace UnityEngine
 		string Shown { get; }
 	}
 
+	/// <summary>A control that `press PATH` clicks; false if it takes no input now.</summary>
+	internal interface IPressable
+	{
+		bool Press();
+	}
+
+	/// <summary>A control that `type PATH TEXT` enters text into; false if it takes no input now.</summary>
+	internal interface ITypable
+	{
+		bool Type(string text);
+	}
+
 	public static class TypedLines
 	{
-		public const string Help = "typed lines: show | wait SECONDS | key NAME | quit";
+		public const string Help = "typed lines: show | press PATH | type PATH TEXT | wait SECONDS | key NAME | quit";
 
 		/// <summary>Runs one typed line; false once the player should end.</summary>
 		public static bool Run(string line, TextWriter output)
@@ -39,6 +51,16 @@ namespace UnityEngine
 					}
 					Engine.Run(seconds);
 					break;
+				case "press":
+					if (!Control<IPressable>(rest, output, c => c.Press())) return true;
+					Engine.Step(1f / 30f);
+					break;
+				case "type":
+					string[] pathText = rest.Split(new[] { ' ' }, 2);
+					string text = pathText.Length > 1 ? pathText[1] : string.Empty;
+					if (!Control<ITypable>(pathText[0], output, c => c.Type(text))) return true;
+					Engine.Step(1f / 30f);
+					break;
 				case "key":
 					KeyCode key;
 					if (!Enum.TryParse(rest, out key))
@@ -56,12 +78,31 @@ namespace UnityEngine
 			return !Engine.QuitRequested;
 		}
 
+		/// <summary>Acts on the control of that kind at the path; prints why not if it cannot.</summary>
+		static bool Control<T>(string path, TextWriter output, Func<T, bool> act) where T : class
+		{
+			GameObject go = Engine.Objects.FirstOrDefault(g => g.activeInHierarchy && Engine.PathOf(g) == path);
+			T control = go == null ? null : go.Components.OfType<T>().FirstOrDefault(c => ((Behaviour)(object)c).enabled);
+			if (control == null)
+			{
+				output.WriteLine("nothing to use at " + path);
+				return false;
+			}
+			if (!act(control))
+			{
+				output.WriteLine(path + " is disabled or hidden");
+				return false;
+			}
+			return true;
+		}
+
 		/// <summary>Prints the scene's name, then each active object's visible texts by path.</summary>
 		public static void Show(TextWriter output)
 		{
 			output.WriteLine("[scene " + Engine.LoadedLevel + "]");
 			int shown = 0;
-			foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy))
+			var tree = Engine.Objects.Where(g => g.transform.parent == null).SelectMany(g => g.transform.SelfAndDescendants()).Select(t => t.gameObject);
+			foreach (GameObject go in tree.Where(g => g.activeInHierarchy))
 				foreach (IShown c in go.Components.OfType<IShown>())
 				{
 					if (!((Behaviour)c).enabled || c.Shown == null) continue;

@@ -148,6 +148,7 @@ namespace Net.Core
 
         private void AddHash(NetRequest request)
         {
+            request.RemoveParam("sig");
             var str = request.GetOrderedParamsString(string.Empty) + PUBLIC_DATA;
 
             var shaHash = hashProvider.ComputeHash(Encoding.UTF8.GetBytes(str));

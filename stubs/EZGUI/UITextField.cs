@@ -1,0 +1,17 @@
+// Stand-in for the EZ GUI asset's UITextField (the asset is not on this machine): `type PATH TEXT` enters
+// text into it, cut at maxLength as the keyboard would.
+using UnityEngine;
+
+public class UITextField : AutoSpriteControlBase, IShown, ITypable
+{
+	public int maxLength;
+
+	string IShown.Shown { get { return IsHidden() ? null : "<" + Text + "|>"; } }
+
+	bool ITypable.Type(string text)
+	{
+		if (IsHidden() || !controlIsEnabled) return false;
+		Text = maxLength > 0 && text.Length > maxLength ? text.Substring(0, maxLength) : text;
+		return true;
+	}
+}
