@@ -21,7 +21,7 @@ namespace Game.Tests
 			Scenes.Register();
 		}
 
-		public void Dispose()
+		public virtual void Dispose()
 		{
 			Engine.Reset();
 			try { Directory.Delete(DataDir, true); } catch (IOException) { }
