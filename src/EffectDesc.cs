@@ -1,5 +1,4 @@
 using UnityEngine;
-using PendingClasses;
 
 /// <summary>
 /// Per-particle-system overrides, matched by Name, that are applied when an effect is placed.
