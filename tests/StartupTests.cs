@@ -14,7 +14,7 @@ namespace Game.Tests
 	/// <summary>The Loader scene as the player builds it, against the account server stand-in.</summary>
 	public class StartupTests : EngineTest
 	{
-		readonly AccountServer _Server;
+		AccountServer _Server;
 		bool _LobbyAsked;
 
 		public StartupTests()
@@ -257,6 +257,24 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => BoxShows(StringName.ChooseNickname)));
 			Assert.True(ServerGot(RequestType.LOGIN_SIMPLE));
 			Assert.Equal(0, Config.BelnotiaUserID);
+		}
+
+		[Fact]
+		public void CorruptedStoredProfileStartsAFreshOne()
+		{
+			Register("Corrupt");
+			_Server.Dispose();
+			string file = Path.Combine(DataDir, "accounts.json");
+			File.WriteAllText(file, File.ReadAllText(file).Replace("<Name>Corrupt</Name>", "<Name>Changed</Name>"));
+			_Server = new AccountServer(file);
+			Scenes.AccountServerPort = _Server.Start();
+			NewProcess();
+
+			Boot();
+
+			Assert.True(RunUntil(() => _LobbyAsked));
+			Assert.True(ServerGot(RequestType.LOGIN_SIMPLE));
+			Assert.Equal(SystemInfo.deviceUniqueIdentifier.Substring(0, 6), Profile.Instance.Name);
 		}
 
 		[Fact]

@@ -39,7 +39,7 @@ namespace Server
 			public int Platform;
 			// NetworkType and NetworkUserId are set only for the accounts made by register_social.
 			public int? NetworkType;
-			public string NetworkUserId, Profile;
+			public string NetworkUserId, Profile, ProfileHash;
 			public int ProfileVersion, Rating, Games, Wins;
 		}
 
@@ -295,8 +295,10 @@ namespace Server
 			return answer;
 		}
 
+		// A stored profile that no longer matches the hash it was saved with is corrupted.
 		JsonObject Login(Account account)
 		{
+			if (Sha1(account.Profile) != account.ProfileHash) throw new Failure(_ProfileCorrupted, "Stored profile is corrupted");
 			JsonObject answer = Success(NewSession(account));
 			answer["user_id"] = account.UserId;
 			answer["profile_version"] = account.ProfileVersion;
@@ -311,10 +313,16 @@ namespace Server
 			string nickname = Field(form, "nickname"), profile = Field(form, "profile"), hash = Field(form, "profile_hash");
 			int version = Int(form, "profile_version");
 			if (nickname.Length == 0 || profile.Length == 0) throw new Failure(_AuthFailed, "Empty nickname or profile");
-			if (hash != Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(profile)))) throw new Failure(_ProfileCorrupted, "Profile hash does not match");
+			if (hash != Sha1(profile)) throw new Failure(_ProfileCorrupted, "Profile hash does not match");
 			account.Nickname = nickname;
 			account.Profile = profile;
+			account.ProfileHash = hash;
 			account.ProfileVersion = version;
+		}
+
+		static string Sha1(string text)
+		{
+			return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(text ?? string.Empty)));
 		}
 
 		static string Social(Dictionary<string, string> form)
