@@ -27,10 +27,11 @@ namespace UnityEngine
 			foreach (Type t in components) AddComponent(t);
 		}
 
-		internal static GameObject CreateRaw(string name, bool active, bool asset)
+		/// <summary>A scene object (never an asset, even while a prefab is being built) with its own active flag.</summary>
+		internal static GameObject CreateRaw(string name, bool active)
 		{
 			bool building = Engine.BuildingAsset;
-			Engine.BuildingAsset = asset;
+			Engine.BuildingAsset = false;
 			try { var go = new GameObject(name); go._ActiveSelf = active; return go; }
 			finally { Engine.BuildingAsset = building; }
 		}

@@ -88,7 +88,7 @@ namespace UnityEngine
 
 		static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
 		{
-			var copy = GameObject.CreateRaw(source.name, source._ActiveSelf, false);
+			var copy = GameObject.CreateRaw(source.name, source._ActiveSelf);
 			copy.layer = source.layer;
 			copy.tag = source.tag;
 			map[source] = copy;
