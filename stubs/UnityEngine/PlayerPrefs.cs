@@ -64,8 +64,8 @@ namespace UnityEngine
 
 		public static void Save()
 		{
-			File.WriteAllLines(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"),
-				Values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
+			var values = Values;
+			File.WriteAllLines(_File, values.Select(p => Escape(p.Key) + "\t" + Escape(p.Value)));
 		}
 
 		static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r"); }
