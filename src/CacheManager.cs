@@ -1,5 +1,4 @@
 using UnityEngine;
-using PendingClasses;
 using System.Collections.Generic;
 
 /// <summary>

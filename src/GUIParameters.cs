@@ -1,5 +1,3 @@
-using Rpg.Client.Core;
-using Rpg.Client.Core.Data;
 
 public class GUIParameters
 {

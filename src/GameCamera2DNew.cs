@@ -1,5 +1,4 @@
 using UnityEngine;
-using PendingClasses;
 
 /// <summary>
 /// Orthographic camera on the XZ plane at fixed height 99; follows the hero or is dragged, and

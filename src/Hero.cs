@@ -1,8 +1,5 @@
 using UnityEngine;
 using System;
-using Rpg.Action;
-using Assets.Scripts.Common;
-using Rpg.Data;
 using Rpg.Behavior;
 
 public class Hero : MovableUnit {

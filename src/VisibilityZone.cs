@@ -256,6 +256,31 @@ public partial class VisibilityZone: Zone
 	}
 
 	/// <summary>
+	/// Whether the segments c-d and a-b cross strictly inside both, on the XZ plane; p is the crossing point.
+	/// </summary>
+	private bool SegmentIntersection(Vector3 c, Vector3 d, Vector3 a, Vector3 b, out Vector3 p)
+	{
+		p = Vector3.zero;
+		float x1 = d.x - c.x;
+		float z1 = d.z - c.z;
+		float x2 = b.x - a.x;
+		float z2 = b.z - a.z;
+		float den = -x2 * z1 + x1 * z2;
+		if (den == 0f)
+		{
+			return false;
+		}
+		float s = (-z1 * (c.x - a.x) + x1 * (c.z - a.z)) / den;
+		float t = (x2 * (c.z - a.z) - z2 * (c.x - a.x)) / den;
+		if (s <= 0f || s >= 1f || t <= 0f || t >= 1f)
+		{
+			return false;
+		}
+		p = new Vector3(c.x + t * x1, c.y, c.z + t * z1);
+		return true;
+	}
+
+	/// <summary>
 	/// Sign of the 2D cross product in the XZ plane; a negative value counts as left.
 	/// </summary>
 	private bool LeftOf(Vector3 s1, Vector3 s2, Vector3 p)

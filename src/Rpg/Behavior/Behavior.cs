@@ -1,4 +1,3 @@
-using Rpg.Database;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,4 +1,3 @@
-using Rpg.Database;
 using UnityEngine;
 
 namespace Rpg.Behavior

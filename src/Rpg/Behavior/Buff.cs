@@ -1,4 +1,3 @@
-using Rpg.Database;
 
 namespace Rpg.Behavior
 {

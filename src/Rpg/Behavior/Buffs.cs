@@ -1,4 +1,3 @@
-using Rpg.Database;
 using System;
 using System.Collections.Generic;
 

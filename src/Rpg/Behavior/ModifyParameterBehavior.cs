@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rpg.Client.Core;
 using Rpg.Behavior;
 
 namespace Rpg.Behavior

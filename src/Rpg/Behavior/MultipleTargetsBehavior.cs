@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Rpg.Client.Core;
-using Rpg.Client.Helpers;
 
 namespace Rpg.Behavior
 {

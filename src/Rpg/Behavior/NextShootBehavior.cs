@@ -1,6 +1,4 @@
 using UnityEngine;
-using Rpg.Client.Core;
-using Rpg.Client.Helpers;
 using Rpg.Behavior;
 
 namespace Rpg.Behavior

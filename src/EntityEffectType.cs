@@ -1,0 +1,9 @@
+/// <summary>
+/// Kinds of the timed bonuses of EntityEffect.
+/// </summary>
+public enum EntityEffectType
+{
+    DamageBonus,
+    HasteBonus,
+    RegenerationBonus
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A set of item slots.
+/// </summary>
+public interface ISlotCollection
+{
+}
