@@ -1103,7 +1103,7 @@ public class Entity : MonoBehaviour, IObject
 					var curDistance = distanceVector.sqrMagnitude;
 					if (minAngle)
 					{
-						var curAngle = Mathf.Abs(Mathf.Atan2(distanceVector.x, distanceVector.y));
+						var curAngle = Vector3.Angle(TM.forward, distanceVector);
 						if (curAngle < curMinAngle && curDistance < sqrDistance)
 						{
 							curMinAngle = curAngle;

@@ -76,8 +76,7 @@ public class EntityEntries<T> : List<T> where T : BaseEntityEntry
     }
 
     /// <summary>
-    /// Returns the removed entry; when nothing matches it returns the last entry scanned (or null
-    /// on an empty list) and removes nothing.
+    /// Returns the removed entry; when nothing matches it returns null and removes nothing.
     /// </summary>
     public T Remove(Entity entity)
     {
@@ -86,10 +85,9 @@ public class EntityEntries<T> : List<T> where T : BaseEntityEntry
 
         for (int i = 0; i < length; i++)
         {
-            entry = this[i];
-
-            if (entry.Entity == entity)
+            if (this[i].Entity == entity)
             {
+                entry = this[i];
                 RemoveAt(i);
                 break;
             }

@@ -71,7 +71,7 @@ public class FadeEffect : MonoBehaviour
 				}
 				else
 				{
-					_Color.a = (_Timer - ShowTime) / FadeInTime;
+					_Color.a = 1f - _Timer / FadeInTime;
 				}
 
 				_Sprite.SetColor( _Color );

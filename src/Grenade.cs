@@ -159,8 +159,8 @@ public class Grenade : Projectile
             // Falloff is linear on the ground plane: 100% at the centre down to 50% at the edge.
             var coef = Mathf.Clamp01(1 - dist.magnitude / _Radius);
 
-            // One Damage object is reused, so each entity's Multiplier must be set before its
-            // ChangeHealth call.
+            // Each victim gets a fresh Damage: a shield scales the one it is given.
+            _Damage = _Damage.Owner.CalculateDamage(_Config.GetDamages());
             _Damage.Multiplier = Mathf.Lerp(0.5f, 1f, coef);
             entity.ChangeHealth(_Damage);
             // Buffs go only to entities that survive the blast.

@@ -262,7 +262,7 @@ public class Hero : MovableUnit {
 	public void RPC_Server_ActivateSkill(byte id) {
 		if (!IsDead) {
 			ActivatableBehavior behaviour = Skills.ActiveSkills[id].ActivatableBehavior;
-			if (behaviour.State == ActiveBehaviourState.Ready) {
+			if (behaviour.State == BehaviorState.Standby) {
 				if (Invisible) {
 					GetParameter(ParameterType.Invisibility).RequestClear();
 				}
@@ -465,8 +465,8 @@ public class Hero : MovableUnit {
 			NetView.RPC("RPC_KilledHeroes", PhotonTargets.Others, (byte)_HeroStats.KilledHeroes);
 		}
 
-		AddMoney(value);
 		Stats.TotalMoney += value;
+		AddMoney(value);
 		if (value != 0 && _Owner != null) {
 			World.Instance.SpawnMoneyEffect(this, victim, value);
 		}
@@ -498,7 +498,7 @@ public class Hero : MovableUnit {
 	}
 
 	public void SpendMoney(float amount) {
-		_Money = Mathf.Max(_Money + amount, 0f);
+		_Money = Mathf.Max(_Money - amount, 0f);
 		NetView.RPC("RPC_Money", PhotonTargets.Others, _Money, Stats.TotalMoney);
 	}
 

@@ -134,7 +134,7 @@ public class Turret : Unit
         KilledEvent -= OnTurretWasKilled;
 
         // Counts a turret loss for the local hero only when this turret was on the hero's team.
-        if (World.Instance.LocalHero.Team == this.Team)
+        if (World.Instance.LocalHero != null && World.Instance.LocalHero.Team == this.Team)
         {
             World.Instance.LocalHero.Stats.TurretLooses++;
         }
@@ -401,7 +401,7 @@ public class Turret : Unit
 
     private void FindTarget()
     {
-        _Target = FindNearestEnemy(true, VisibilityZone.ZoneParams.Radius);
+        _Target = FindNearestEnemy(true, VisibilityZone.ZoneParams.Radius, false);
 
         if (_Target == null)
             return;

@@ -1,0 +1,6 @@
+/// <summary>
+/// A team's barrack on a lane.
+/// </summary>
+public class Barrack : Building
+{
+}

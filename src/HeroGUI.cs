@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// <summary>
+/// The battle HUD of the local hero.
+/// </summary>
+public class HeroGUI : MonoBehaviour
+{
+	private Hero _Hero;
+
+	public void SetHero(Hero hero)
+	{
+		_Hero = hero;
+	}
+}
