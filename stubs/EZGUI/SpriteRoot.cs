@@ -1,5 +1,5 @@
 // Stand-in for the EZ GUI asset's SpriteRoot, the base of its sprites (the asset is not on this machine):
-// a sprite is only shown or hidden here; nothing is drawn.
+// a sprite is only shown or hidden and tinted here; nothing is drawn.
 using UnityEngine;
 
 public class SpriteRoot : MonoBehaviour
@@ -8,7 +8,18 @@ public class SpriteRoot : MonoBehaviour
 	public static bool NormalResolution;
 
 	bool _Hidden;
+	Color _Color = Color.white;
 
 	public virtual void Hide(bool value) { _Hidden = value; }
 	public bool IsHidden() { return _Hidden; }
+	public bool IsVisible { get { return !_Hidden; } }
+
+	/// <summary>The tint (alpha included).</summary>
+	public Color Color
+	{
+		get { return _Color; }
+		set { _Color = value; }
+	}
+
+	public void SetColor(Color value) { _Color = value; }
 }
