@@ -45,6 +45,156 @@ namespace GamePlayer
 				box.CloseButton = Button(box, "CloseButton", "OnClose");
 				loader.MessageBoxGUI = box;
 			});
+
+			RegisterBattlePrefabs();
+		}
+
+		/// <summary>The battle's prefabs: the effect and caption pools and what PhotonNetwork.Instantiate makes.</summary>
+		static void RegisterBattlePrefabs()
+		{
+			Prefab("World/Prefabs/CacheManager", () =>
+			{
+				var cache = Add<CacheManager>(new GameObject("CacheManager"));
+				cache.EffectDescs = new EffectDesc[38];
+				for (int i = 0; i < cache.EffectDescs.Length; i++)
+				{
+					var effect = new GameObject("Effect" + i);
+					Add<ParticleSystem>(effect);
+					cache.EffectDescs[i] = new EffectDesc { Name = (EffectName)i, Prefab = effect, Specials = new ParticleSystemDescription[0] };
+				}
+				var bar = Add<UIMapEntityBar>(new GameObject("UIMapUnitPanel"));
+				bar.Layer = MapLayerName.UIMapEntity.ToString();
+				cache.UIMapUnitPanelPrefab = bar.gameObject;
+				cache.CommandEffectPrefabs = new GameObject[0];
+				return cache.gameObject;
+			});
+
+			Prefab("World/Prefabs/CaptionEffectManager", () =>
+			{
+				var captions = Add<CaptionEffectManager>(new GameObject("CaptionEffectManager"));
+				captions.Descs = new CaptionEffectDesc[6];
+				for (int i = 0; i < captions.Descs.Length; i++)
+				{
+					var caption = Add<CaptionEffect>(new GameObject(((CaptionEffectName)i).ToString()));
+					captions.Descs[i] = new CaptionEffectDesc { Name = (CaptionEffectName)i, Prefab = caption.gameObject };
+				}
+				return captions.gameObject;
+			});
+
+			Prefab(World.BonusPrefab, () =>
+			{
+				var go = new GameObject("Bonus");
+				Add<SphereCollider>(go).isTrigger = true;
+				var bonus = Add<Bonus>(go);
+				bonus.NetView = Add<PhotonView>(go);
+				return go;
+			});
+
+			Prefab(World.GrenadePrefab, () =>
+			{
+				var go = new GameObject("Grenade");
+				Add<Rigidbody>(go).isKinematic = true;
+				var grenade = Add<Grenade>(go);
+				grenade.NetView = Add<PhotonView>(go);
+				return go;
+			});
+
+			Prefab("World/Prefabs/Hero", () =>
+			{
+				var hero = Unit<Hero>("Hero", EntityType.Hero, 0.3f);
+				Sprite<FireEffect>(hero, "SpriteFire");
+				hero.DeathSpritePrefab = DeathSprite();
+				var weaponZone = new GameObject("WeaponZone");
+				Add<MeshFilter>(weaponZone);
+				Add<MeshRenderer>(weaponZone);
+				Add<WeaponZone>(weaponZone);
+				hero.WeaponZonePrefab = weaponZone;
+				return hero.gameObject;
+			});
+
+			Prefab("World/Prefabs/Mob", () =>
+			{
+				var mob = Unit<Mob>("Mob", EntityType.Mob, 0.25f);
+				Sprite<FireEffect>(mob, "SpriteFire");
+				mob.DeathSpritePrefab = DeathSprite();
+				mob.HelmetSprites = Children<PackedSprite>(mob, "Helmet", 3);
+				return mob.gameObject;
+			});
+		}
+
+		/// <summary>A unit as its prefab holds it: view, body collider, navigation, its sight zone and the GUI
+		/// collider that a tap finds (layer 5).</summary>
+		static T Unit<T>(string name, EntityType type, float radius) where T : Entity
+		{
+			var go = new GameObject(name);
+			Add<SphereCollider>(go).radius = radius;
+			if (typeof(MovableUnit).IsAssignableFrom(typeof(T)))
+			{
+				Add<NavMeshAgent>(go);
+				Add<NavMeshObstacle>(go);
+			}
+			var unit = Add<T>(go);
+			unit.Type = type;
+			unit.ColliderRadius = radius;
+			unit.NetView = Add<PhotonView>(go);
+			var zone = new GameObject("VisibilityZone");
+			zone.transform.SetParent(go.transform, false);
+			Add<MeshFilter>(zone);
+			Add<MeshRenderer>(zone);
+			unit.VisibilityZone = Add<VisibilityZone>(zone);
+			var gui = new GameObject("GUICollider");
+			gui.layer = 5;
+			gui.transform.SetParent(go.transform, false);
+			var guiCollider = Add<SphereCollider>(gui);
+			guiCollider.radius = radius;
+			guiCollider.isTrigger = true;
+			unit.GUICollider = guiCollider;
+			return unit;
+		}
+
+		/// <summary>A child sprite carrying a sprite effect, set on the owner's field of that name.</summary>
+		static T Sprite<T>(Component owner, string field) where T : Component
+		{
+			var go = new GameObject(field);
+			go.transform.SetParent(owner.transform, false);
+			Add<PackedSprite>(go);
+			T effect = Add<T>(go);
+			owner.GetType().GetField(field).SetValue(owner, effect);
+			return effect;
+		}
+
+		static T[] Children<T>(Component owner, string name, int count) where T : Component
+		{
+			var result = new T[count];
+			for (int i = 0; i < count; i++)
+			{
+				var go = new GameObject(name + i);
+				go.transform.SetParent(owner.transform, false);
+				result[i] = Add<T>(go);
+			}
+			return result;
+		}
+
+		static GameObject DeathSprite()
+		{
+			var death = Add<DeathEffect>(new GameObject("DeathSprite"));
+			death.Helmets = Children<PackedSprite>(death, "Helmet", 3);
+			return death.gameObject;
+		}
+
+		/// <summary>Registers a prefab built in code; like a scene, its still-null fields get blank children.</summary>
+		static void Prefab(string path, Func<GameObject> build)
+		{
+			Engine.RegisterPrefab(path, () =>
+			{
+				var outer = new List<Component>(_Added);
+				_Added.Clear();
+				GameObject prefab = build();
+				FillBlanks();
+				_Added.Clear();
+				_Added.AddRange(outer);
+				return prefab;
+			});
 		}
 
 		static void Scene(string name, Action build)
