@@ -12,6 +12,12 @@ namespace UnityEngine
 		public override string name { get { return _GameObject.name; } set { _GameObject.name = value; } }
 		public string tag { get { return _GameObject.tag; } set { _GameObject.tag = value; } }
 
+		// The Unity 4 shortcuts: the first component of that kind on the same object, or null.
+		public Collider collider { get { return _GameObject.GetComponent<Collider>(); } }
+		public Renderer renderer { get { return _GameObject.GetComponent<Renderer>(); } }
+		public Rigidbody rigidbody { get { return _GameObject.GetComponent<Rigidbody>(); } }
+		public AudioSource audio { get { return _GameObject.GetComponent<AudioSource>(); } }
+
 		public bool CompareTag(string t) { return _GameObject.CompareTag(t); }
 		public Component GetComponent(Type type) { return _GameObject.GetComponent(type); }
 		public T GetComponent<T>() { return _GameObject.GetComponent<T>(); }

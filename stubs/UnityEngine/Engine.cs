@@ -40,6 +40,7 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Application.Reset();
+			Physics.Reset();
 			PlayerPrefs.Forget();
 		}
 
@@ -290,11 +291,9 @@ namespace UnityEngine
 				if (mb.IsAlive && mb._Enabled && mb.gameObject.activeInHierarchy && filter(mb)) Call(mb, name);
 		}
 
-		/// <summary>Physics and triggers after the FixedUpdate calls of each fixed step (set by the physics stand-in).</summary>
-		internal static Action PhysicsStep;
-
-		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate,
-		/// then the destroys and the scene load asked for during the frame.</summary>
+		/// <summary>Runs one frame of dt seconds: Start, FixedUpdate (each fixed step followed by the rigidbodies),
+		/// Update, coroutines, Invoke, the navigation agents, the trigger pass, LateUpdate, then the destroys and the
+		/// scene load asked for during the frame.</summary>
 		public static void Step(float dt)
 		{
 			Time.Advance(dt);
@@ -309,7 +308,7 @@ namespace UnityEngine
 			{
 				_FixedAccumulator -= Time.fixedDeltaTime;
 				Each("FixedUpdate", mb => mb._Started);
-				if (PhysicsStep != null) PhysicsStep();
+				Rigidbody.FixedStep(Time.fixedDeltaTime);
 			}
 			Each("Update", mb => mb._Started);
 			foreach (Coroutine co in Coroutines.ToList())
@@ -328,6 +327,8 @@ namespace UnityEngine
 				if (m == null) Debug.LogError("Trying to Invoke method: " + i.Owner.GetType().Name + "." + i.Method + " couldn't be called.");
 				else Invoke(i.Owner, m, null);
 			}
+			NavMeshAgent.StepAll(Time.deltaTime);
+			Physics.TriggerPass();
 			Each("LateUpdate", mb => mb._Started);
 			foreach (var d in _DestroyQueue.ToList())
 				if (d.Value <= Time.time)

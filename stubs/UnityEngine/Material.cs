@@ -9,6 +9,14 @@ namespace UnityEngine
 
 		public Texture mainTexture { get; set; }
 		public Color color { get; set; } = Color.white;
+
+		/// <summary>"_MainTex" is the main texture; other texture and number properties only feed shaders, which
+		/// do not run here.</summary>
+		public void SetTexture(string propertyName, Texture texture)
+		{
+			if (propertyName == "_MainTex") mainTexture = texture;
+		}
+		public void SetFloat(string propertyName, float value) { }
 	}
 
 	public class Texture : Object
