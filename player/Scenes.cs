@@ -60,6 +60,7 @@ namespace GamePlayer
 				{
 					var effect = new GameObject("Effect" + i);
 					Add<ParticleSystem>(effect);
+					Add<Renderer>(effect);
 					cache.EffectDescs[i] = new EffectDesc { Name = (EffectName)i, Prefab = effect, Specials = new ParticleSystemDescription[0] };
 				}
 				var bar = Add<UIMapEntityBar>(new GameObject("UIMapUnitPanel"));
@@ -120,6 +121,18 @@ namespace GamePlayer
 				mob.HelmetSprites = Children<PackedSprite>(mob, "Helmet", 3);
 				return mob.gameObject;
 			});
+		}
+
+		/// <summary>The battle's driver as a battle scene holds it, with the move and target markers and the HUD.</summary>
+		public static World BuildWorld()
+		{
+			var go = new GameObject("World");
+			var world = Add<World>(go);
+			world.NetView = Add<PhotonView>(go);
+			world.Routes = new Route[0];
+			Sprite<MoveEffect>(world, "MoveEffect");
+			Sprite<TargetEffect>(world, "TargetEffect");
+			return world;
 		}
 
 		/// <summary>A unit as its prefab holds it: view, body collider, navigation, its sight zone and the GUI

@@ -18,4 +18,13 @@ public static class CommonUtils
             list[j] = tmp;
         }
     }
+
+    /// <summary>
+    /// A new instance of the prefab, and its component of type T.
+    /// </summary>
+    public static T CreateGameObject<T>(UnityEngine.GameObject prefab) where T : UnityEngine.Component
+    {
+        var go = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(prefab);
+        return go.GetComponent<T>();
+    }
 }

@@ -42,6 +42,7 @@ namespace UnityEngine
 			Application.Reset();
 			Physics.Reset();
 			PlayerPrefs.Forget();
+			PhotonNetwork.Reset();
 		}
 
 		public static void RegisterScene(string name, Action builder) { _Scenes[name] = builder; }
