@@ -8,6 +8,11 @@ namespace Rpg.Behavior
     [Serializable]
     public class AuraBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Radius;
+        public TargetType TargetType;
+        public EntityType[] EntityTypes;
+        public string PictureName;
+
         public AuraBehaviorConfig()
         {
             Type = BehaviorType.Aura;
@@ -15,6 +20,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Radius.CheckLevel(reqLevel))
+            {
+                message += "AuraBehaviorConfig " + Name + " Radius has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

@@ -8,6 +8,10 @@ namespace Rpg.Behavior
     [Serializable]
     public class TemporaryBehaviorConfig : BehaviorConfig
     {
+        public EffectName EffectName = EffectName.None;
+        public FormulaConfig Duration;
+        public FormulaConfig Cooldown;
+
         public TemporaryBehaviorConfig()
         {
             Type = BehaviorType.Temporary;
@@ -15,6 +19,16 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Duration.CheckLevel(reqLevel))
+            {
+                message += "TemporaryBehaviorConfig " + Name + " Duration has less than " + reqLevel + " levels!\n";
+                return false;
+            }
+            if (!Cooldown.CheckLevel(reqLevel))
+            {
+                message += "TemporaryBehaviorConfig " + Name + " Cooldown has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }
