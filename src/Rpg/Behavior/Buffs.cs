@@ -46,7 +46,7 @@ namespace Rpg.Behavior
         /// Checks targeting locally, then broadcasts the add to every client, this one included. A
         /// dead initiator is sent as view id -1.
         /// </summary>
-        public void Server_AddBuff(string id, Entity initator, int level)
+        public void Server_AddBuff(string id, Entity initator, int level = 1)
         {
             BuffConfig config = DataBase.BuffConfigs[id];
 
@@ -94,11 +94,11 @@ namespace Rpg.Behavior
         }
 
         /// <summary>
-        /// The buff removes itself once its state reaches Ended.
+        /// The buff removes itself once its state behavior leaves Work.
         /// </summary>
         private void StateChangedHandler(IStateBehavior behavior)
         {
-            if (behavior.State == ContainerState.Ended)
+            if (behavior.State != BehaviorState.Work)
             {
                 RemoveBuff(behavior.Container as Buff);
             }

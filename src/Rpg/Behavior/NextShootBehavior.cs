@@ -45,8 +45,8 @@ namespace Rpg.Behavior
 
             State = BehaviorState.Work;
 
-            // Обновляем кулдаун только если создаём на молле
-            if(_Container.ContainerType == BehaviorContainer.Type.Mole)
+            // Only skills get a cooldown.
+            if(_Container.ContainerType == BehaviorContainerType.Skill)
                 _CooldownTime = _Initiator.GetParameterValue(ParameterType.SkillCooldown, _Container.GetValue(_NextShootConfig.Cooldown));
             _CooldownTimer = _CooldownTime;
 

@@ -68,7 +68,7 @@ namespace Rpg.Behavior
 
             // A skill is removed when it has activation requirements and no non-empty slot holds
             // an activating item. Skills without requirements are always kept.
-            for (int s = 0; s < _Skills.Count; s++)
+            for (int s = _Skills.Count - 1; s >= 0; s--)
             {
                 SkillConfig skillCfg = _Skills[s].SkillConfig;
                 bool remove = !skillCfg.HasRequirements;
