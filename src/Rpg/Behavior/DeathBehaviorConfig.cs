@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class DeathBehaviorConfig : BehaviorConfig
     {
+        public BehaviorBuff[] KillerBuffs;
+
         public DeathBehaviorConfig()
         {
             Type = BehaviorType.Death;
@@ -15,6 +17,13 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            for (int i = 0; i < KillerBuffs.Length; i++)
+            {
+                if (!KillerBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
             return true;
         }
     }

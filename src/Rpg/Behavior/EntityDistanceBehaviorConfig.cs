@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class EntityDistanceBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Distance;
+
         public EntityDistanceBehaviorConfig()
         {
             Type = BehaviorType.EntityDistance;
@@ -15,6 +17,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Distance.CheckLevel(reqLevel))
+            {
+                message += "EntityDistanceBehaviorConfig " + Name + " Distance has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

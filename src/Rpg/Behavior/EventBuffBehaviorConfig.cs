@@ -8,6 +8,9 @@ namespace Rpg.Behavior
     [Serializable]
     public class EventBuffBehaviorConfig : BehaviorConfig
     {
+        public BehaviorBuff[] OwnerBuffs;
+        public BehaviorBuff[] AttackerBuffs;
+
         public EventBuffBehaviorConfig()
         {
             Type = BehaviorType.EventBuff;
@@ -15,6 +18,20 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            for (int i = 0; i < OwnerBuffs.Length; i++)
+            {
+                if (!OwnerBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
+            for (int i = 0; i < AttackerBuffs.Length; i++)
+            {
+                if (!AttackerBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
             return true;
         }
     }

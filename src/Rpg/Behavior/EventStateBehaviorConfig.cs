@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class EventStateBehaviorConfig : BehaviorConfig
     {
+        public EffectName EffectName = EffectName.None;
+
         public EventStateBehaviorConfig()
         {
             Type = BehaviorType.EventState;

@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class HealthChangedBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Threshold;
+
         public HealthChangedBehaviorConfig()
         {
             Type = BehaviorType.HealthChanged;
@@ -15,6 +17,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Threshold.CheckLevel(reqLevel))
+            {
+                message += "HealthChangedBehaviorConfig " + Name + " Threshold has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

@@ -8,6 +8,9 @@ namespace Rpg.Behavior
     [Serializable]
     public class ItemPriceBehaviorConfig : BehaviorConfig
     {
+        public ItemType[] ItemTypes;
+        public FormulaConfig Multiplier;
+
         public ItemPriceBehaviorConfig()
         {
             Type = BehaviorType.ItemPrice;
@@ -15,6 +18,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Multiplier.CheckLevel(reqLevel))
+            {
+                message += "ItemPriceBehaviorConfig " + Name + " Multiplier has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

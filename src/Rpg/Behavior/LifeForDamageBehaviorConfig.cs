@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class LifeForDamageBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Fraction;
+
         public LifeForDamageBehaviorConfig()
         {
             Type = BehaviorType.LifeForDamage;
@@ -15,6 +17,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Fraction.CheckLevel(reqLevel))
+            {
+                message += "LifeForDamageBehaviorConfig " + Name + " Fraction has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

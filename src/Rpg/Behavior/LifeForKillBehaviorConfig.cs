@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class LifeForKillBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Health;
+
         public LifeForKillBehaviorConfig()
         {
             Type = BehaviorType.LifeForKill;
@@ -15,6 +17,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Health.CheckLevel(reqLevel))
+            {
+                message += "LifeForKillBehaviorConfig " + Name + " Health has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

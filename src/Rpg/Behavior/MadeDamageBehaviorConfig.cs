@@ -8,6 +8,9 @@ namespace Rpg.Behavior
     [Serializable]
     public class MadeDamageBehaviorConfig : BehaviorConfig
     {
+        public BehaviorBuff[] OwnerBuffs;
+        public BehaviorBuff[] TargetBuffs;
+
         public MadeDamageBehaviorConfig()
         {
             Type = BehaviorType.MadeDamage;
@@ -15,6 +18,20 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            for (int i = 0; i < OwnerBuffs.Length; i++)
+            {
+                if (!OwnerBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
+            for (int i = 0; i < TargetBuffs.Length; i++)
+            {
+                if (!TargetBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
             return true;
         }
     }

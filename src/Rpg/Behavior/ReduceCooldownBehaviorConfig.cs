@@ -8,6 +8,9 @@ namespace Rpg.Behavior
     [Serializable]
     public class ReduceCooldownBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Value;
+        public bool ReduceAtWork;
+
         public ReduceCooldownBehaviorConfig()
         {
             Type = BehaviorType.ReduceCooldown;
@@ -15,6 +18,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Value.CheckLevel(reqLevel))
+            {
+                message += "ReduceCooldownBehaviorConfig " + Name + " Value has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

@@ -8,6 +8,8 @@ namespace Rpg.Behavior
     [Serializable]
     public class TemporaryAdditionBehaviorConfig : BehaviorConfig
     {
+        public FormulaConfig Duration;
+
         public TemporaryAdditionBehaviorConfig()
         {
             Type = BehaviorType.TemporaryAddition;
@@ -15,6 +17,11 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Duration.CheckLevel(reqLevel))
+            {
+                message += "TemporaryAdditionBehaviorConfig " + Name + " Duration has less than " + reqLevel + " levels!\n";
+                return false;
+            }
             return true;
         }
     }

@@ -8,6 +8,10 @@ namespace Rpg.Behavior
     [Serializable]
     public class UseItemBehaviorConfig : BehaviorConfig
     {
+        public string[] Items;
+        public FormulaConfig Radius;
+        public BehaviorBuff[] TargetBuffs;
+
         public UseItemBehaviorConfig()
         {
             Type = BehaviorType.UseItem;
@@ -15,6 +19,18 @@ namespace Rpg.Behavior
 
         public override bool CheckLevel(int reqLevel, ref string message)
         {
+            if (!Radius.CheckLevel(reqLevel))
+            {
+                message += "UseItemBehaviorConfig " + Name + " Radius has less than " + reqLevel + " levels!\n";
+                return false;
+            }
+            for (int i = 0; i < TargetBuffs.Length; i++)
+            {
+                if (!TargetBuffs[i].CheckLevel(reqLevel, ref message))
+                {
+                    return false;
+                }
+            }
             return true;
         }
     }

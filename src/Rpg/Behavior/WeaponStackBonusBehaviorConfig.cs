@@ -8,6 +8,9 @@ namespace Rpg.Behavior
     [Serializable]
     public class WeaponStackBonusBehaviorConfig : BehaviorConfig
     {
+        public int MaxCount;
+        public float ResetTime;
+
         public WeaponStackBonusBehaviorConfig()
         {
             Type = BehaviorType.WeaponStackBonus;
