@@ -52,6 +52,22 @@ namespace GamePlayer
 		/// <summary>The battle's prefabs: the effect and caption pools and what PhotonNetwork.Instantiate makes.</summary>
 		static void RegisterBattlePrefabs()
 		{
+			Prefab("Sounds/Prefabs/SoundManager", () =>
+			{
+				var go = new GameObject("SoundManager");
+				Add<AudioSource>(go);
+				var sounds = Add<SoundManager>(go);
+				sounds.Clips = new[] { new AudioClip(), new AudioClip(), new AudioClip() };
+				sounds.Effects = new SoundEffectDesc[14];
+				for (int i = 0; i < sounds.Effects.Length; i++)
+				{
+					var effect = Add<SoundEffect>(new GameObject("Sound" + i));
+					effect.Clips = new[] { new AudioClip() };
+					sounds.Effects[i] = new SoundEffectDesc { Name = (SoundEffectName)i, Prefab = effect.gameObject };
+				}
+				return go;
+			});
+
 			Prefab("World/Prefabs/CacheManager", () =>
 			{
 				var cache = Add<CacheManager>(new GameObject("CacheManager"));

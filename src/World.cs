@@ -62,6 +62,8 @@ public class World : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
+		SoundManager.Init();
+		SoundManager.Instance.MakeCache();
 		CacheManager.Init();
 		CaptionEffectManager.Init();
 	}
@@ -71,6 +73,10 @@ public class World : MonoBehaviour
 		if (Instance == this)
 		{
 			Instance = null;
+		}
+		if (SoundManager.Instance != null)
+		{
+			SoundManager.Instance.ClearCache();
 		}
 	}
 

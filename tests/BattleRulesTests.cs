@@ -20,6 +20,8 @@ namespace Game.Tests
 		public BattleRulesTests(ITestOutputHelper output)
 		{
 			_Out = output;
+			foreach (var t in new[] { typeof(CacheManager), typeof(CaptionEffectManager), typeof(SoundManager) })
+				t.GetField("_Instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			Errors = TestData.LoadDatabase();
 			Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception || (type == LogType.Warning && Stacks.Count < 3)) Stacks.Add(text + "\n" + stack); });
 			Localization.Init();
@@ -49,6 +51,11 @@ namespace Game.Tests
 			var b = AIHero(HeroType.VDV, TeamType.Red, new Vector3(1, 0, 0));
 			Run(0.5f);
 			_Out.WriteLine(a.Health + " " + b.Health);
+			var zt = a.VisibilityZone.ZoneTrigger;
+			_Out.WriteLine("trigger " + (zt != null) + " " + (zt != null ? zt.GetComponent<SphereCollider>().radius + " layer " + zt.gameObject.layer + " active " + zt.gameObject.activeInHierarchy + " pos " + zt.transform.position + " scale " + zt.transform.localScale : ""));
+			var eir = (System.Array)typeof(Entity).GetField("_EntitiesInRange", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(a);
+			foreach (var l in eir) _Out.WriteLine("in range " + ((System.Collections.ICollection)l).Count);
+			_Out.WriteLine("vis dist " + a.GetParameterValue(ParameterType.VisibilityDistance) + " range " );
 			for (int i = 0; i < 10; i++) { Run(2f); _Out.WriteLine(a.Position + " " + b.Position + " " + a.Health + " " + b.Health + " " + a.Action + " " + b.Action); }
 			_Out.WriteLine(a.Health + " " + b.Health + " dead " + a.IsDead + b.IsDead);
 			foreach (var e in Errors) _Out.WriteLine("ERR " + e);
