@@ -1,4 +1,3 @@
-using NwUnityAssets.Package;
 using UnityEngine;
 
 /// <summary>

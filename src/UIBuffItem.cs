@@ -1,4 +1,3 @@
-using DataBase;
 using Rpg.Behavior;
 using UnityEngine;
 

@@ -1,0 +1,6 @@
+/// <summary>
+/// One record of a fog-of-war grid cell.
+/// </summary>
+public class GridCellRecord
+{
+}
