@@ -116,6 +116,13 @@ namespace GamePlayer
 				return go;
 			});
 
+			Prefab("World/Prefabs/TurretShield", () =>
+			{
+				var shield = new GameObject("ShieldEffect");
+				Add<SpriteEffect>(shield).Sprite = Add<PackedSprite>(shield);
+				return shield;
+			});
+
 			Prefab("World/Prefabs/Hero", () =>
 			{
 				var hero = Unit<Hero>("Hero", EntityType.Hero, 0.3f);
@@ -142,20 +149,43 @@ namespace GamePlayer
 		/// <summary>The battle's driver as a battle scene holds it, with the move and target markers and the HUD.</summary>
 		public static World BuildWorld()
 		{
-			var go = new GameObject("World");
-			var world = Add<World>(go);
-			world.NetView = Add<PhotonView>(go);
-			world.Routes = new Route[0];
-			Sprite<MoveEffect>(world, "MoveEffect");
-			Sprite<TargetEffect>(world, "TargetEffect");
-			return world;
+			return Filled(() =>
+			{
+				var go = new GameObject("World");
+				var world = Add<World>(go);
+				world.NetView = Add<PhotonView>(go);
+				world.Routes = new Route[0];
+				Sprite<MoveEffect>(world, "MoveEffect");
+				Sprite<TargetEffect>(world, "TargetEffect");
+				return world;
+			});
+		}
+
+		/// <summary>A turret as a battle scene holds it: it stands still and turns its picture toward its targets.</summary>
+		public static Turret BuildTurret(TeamType team, TurretType type, Vector3 position)
+		{
+			// Its fields are set before it wakes, as a scene file holds them.
+			Turret turret = Filled(() =>
+			{
+				var t = Unit<Turret>("Turret" + type, EntityType.Turret, 0.5f, false);
+				t.Team = team;
+				t.TurretType = type;
+				t.Stationary = true;
+				t.transform.position = position;
+				Sprite<FireEffect>(t, "SpriteFire");
+				t.ShieldEffectPrefab = (GameObject)Resources.Load("World/Prefabs/TurretShield");
+				return t;
+			});
+			turret.gameObject.SetActive(true);
+			return turret;
 		}
 
 		/// <summary>A unit as its prefab holds it: view, body collider, navigation, its sight zone and the GUI
 		/// collider that a tap finds (layer 5).</summary>
-		static T Unit<T>(string name, EntityType type, float radius) where T : Entity
+		static T Unit<T>(string name, EntityType type, float radius, bool active = true) where T : Entity
 		{
 			var go = new GameObject(name);
+			go.SetActive(active);
 			Add<SphereCollider>(go).radius = radius;
 			if (typeof(MovableUnit).IsAssignableFrom(typeof(T)))
 			{
@@ -214,16 +244,19 @@ namespace GamePlayer
 		/// <summary>Registers a prefab built in code; like a scene, its still-null fields get blank children.</summary>
 		static void Prefab(string path, Func<GameObject> build)
 		{
-			Engine.RegisterPrefab(path, () =>
-			{
-				var outer = new List<Component>(_Added);
-				_Added.Clear();
-				GameObject prefab = build();
-				FillBlanks();
-				_Added.Clear();
-				_Added.AddRange(outer);
-				return prefab;
-			});
+			Engine.RegisterPrefab(path, () => Filled(build));
+		}
+
+		/// <summary>Builds objects apart from the scene being built, then gives their still-null fields blanks.</summary>
+		static T Filled<T>(Func<T> build)
+		{
+			var outer = new List<Component>(_Added);
+			_Added.Clear();
+			T result = build();
+			FillBlanks();
+			_Added.Clear();
+			_Added.AddRange(outer);
+			return result;
 		}
 
 		static void Scene(string name, Action build)

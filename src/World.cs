@@ -28,7 +28,7 @@ public class World : MonoBehaviour
 	public System.Action OnSecond;
 	public System.Action OnEndGame;
 
-	public Hero LocalHero;
+	public Hero LocalHero { get; set; }
 	public Hero[] Heroes = new Hero[0];
 
 	private BattleShopsGroup _Shops;

@@ -112,9 +112,18 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsInitOnly) continue;
+					// The stand-ins' own components keep all their state; a game's class keeps what the engine saves.
+					if (t.Assembly != typeof(Object).Assembly && !Serialized(f)) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
+		}
+
+		/// <summary>As the engine saves an object: public or [SerializeField] fields that are not readonly,
+		/// [NonSerialized] or delegates. The others keep the values the new object's initializers gave them.</summary>
+		static bool Serialized(FieldInfo f)
+		{
+			return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+				&& !typeof(Delegate).IsAssignableFrom(f.FieldType);
 		}
 
 		static object Remap(object value, Dictionary<Object, Object> map)
@@ -133,6 +142,14 @@ namespace UnityEngine
 			{
 				IList c = (IList)Activator.CreateInstance(value.GetType());
 				foreach (object e in l) c.Add(Remap(e, map));
+				return c;
+			}
+			// A serializable class is saved by value: the clone gets its own copy.
+			if (value != null && value.GetType().IsClass && value.GetType().IsSerializable && !(value is string))
+			{
+				object c = Activator.CreateInstance(value.GetType(), true);
+				foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+					if (Serialized(f)) f.SetValue(c, Remap(f.GetValue(value), map));
 				return c;
 			}
 			return value;
