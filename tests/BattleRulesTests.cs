@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using GamePlayer;
@@ -259,6 +260,148 @@ namespace Game.Tests
 			hero.TM.position = spot.transform.position;
 			Assert.True(RunUntil(() => bonus == null, 2f));
 			Assert.Contains(hero.Buffs.ActiveBuffs, b => b.BuffConfig.ID == buff);
+		}
+
+		[Fact]
+		public void AnAuraGivesItsParametersToAlliesInItsRadiusUntilTheyLeave()
+		{
+			var medic = Hero(HeroType.VDV, TeamType.Blue, 0f);
+			var ally = Hero(HeroType.Lara, TeamType.Blue, 10f);
+			Run(0.1f);
+			medic.Skills.Add("Medic", 1);
+			Run(0.1f);
+			float regeneration = ally.GetParameterValue(ParameterType.Regeneration);
+			int shown = 0;
+			ally.AuraAddedEvent += aura => shown++;
+			ally.AuraRemovedEvent += aura => shown--;
+
+			ally.TM.position = new Vector3(2f, 0f, 0f);
+			Run(0.1f);
+			Assert.True(ally.GetParameterValue(ParameterType.Regeneration) > regeneration);
+			Assert.Equal(1, shown);
+
+			ally.TM.position = new Vector3(10f, 0f, 0f);
+			Run(0.1f);
+			Assert.Equal(regeneration, ally.GetParameterValue(ParameterType.Regeneration), 3);
+			Assert.Equal(0, shown);
+		}
+
+		[Fact]
+		public void AccuracyDecidesHitsAndCriticalsMultiplyTheDamage()
+		{
+			var shooter = Hero(HeroType.VDV, TeamType.Blue, -1f);
+			var target = Hero(HeroType.VDV, TeamType.Red, 1f);
+			Run(0.1f);
+			target.Weapon.enabled = false;
+			var key = new Key();
+			var hits = new List<KeyValuePair<float, bool>>();
+			target.TakenDamageEvent += (killer, damage, shield, critical) => hits.Add(new KeyValuePair<float, bool>(damage, critical));
+
+			shooter.GetParameter(ParameterType.WeaponAccuracy).Add(key, ParameterModifierType.AbsoluteStackable, -5f);
+			Run(3f);
+			Assert.Empty(hits);
+
+			shooter.GetParameter(ParameterType.WeaponAccuracy).Remove(key, ParameterModifierType.AbsoluteStackable);
+			shooter.GetParameter(ParameterType.WeaponCritical).Add(key, ParameterModifierType.AbsoluteStackable, 5f);
+			Assert.True(RunUntil(() => hits.Count > 0, 5f));
+			WeaponConfig weapon = DataBase.WeaponConfigs.Get(DataBase.HeroConfigs.Get(HeroType.VDV).WeaponID);
+			Assert.True(hits[0].Value);
+			Assert.True(-hits[0].Key > weapon.Damage[0].DamageMax, "hit " + hits[0].Key);
+		}
+
+		[Fact]
+		public void ArmourReducesItsOwnDamageTypeAndShieldsAbsorbFirst()
+		{
+			var shooter = Hero(HeroType.VDV, TeamType.Blue, -20f);
+			var target = Hero(HeroType.VDV, TeamType.Red, 20f);
+			Run(0.1f);
+
+			// No armour against Heavy: the whole hit. Physical armour takes a little off, yet never more
+			// than 1 - MinDamageCoefAfterArmor of it.
+			Assert.Equal(-10f, Hit(shooter, DamageArmorType.Heavy, 10f).CalculateDamage(target), 3);
+			float physical = Hit(shooter, DamageArmorType.Physical, 10f).CalculateDamage(target);
+			Assert.InRange(physical, -9.99f, -9f);
+			target.GetParameter(ParameterType.ArmorPhysical).Add(new Key(), ParameterModifierType.AbsoluteStackable, 100f);
+			Assert.Equal(-10f * DataBase.CommonConfig.MinDamageCoefAfterArmor, Hit(shooter, DamageArmorType.Physical, 10f).CalculateDamage(target), 3);
+
+			target.GetParameter(ParameterType.ShieldMax).Update(20f);
+			Assert.Equal(20f, target.Shield, 3);
+			float health = target.Health;
+			target.ChangeHealth(Hit(shooter, DamageArmorType.Heavy, 15f));
+			Assert.Equal(5f, target.Shield, 3);
+			Assert.Equal(health, target.Health, 3);
+			target.ChangeHealth(Hit(shooter, DamageArmorType.Heavy, 25f));
+			Assert.Equal(0f, target.Shield, 3);
+			Assert.Equal(health - 20f, target.Health, 3);
+		}
+
+		static Damage Hit(Entity owner, DamageArmorType type, float amount)
+		{
+			var damage = new Damage(owner) { Multiplier = 1f };
+			damage.Damages[(int)type].Amount = -amount;
+			return damage;
+		}
+
+		[Fact]
+		public void ModifiersStackByTheirKindAndAClearDropsThemAll()
+		{
+			var hero = Hero(HeroType.VDV, TeamType.Blue, 0f);
+			Key a = new Key(), b = new Key(), c = new Key();
+			var p = new ParameterModifier(hero, ParameterType.Speed, 10f, 0f, 100f);
+
+			p.Add(a, ParameterModifierType.AbsoluteStackable, 2f);
+			p.Add(b, ParameterModifierType.AbsoluteStackable, 3f);
+			Assert.Equal(15f, p.Value, 3);
+			p.Remove(a, ParameterModifierType.AbsoluteStackable);
+			p.Remove(b, ParameterModifierType.AbsoluteStackable);
+
+			// Of the nonstackable ones the biggest gain and the biggest loss count.
+			p.Add(a, ParameterModifierType.AbsoluteNonstackable, 5f);
+			p.Add(b, ParameterModifierType.AbsoluteNonstackable, 3f);
+			p.Add(c, ParameterModifierType.AbsoluteNonstackable, -2f);
+			Assert.Equal(13f, p.Value, 3);
+			p.Remove(a, ParameterModifierType.AbsoluteNonstackable);
+			p.Remove(b, ParameterModifierType.AbsoluteNonstackable);
+			p.Remove(c, ParameterModifierType.AbsoluteNonstackable);
+			Assert.Equal(10f, p.Value, 3);
+
+			p.Add(a, ParameterModifierType.RelativeStackable, 1.2f);
+			p.Add(b, ParameterModifierType.RelativeStackable, 1.3f);
+			Assert.Equal(15f, p.Value, 3);
+			p.Add(c, ParameterModifierType.AbsoluteStackable, 1000f);
+			Assert.Equal(100f, p.Value, 3);
+
+			p.RequestClear();
+			Assert.Equal(10f, p.Value, 3);
+			Assert.Equal(0, p.ModificatorCount);
+			p.Add(a, ParameterModifierType.RelativeStackable, 1.5f);
+			Assert.Equal(15f, p.Value, 3);
+		}
+
+		[Fact]
+		public void APocketHoldsOnlyItsCapacity()
+		{
+			var hero = Hero(HeroType.VDV, TeamType.Blue, 0f);
+			Run(0.1f);
+			int capacity = (int)DataBase.HeroConfigs.Get(HeroType.VDV).AidKitPocketCount;
+			for (int i = 0; i < capacity; i++) Assert.True(hero.Inventory.HasSpace("AidKitSmall"));
+			for (int i = 0; i < capacity; i++) hero.GiveItem("AidKitSmall");
+			Assert.Equal(capacity, hero.Inventory[SlotType.AidKit].Amount);
+			Assert.False(hero.Inventory.HasSpace("AidKitSmall"));
+			Assert.False(hero.Inventory.HasSpace("AidKitBig"));
+			Assert.Null(hero.Inventory.AddItem("AidKitSmall"));
+			Assert.Equal(capacity, hero.Inventory[SlotType.AidKit].Amount);
+
+			// A wider pocket takes one more.
+			hero.GetParameter(ParameterType.AidKitPocketCapacity).Add(new Key(), ParameterModifierType.AbsoluteStackable, 1f);
+			Assert.NotNull(hero.Inventory.AddItem("AidKitSmall"));
+		}
+
+		class Key : IObject
+		{
+			static int _Next;
+			readonly int _Guid = ++_Next;
+			public int GUID { get { return _Guid; } }
 		}
 	}
 }
