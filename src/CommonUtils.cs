@@ -27,4 +27,21 @@ public static class CommonUtils
         var go = (UnityEngine.GameObject)UnityEngine.Object.Instantiate(prefab);
         return go.GetComponent<T>();
     }
+
+    /// <summary>
+    /// A new instance of the prefab at that path of the resources, and its component of type T.
+    /// </summary>
+    public static T LoadGameObject<T>(string path) where T : UnityEngine.Component
+    {
+        return CreateGameObject<T>((UnityEngine.GameObject)UnityEngine.Resources.Load(path));
+    }
+
+    /// <summary>
+    /// Seconds as minutes and seconds, e.g. 75 as "1:15".
+    /// </summary>
+    public static string ConvertTimeToString(float seconds)
+    {
+        int total = UnityEngine.Mathf.Max(0, (int)seconds);
+        return (total / 60) + ":" + (total % 60).ToString("00");
+    }
 }

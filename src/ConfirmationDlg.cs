@@ -53,15 +53,14 @@ public class ConfirmationDlg : Dialog
         // Hiding first lets the callback open another dialog, including this one, without being
         // hidden again afterwards.
         Hide();
+        // Callbacks are cleared before the click runs, so a later Escape cannot replay an old action
+        // and a callback that reopens this dialog keeps its new callbacks.
+        _CancelEvent = null;
+        _OkEvent = null;
         if(action!=null)
         {
             action();
         }
-       
-        // Callbacks are cleared after each click, so a later Escape cannot replay an old action. A
-        // callback that reopens this dialog loses its new callbacks here.
-        _CancelEvent = null;
-        _OkEvent = null;
     }
     public override void Hide()
     {

@@ -379,7 +379,7 @@ public class MainMenuDlg : Dialog
             {
                 var behavior = container.Behaviors[j];
 
-                if (behavior.BehaviorConfig.Type == BehaviorType.Skill)
+                if (behavior.BehaviorConfig.Type == BehaviorType.Persistent)
                 {   
                     for (int k = 0; k < behavior.Parameters.Length; k++)
                     {

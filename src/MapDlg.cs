@@ -83,9 +83,8 @@ public class MapDlg : Dialog
 
 				_MissionButtons[itemIndex] = missionGO.GetComponent<UIMissionButton>();
 				_MissionButtons[itemIndex].Index = itemIndex;
-				// Button ID is the slot on its page (0..11), not the global mission index, and it
-				// is what OnMissionStart receives; on page two the first button reports 0.
-				_MissionButtons[itemIndex].Button.ID = i;
+				// Button ID is the mission index, which OnMissionStart receives.
+				_MissionButtons[itemIndex].Button.ID = itemIndex;
 				_MissionButtons[itemIndex].Button.OnClick += OnMissionStart;
 
 				itemIndex++;

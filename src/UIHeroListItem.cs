@@ -1,4 +1,3 @@
-using DataBase;
 using UnityEngine;
 
 public class UIHeroListItem : MonoBehaviour
@@ -33,7 +32,7 @@ public class UIHeroListItem : MonoBehaviour
         }
         else
         {
-            var heroCommonConfigs = DataBase.DataBase.HeroCommonConfig;         
+            var heroCommonConfigs = DataBase.HeroCommonConfig;         
             // The icon is dimmed on every loop pass. Only entries for this hero type set the
             // price, so with duplicates the last one wins.
             for (var i = 0; i < heroCommonConfigs.HeroUnlockPrice.Length; i++)
