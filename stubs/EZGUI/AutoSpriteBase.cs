@@ -8,6 +8,8 @@ public class AutoSpriteBase : SpriteRoot
 {
 	/// <summary>The sprite's animations, set by a scene builder (entries may be left null).</summary>
 	public UVAnimation[] animations = new UVAnimation[0];
+	/// <summary>Whether the first animation plays when the sprite starts; kept, not acted on.</summary>
+	public bool playAnimOnStart = true;
 
 	// Animations asked for that are not in `animations`: there is no art here, so any name or index the code
 	// asks for gets one, made on demand and kept.

@@ -7,6 +7,9 @@ public class SpriteRoot : MonoBehaviour
 	/// <summary>True when the sprites use the normal (not the HD) atlases.</summary>
 	public static bool NormalResolution;
 
+	/// <summary>The sprite's width, set by a scene builder (0 when not set).</summary>
+	public float width;
+
 	bool _Hidden;
 	Color _Color = Color.white;
 

@@ -20,9 +20,18 @@ namespace UnityEngine
 		{
 			get
 			{
-				var cameras = Engine.SceneObjects().Where(g => g.activeInHierarchy)
-					.SelectMany(g => g.Components.OfType<Camera>()).Where(c => c.IsAlive && c.enabled).ToList();
+				Camera[] cameras = allCameras;
 				return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
+			}
+		}
+
+		/// <summary>The enabled cameras of active objects, in creation order.</summary>
+		public static Camera[] allCameras
+		{
+			get
+			{
+				return Engine.SceneObjects().Where(g => g.activeInHierarchy)
+					.SelectMany(g => g.Components.OfType<Camera>()).Where(c => c.IsAlive && c.enabled).ToArray();
 			}
 		}
 

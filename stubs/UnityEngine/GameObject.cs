@@ -46,6 +46,8 @@ namespace UnityEngine
 			get { return _ActiveSelf && !_Destroyed && (_Transform.parent == null || _Transform.parent.gameObject.activeInHierarchy); }
 		}
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
+		/// <summary>The object's Renderer, or null (the Unity 4 shortcut).</summary>
+		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 
 		public bool CompareTag(string t) { return tag == t; }
 

@@ -1,5 +1,6 @@
 // Stand-in for the device and screen of the Unity player (the engine is not on this machine): the typed
-// lines the console player reads, and what `show` prints of the screen. Not a Unity type.
+// lines the console player reads, and what `show` prints of the screen. While the GUI's UIManager blocks
+// input, `press`, `type` and `key` do nothing. Not a Unity type.
 using System;
 using System.Globalization;
 using System.IO;
@@ -35,6 +36,11 @@ namespace UnityEngine
 			string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) return true;
 			string rest = words.Length > 1 ? words[1].Trim() : "";
+			if ((words[0] == "press" || words[0] == "type" || words[0] == "key") && InputBlocked)
+			{
+				output.WriteLine("input is blocked");
+				return true;
+			}
 			switch (words[0])
 			{
 				case "quit":
@@ -76,6 +82,12 @@ namespace UnityEngine
 					return true;
 			}
 			return !Engine.QuitRequested;
+		}
+
+		/// <summary>True while the GUI's input manager blocks input (UIManager.blockInput).</summary>
+		static bool InputBlocked
+		{
+			get { return global::UIManager.instance != null && global::UIManager.instance.blockInput; }
 		}
 
 		/// <summary>Acts on the control of that kind at the path; prints why not if it cannot.</summary>
