@@ -112,8 +112,9 @@ namespace UnityEngine
 			for (Type t = from.GetType(); t != null && t != typeof(Component) && t != typeof(Behaviour) && t != typeof(MonoBehaviour); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					// The stand-ins' own components keep all their state; a game's class keeps what the engine saves.
-					if (t.Assembly != typeof(Object).Assembly && !Serialized(f)) continue;
+					// The stand-ins' own components keep all their state but their handlers; a game's class keeps
+					// what the engine saves.
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || (t.Assembly != typeof(Object).Assembly && !Serialized(f))) continue;
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 		}
