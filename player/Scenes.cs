@@ -47,6 +47,71 @@ namespace GamePlayer
 			});
 
 			RegisterBattlePrefabs();
+			RegisterLobbyPrefabs();
+
+			Scene("Lobby", () =>
+			{
+				Add<UIManager>(new GameObject("UIManager"));
+				var camera = new GameObject("Camera");
+				camera.tag = "MainCamera";
+				Add<Camera>(camera);
+				var api = Add<GameAPI>(new GameObject("GameAPI"));
+				BuildMainMenu(api);
+
+				var map = Dialog<MapDlg>(api, "MapDlg");
+				map.MissionButtonPrefab = Prefab("GUI/Prefabs/MissionButton");
+				Button(map, "CloseBtn", "OnClose");
+
+				var bank = Dialog<BankDlg>(api, "BankDlg");
+				bank.Pages = new[] { Child(bank, "MCoinsPage"), Child(bank, "EquipmentPage") };
+				bank.Gold = Score(bank, "Gold");
+				bank.Silver = Score(bank, "Silver");
+				bank.ShopMCoinPrefab = Prefab("GUI/Prefabs/MCoinButton");
+				bank.ShopItemButtonPrefab = Prefab("GUI/Prefabs/ShopItemButton");
+				Button(bank, "MCoinsBtn", "OnMCoins");
+				Button(bank, "EquipmentBtn", "OnEquipment");
+				Button(bank, "CloseBtn", "OnClose");
+
+				var options = Dialog<OptionsDlg>(api, "OptionsDlg");
+				options.ContinueBtn = Button(options, "ContinueBtn", "OnClose");
+				options.ResetBtn = Button(options, "ResetBtn", "OnReset");
+				options.RadioBtn = Prefab("GUI/Prefabs/RadioBtn").GetComponent<UIRadioBtn>();
+
+				var rating = Dialog<RaitingDlg>(api, "RaitingDlg");
+				rating.UIRatingPanelPrefab = Prefab("GUI/Prefabs/RatingPanel");
+				Button(rating, "CloseBtn", "OnClose");
+
+				var authors = Dialog<AuthorsDlg>(api, "AuthorsDlg");
+				Button(authors, "CloseBtn", "OnClose");
+				Button(authors, "Cheat1", "OnCheat1");
+				Button(authors, "Cheat2", "OnCheat2");
+
+				var select = Dialog<SelectRoomDlg>(api, "SelectRoomDlg");
+				select.RoomItemPrefab = Prefab("GUI/Prefabs/RoomItem");
+				select.RoomNameInput = Add<UITextField>(Child(select, "RoomNameInput"));
+				var sort = Child(select, "Sort");
+				select.RoomNameSortBtn = Add<UIRadioBtn>(Child(sort, "RoomNameSortBtn"));
+				select.PingSortBtn = Add<UIRadioBtn>(Child(sort, "PingSortBtn"));
+				select.ReadySortBtn = Add<UIRadioBtn>(Child(sort, "ReadySortBtn"));
+				select.PowerSortBtn = Add<UIRadioBtn>(Child(sort, "PowerSortBtn"));
+				Button(select, "CloseBtn", "OnClose");
+
+				BuildRoom(api, "RoomDlg");
+				BuildRoom(api, "RandomRoomDlg");
+
+				var confirmation = Dialog<ConfirmationDlg>(api, "ConfirmationDlg");
+				confirmation.OkCaption = Text(Button(confirmation, "OkButton", "OnOK"), "OkCaption");
+				confirmation.CancelCaption = Text(Button(confirmation, "CancelButton", "OnClose"), "CancelCaption");
+
+				var message = Dialog<MessageDlg>(api, "MessageDlg");
+				message.OkCaption = Text(Button(message, "OkButton", "OnClose"), "OkCaption");
+
+				Dialog<WaitingResponseDlg>(api, "WaitingResponseDlg");
+
+				var exchange = Dialog<ExchangeDlg>(api, "ExchangeDlg");
+				Button(exchange, "OkButton", "OnOK");
+				Button(exchange, "CancelButton", "OnClose");
+			});
 		}
 
 		/// <summary>The battle's prefabs: the effect and caption pools and what PhotonNetwork.Instantiate makes.</summary>
@@ -259,6 +324,190 @@ namespace GamePlayer
 			return result;
 		}
 
+		static void BuildMainMenu(GameAPI api)
+		{
+			var menu = Dialog<MainMenuDlg>(api, "MainMenuDlg");
+			menu.NextHero = Button(menu, "NextHero", "OnNextHero");
+			menu.PrevHero = Button(menu, "PrevHero", "OnPrevHero");
+			menu.PlayPveBtn = Button(menu, "PlayPveBtn", "OnPlay");
+			menu.PlayPvpBtn = Button(menu, "PlayPvpBtn", "OnMultiplayer");
+			Button(menu, "CoinsBtn", "OnCoins");
+			Button(menu, "ShopBtn", "OnShop");
+			Button(menu, "OptionsBtn", "OnOptions");
+			Button(menu, "RatingsBtn", "OnRatings");
+
+			var list = Add<UIScrollList>(Child(menu, "HeroScrollList"));
+			menu.HeroScrollList = list;
+			menu.HeroPrefabs = new GameObject[Config.AvailableHeroes.Length];
+			for (int i = 0; i < Config.AvailableHeroes.Length; i++)
+			{
+				var item = Child(list, Config.AvailableHeroes[i].ToString());
+				Add<UIListItemContainer>(item);
+				var hero = Add<UIHeroListItem>(item);
+				hero.heroType = Config.AvailableHeroes[i];
+				hero.mainMenuDlg = menu;
+				menu.HeroPrefabs[i] = item;
+			}
+
+			var parameters = Child(menu, "Parameters");
+			var types = new[] { ParameterType.HealthMax, ParameterType.ArmorPhysical, ParameterType.DamagePhysical, ParameterType.AttackSpeed, ParameterType.Speed };
+			menu.Parameters = new UIParameterProgress[types.Length];
+			for (int i = 0; i < types.Length; i++)
+			{
+				menu.Parameters[i] = Add<UIParameterProgress>(Child(parameters, types[i].ToString()));
+				menu.Parameters[i].Type = types[i];
+				menu.Parameters[i].Format = "0.##";
+			}
+
+			var pageButtons = Child(menu, "PageBtns");
+			menu.PageBtns = new[] { Radio(pageButtons, "SkillsBtn", menu, "OnSkills"), Radio(pageButtons, "ChatBtn", menu, "OnChat"), Radio(pageButtons, "NewsBtn", menu, "OnNews") };
+			menu.PageBtns[0].Value = true;
+
+			var left = Child(menu, "LeftPanel");
+			var skills = Child(left, "SkillsPanel");
+			for (int i = 1; i <= 12; i++)
+			{
+				var skill = Add<UISkillButton>(Child(skills, "SkillBtn" + i));
+				skill.Button = Button(skill, "Button", null);
+				skill.Button.scriptWithMethodToInvoke = menu;
+			}
+			var arrows = Child(skills, "Arrows");
+			foreach (HeroType hero in Config.AvailableHeroes) Child(arrows, hero.ToString());
+			menu.UpBtn = Button(left, "UpBtn", null);
+			menu.UpBtn.scriptWithMethodToInvoke = menu;
+			menu.UpBtn.methodToInvoke = "OnUp";
+			var reset = Button(left, "ResetBtn", null);
+			reset.scriptWithMethodToInvoke = menu;
+			reset.methodToInvoke = "OnReset";
+
+			var chat = Child(menu, "ChatPage");
+			menu.ChatScrollList = Add<UIScrollList>(Child(chat, "ChatScrollList"));
+			menu.ChatPanelPrefab = Prefab("GUI/Prefabs/ChatPanel");
+			menu.ChatInput = Add<UITextField>(Child(chat, "ChatInput"));
+			menu.ChatInput.scriptWithMethodToInvoke = menu;
+			menu.ChatInput.methodToInvoke = "OnEnterInInput";
+			menu.ChatSendButton = Button(chat, "ChatSendButton", null);
+			menu.ChatSendButton.scriptWithMethodToInvoke = menu;
+			menu.ChatSendButton.methodToInvoke = "OnSendChatMessage";
+			menu.ChatError = Text(chat, "ChatError");
+
+			var news = Child(menu, "NewsPage");
+			menu.NewsScrollList = Add<UIScrollList>(Child(news, "NewsScrollList"));
+			menu.NewsPanelPrefab = Prefab("GUI/Prefabs/NewsPanel");
+			menu.Pages = new[] { left, chat, news };
+		}
+
+		static void BuildRoom(GameAPI api, string name)
+		{
+			var room = Dialog<RoomDlg>(api, name);
+			room.NetView = Add<PhotonView>(room.gameObject);
+			room.ChatMessageItemPrefab = Prefab("GUI/Prefabs/ChatMessage");
+			room.ChatInput = Add<UITextField>(Child(room, "ChatInput"));
+			room.ChatInput.scriptWithMethodToInvoke = room;
+			room.ChatInput.methodToInvoke = "OnEnterInInput";
+			room.BackBtn = Button(room, "BackBtn", "OnClose");
+			room.HeroPanelsLeft = Children<UIRoomHeroPanel>(room, "BlueSlot", 3);
+			room.HeroPanelsRight = Children<UIRoomHeroPanel>(room, "RedSlot", 3);
+			room.HeroButtons = Children<UIRoomHeroBtn>(room, "HeroBtn", Config.AvailableHeroes.Length + 1);
+		}
+
+		static T Dialog<T>(GameAPI api, string name) where T : Dialog
+		{
+			return Add<T>(Child(api, name));
+		}
+
+		static GameObject Child(Component parent, string name)
+		{
+			return Child(parent.gameObject, name);
+		}
+
+		static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			return go;
+		}
+
+		static SpriteText Text(Component parent, string name)
+		{
+			return Add<SpriteText>(Child(parent, name));
+		}
+
+		static SpriteText Text(GameObject parent, string name)
+		{
+			return Add<SpriteText>(Child(parent, name));
+		}
+
+		static UIButton Button(GameObject parent, string name, string method)
+		{
+			var button = Add<UIButton>(Child(parent, name));
+			button.methodToInvoke = method;
+			return button;
+		}
+
+		static UIRadioBtn Radio(GameObject parent, string name, MonoBehaviour owner, string method)
+		{
+			var radio = Add<UIRadioBtn>(Child(parent, name));
+			radio.scriptWithMethodToInvoke = owner;
+			radio.methodToInvoke = method;
+			return radio;
+		}
+
+		/// <summary>A number that counts to its value, on its own text.</summary>
+		static UIScoreText Score(Component parent, string name)
+		{
+			var go = Child(parent, name);
+			Add<SpriteText>(go);
+			var score = Add<UIScoreText>(go);
+			score.Delay = 0.5f;
+			return score;
+		}
+
+		/// <summary>A prefab registered under the path, as a scene's field holds it.</summary>
+		static GameObject Prefab(string path)
+		{
+			return (GameObject)Resources.Load(path);
+		}
+
+		/// <summary>The lobby's prefabs: its list rows and the tutorial tooltip.</summary>
+		static void RegisterLobbyPrefabs()
+		{
+			Prefab("GUI/TutorialGUI", () =>
+			{
+				var tutorial = Add<TutorialGUI>(new GameObject("TutorialGUI"));
+				return tutorial.gameObject;
+			});
+			Prefab("GUI/Prefabs/MissionButton", () => Add<UIMissionButton>(new GameObject("MissionButton")).gameObject);
+			Prefab("GUI/Prefabs/MCoinButton", () =>
+			{
+				var coins = Add<UIMCoinButton>(new GameObject("MCoinButton"));
+				coins.SpetialEffect = new GameObject[0];
+				return coins.gameObject;
+			});
+			Prefab("GUI/Prefabs/ShopItemButton", () => Add<UIShopItemButton>(new GameObject("ShopItemButton")).gameObject);
+			Prefab("GUI/Prefabs/RadioBtn", () => Add<UIRadioBtn>(new GameObject("RadioBtn")).gameObject);
+			Prefab("GUI/Prefabs/RatingPanel", () => Row<UIRatingPanel>("RatingPanel"));
+			Prefab("GUI/Prefabs/RoomItem", () => Row<UIRoomItemButton>("RoomItem"));
+			Prefab("GUI/Prefabs/ChatPanel", () => Row<UIChatPanel>("ChatPanel"));
+			Prefab("GUI/Prefabs/NewsPanel", () => Row<UINewsPanel>("NewsPanel"));
+			Prefab("GUI/Prefabs/ChatMessage", () =>
+			{
+				var row = new GameObject("ChatMessage");
+				Add<UIListItemContainer>(row);
+				Text(row, "Text");
+				return row;
+			});
+		}
+
+		/// <summary>A row of a scroll list carrying the component that fills it.</summary>
+		static GameObject Row<T>(string name) where T : Component
+		{
+			var row = new GameObject(name);
+			Add<UIListItemContainer>(row);
+			Add<T>(row);
+			return row;
+		}
+
 		static void Scene(string name, Action build)
 		{
 			Engine.RegisterScene(name, () =>
@@ -296,7 +545,7 @@ namespace GamePlayer
 				Component c = _Added[i];
 				foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 				{
-					if (f.IsInitOnly || f.GetValue(c) as UnityEngine.Object != null) continue;
+					if (f.IsInitOnly || f.IsDefined(typeof(HideInInspector), false) || f.GetValue(c) as UnityEngine.Object != null) continue;
 					bool isObject = f.FieldType == typeof(GameObject);
 					if (!isObject && (!typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract)) continue;
 					var child = new GameObject(f.Name);
