@@ -12,77 +12,21 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The Loader scene as the player builds it, against the account server stand-in.</summary>
-	public class StartupTests : EngineTest
+	public class StartupTests : PlayerTest
 	{
-		AccountServer _Server;
 		bool _LobbyAsked;
 
-		public StartupTests()
+		protected override void NewProcess()
 		{
-			_Server = new AccountServer(Path.Combine(DataDir, "accounts.json"));
-			Scenes.AccountServerPort = _Server.Start();
-			NewProcess();
-		}
-
-		public override void Dispose()
-		{
-			_Server.Dispose();
-			base.Dispose();
-		}
-
-		/// <summary>What a new start of the program has: no engine objects and none of the game's statics.</summary>
-		void NewProcess()
-		{
-			Engine.Reset();
-			Scenes.Register();
+			base.NewProcess();
 			Engine.RegisterScene("Lobby", () => _LobbyAsked = true);
 			_LobbyAsked = false;
-			SetStatic(typeof(BelnotiaServer), "_instance", null);
-			SetStatic(typeof(Profile), "_Instance", null);
-			SetStatic(typeof(Billing.BillingManager), "_Instance", null);
-			Config.Data = null;
-			BelnotiaCommunication.Enabled = true;
-		}
-
-		static void SetStatic(Type type, string field, object value)
-		{
-			type.GetField(field, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, value);
-		}
-
-		static bool RunUntil(Func<bool> done, float seconds = 15f)
-		{
-			var clock = System.Diagnostics.Stopwatch.StartNew();
-			while (!done() && clock.Elapsed.TotalSeconds < seconds)
-			{
-				Engine.Step(1f / 30f);
-				Thread.Sleep(2);
-			}
-			return done();
-		}
-
-		static string Run(string line)
-		{
-			var output = new StringWriter();
-			TypedLines.Run(line, output);
-			return output.ToString();
-		}
-
-		static T At<T>(string path) where T : Component
-		{
-			GameObject go = GameObject.Find(path);
-			return go == null ? null : go.GetComponent<T>();
 		}
 
 		static bool BoxShows(StringName caption)
 		{
 			var text = At<SpriteText>("MessageBoxGUI/Caption");
 			return text != null && Localization.Instance != null && text.Text == Localization.Get(caption);
-		}
-
-		void Boot()
-		{
-			Engine.LoadLevel(Scenes.First);
-			Engine.Step(1f / 30f);
 		}
 
 		void Register(string nickname)

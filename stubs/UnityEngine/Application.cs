@@ -18,7 +18,15 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { Engine.RequestLevel(name); }
 		public static string loadedLevelName { get { return Engine.LoadedLevel; } }
 
-		public static void Quit() { Engine.QuitRequested = true; }
+		/// <summary>Sends OnApplicationQuit to every active behaviour, then ends the player's loop.</summary>
+		public static void Quit()
+		{
+			if (Engine.QuitRequested) return;
+			Engine.QuitRequested = true;
+			foreach (GameObject go in Engine.SceneObjects())
+				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+					if (go.activeInHierarchy && mb._Enabled && mb._Awoken) Engine.Call(mb, "OnApplicationQuit");
+		}
 		public static void OpenURL(string url) { Debug.Log("OpenURL: " + url); }
 		public static void RegisterLogCallback(LogCallback handler) { _LogCallback = handler; }
 

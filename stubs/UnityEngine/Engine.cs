@@ -360,10 +360,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The path of an object from its root, names joined by '/'.</summary>
+		/// <summary>The path of an object from its root, names joined by '/'; a child that has earlier siblings of
+		/// its name carries its number among them, as "Name[1]".</summary>
 		public static string PathOf(GameObject go)
 		{
-			return go.transform.parent == null ? go.name : PathOf(go.transform.parent.gameObject) + "/" + go.name;
+			Transform parent = go.transform.parent;
+			if (parent == null) return go.name;
+			int same = parent.Children.TakeWhile(t => t != go.transform).Count(t => t.gameObject.name == go.name);
+			return PathOf(parent.gameObject) + "/" + go.name + (same > 0 ? "[" + same + "]" : "");
 		}
 
 		/// <summary>Every live object of the scene, roots and children, in creation order.</summary>
