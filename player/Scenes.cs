@@ -49,6 +49,9 @@ namespace GamePlayer
 			RegisterBattlePrefabs();
 			RegisterLobbyPrefabs();
 
+			Scene("Map1", BuildBattleMap);
+			Scene("Map2", BuildBattleMap);
+
 			Scene("Lobby", () =>
 			{
 				Add<UIManager>(new GameObject("UIManager"));
@@ -211,19 +214,108 @@ namespace GamePlayer
 			});
 		}
 
-		/// <summary>The battle's driver as a battle scene holds it, with the move and target markers and the HUD.</summary>
+		/// <summary>The battle's driver as a battle scene holds it, with the cameras, the move and target markers,
+		/// the HUD, the briefing and the confirmation panel (both hidden until shown).</summary>
 		public static World BuildWorld()
 		{
 			return Filled(() =>
 			{
+				var camera = new GameObject("Camera");
+				camera.tag = "MainCamera";
+				Add<Camera>(camera);
+				Add<Camera>(new GameObject("CameraGUI"));
 				var go = new GameObject("World");
 				var world = Add<World>(go);
 				world.NetView = Add<PhotonView>(go);
 				world.Routes = new Route[0];
 				Sprite<MoveEffect>(world, "MoveEffect");
 				Sprite<TargetEffect>(world, "TargetEffect");
+				world.HeroGUI = Add<HeroGUI>(new GameObject("HeroGUI"));
+				world.BriefingGUI = BuildBriefing();
+				var confirm = new GameObject("ConfirmGUI");
+				confirm.SetActive(false);
+				world.ConfirmGUI = Add<ConfirmGUI>(confirm);
 				return world;
 			});
+		}
+
+		static BriefingGUI BuildBriefing()
+		{
+			var go = new GameObject("BriefingGUI");
+			go.SetActive(false);
+			var briefing = Add<BriefingGUI>(go);
+			briefing.Medals = Children<UIBriefingMedal>(briefing, "Medal", 3);
+			briefing.Tasks = Children<UITaskItem>(briefing, "Task", 3);
+			briefing.ReplayBtn = Button(briefing, "ReplayBtn", "OnReplay");
+			briefing.CapitulateBtn = Button(briefing, "CapitulateBtn", "OnCapitulate");
+			briefing.BackButton = Button(briefing, "BackButton", "OnExit");
+			briefing.GetRewardBtn = Button(go, "GetRewardBtn", null);
+			briefing.BtnLabel = Text(briefing.GetRewardBtn, "BtnLabel");
+			briefing.ReplayTask = Child(briefing, "ReplayTask");
+			briefing.ReplayText = Text(briefing.ReplayTask, "ReplayText");
+			briefing.ReplayReward = Text(briefing.ReplayTask, "ReplayReward");
+			return briefing;
+		}
+
+		/// <summary>A mission's map: the two bases with their turret, lane spawners and the area where heroes heal,
+		/// the field turrets, two lanes each way, the bonus spots, and the World with its panels.</summary>
+		static void BuildBattleMap()
+		{
+			Add<UIManager>(new GameObject("UIManager"));
+			World world = BuildWorld();
+			var routes = new List<Route>();
+			foreach (TeamType team in new[] { TeamType.Blue, TeamType.Red })
+			{
+				float side = team == TeamType.Blue ? -1f : 1f;
+				BuildBase(team, side);
+				BuildTurret(team, TurretType.Top, new Vector3(side * 5f, 0f, 5f));
+				BuildTurret(team, TurretType.Bottom, new Vector3(side * 5f, 0f, -5f));
+				for (byte lane = 0; lane < 2; lane++)
+				{
+					float z = lane == 0 ? 1f : -1f;
+					var route = Add<Route>(Child(world, team + "Route" + lane));
+					route.Team = team;
+					route.Lane = lane;
+					foreach (Vector3 p in new[] { new Vector3(side * 9f, 0f, z * 4f), new Vector3(side * 6f, 0f, z * 6f), new Vector3(-side * 6f, 0f, z * 6f), new Vector3(-side * 10f, 0f, z * 2f), new Vector3(-side * 11f, 0f, 0f) })
+					{
+						var point = Add<Waypoint>(Child(route, "Waypoint"));
+						point.transform.position = p;
+					}
+					routes.Add(route);
+				}
+			}
+			world.Routes = routes.ToArray();
+
+			var bonuses = Add<BonusManager>(new GameObject("BonusManager"));
+			bonuses.Positions = new[] { Child(bonuses, "Spot0").transform, Child(bonuses, "Spot1").transform };
+			bonuses.Positions[0].position = new Vector3(0f, 0f, 2.5f);
+			bonuses.Positions[1].position = new Vector3(0f, 0f, -2.5f);
+			bonuses.BonusPrefab = Prefab(World.BonusPrefab).GetComponent<Bonus>();
+		}
+
+		/// <summary>A team's base: its turret, a spawner for each lane and the area where its heroes are near it.</summary>
+		static void BuildBase(TeamType team, float side)
+		{
+			var basement = Filled(() =>
+			{
+				var go = new GameObject(team + "Base");
+				go.SetActive(false);
+				go.transform.position = new Vector3(side * 11.5f, 0f, 0f);
+				var b = Add<Basement>(go);
+				b.Team = team;
+				b.Invulnerable = true;
+				b.NetView = Add<PhotonView>(go);
+				var trigger = Child(b, "Trigger");
+				var area = Add<SphereCollider>(trigger);
+				area.isTrigger = true;
+				area.radius = 3f;
+				b.Trigger = Add<ZoneTrigger>(trigger);
+				b.Spawners = new[] { Add<Spawner>(Child(b, "Spawner0")), Add<Spawner>(Child(b, "Spawner1")) };
+				b.Spawners[1].Lane = 1;
+				return b;
+			});
+			basement.Turret = BuildTurret(team, TurretType.Basement, basement.transform.position + new Vector3(-side, 0f, 0f));
+			basement.gameObject.SetActive(true);
 		}
 
 		/// <summary>A turret as a battle scene holds it: it stands still and turns its picture toward its targets.</summary>

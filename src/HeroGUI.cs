@@ -5,10 +5,17 @@ using UnityEngine;
 /// </summary>
 public class HeroGUI : MonoBehaviour
 {
+	public UIButton ShopBtn;
+
 	private Hero _Hero;
 
 	public void SetHero(Hero hero)
 	{
 		_Hero = hero;
+	}
+
+	public void Show()
+	{
+		gameObject.SetActive(true);
 	}
 }

@@ -9,11 +9,16 @@ public class World : MonoBehaviour
 {
 	public const string BonusPrefab = "World/Prefabs/Bonus";
 	public const string GrenadePrefab = "World/Prefabs/Grenade";
+	public const string HeroPrefab = "World/Prefabs/Hero";
 
 	public static World Instance;
 
 	public PhotonView NetView;
 	public HeroGUI HeroGUI;
+	public BriefingGUI BriefingGUI;
+	public ConfirmGUI ConfirmGUI;
+	[HideInInspector]
+	public TutorialGUI TutorialGUI;
 	public MoveEffect MoveEffect;
 	public TargetEffect TargetEffect;
 	public Route[] Routes;
@@ -30,6 +35,7 @@ public class World : MonoBehaviour
 
 	public Hero LocalHero { get; set; }
 	public Hero[] Heroes = new Hero[0];
+	public Quest Quest { get; private set; }
 
 	private BattleShopsGroup _Shops;
 	private float _SecondTimer;
@@ -66,6 +72,149 @@ public class World : MonoBehaviour
 		SoundManager.Instance.MakeCache();
 		CacheManager.Init();
 		CaptionEffectManager.Init();
+		TutorialGUI = CommonUtils.LoadGameObject<TutorialGUI>("GUI/TutorialGUI");
+		TutorialGUI.Init("Camera");
+	}
+
+	/// <summary>
+	/// A PvE mission: the server puts the local hero, its allies and its enemies at their bases, and the briefing
+	/// opens (it pauses the battle until it is closed).
+	/// </summary>
+	private void Start()
+	{
+		if (Config.PVP || !IsServer)
+		{
+			return;
+		}
+
+		MissionConfig mission = DataBase.MissionPacks.Get(Profile.Instance.SelectedHero).Get(Profile.Instance.CurrentMission);
+		MissionHeroConfig config = mission.Heroes;
+		var heroes = new List<Hero>();
+		heroes.Add(SpawnHero(TeamType.Blue, 0, new object[] { PhotonNetwork.player.ID }));
+		for (int i = 0; i < config.AllyHeroCount && config.AllyHeroes.Length > 0; i++)
+		{
+			HeroType type = config.AllyHeroes[i % config.AllyHeroes.Length];
+			heroes.Add(SpawnHero(TeamType.Blue, i + 1, new object[] { -1, (int)type, config.SkillPoints, (int)TeamType.Blue, i + 1 }));
+		}
+		for (int i = 0; i < config.EnemyHeroCount && config.EnemyHeroes.Length > 0; i++)
+		{
+			HeroType type = config.EnemyHeroes[i % config.EnemyHeroes.Length];
+			int points = config.SkillPoints + config.AdditionalSkillPoints;
+			heroes.Add(SpawnHero(TeamType.Red, i, new object[] { -1, (int)type, points, (int)TeamType.Red, i }));
+		}
+		Heroes = heroes.ToArray();
+		LocalHero = Heroes[0];
+
+		foreach (Basement basement in FindObjectsOfType<Basement>())
+		{
+			basement.Turret.KilledEvent += BaseKilled;
+		}
+
+		Quest = new Quest(LocalHero);
+		StartShops(BattleShopType.OneForTeam);
+		GameState = GameState.Game;
+		Statistics.StartMission();
+
+		BriefingGUI.BriefingState = BriefingState.Briefing;
+		BriefingGUI.Show();
+	}
+
+	/// <summary>
+	/// A hero of the team at its base, a step apart for each slot.
+	/// </summary>
+	private Hero SpawnHero(TeamType team, int slot, object[] data)
+	{
+		Vector3 position = GetBasement(team).Position + new Vector3(team == TeamType.Blue ? 1.5f : -1.5f, 0f, 1.2f * slot - 1.2f);
+		GameObject go = PhotonNetwork.Instantiate(HeroPrefab, position, Quaternion.identity, 0, data);
+		return go.GetComponent<Hero>();
+	}
+
+	/// <summary>
+	/// The turret of a base is destroyed: its killer counts it, and the other team wins.
+	/// </summary>
+	private void BaseKilled(Entity killer)
+	{
+		Hero hero = killer as Hero;
+		if (hero != null)
+		{
+			hero.Stats.KilledBases++;
+		}
+		foreach (Basement basement in FindObjectsOfType<Basement>())
+		{
+			if (basement.Turret.IsDead)
+			{
+				EndGame(basement.Team == TeamType.Blue ? TeamType.Red : TeamType.Blue);
+				return;
+			}
+		}
+	}
+
+	/// <summary>
+	/// The battle is over: everything stops, the quest gives its stars, and the briefing shows the result.
+	/// </summary>
+	private void EndGame(TeamType winTeam)
+	{
+		if (GameState == GameState.End)
+		{
+			return;
+		}
+		WinTeam = winTeam;
+		GameState = GameState.End;
+		if (OnEndGame != null)
+		{
+			OnEndGame();
+		}
+		if (_Shops != null && _Shops.IsStarted)
+		{
+			_Shops.Stop();
+		}
+
+		bool victory = winTeam == LocalTeam;
+		Quest.EndGame(GameTime, victory);
+		HeroStats stats = LocalHero.Stats;
+		if (victory)
+		{
+			Statistics.WinMission(Profile.Instance.CurrentMission, GameTime, (int)stats.TotalMoney, Quest.Stars, Profile.Instance.MCoins, stats.KilledMobs, stats.KilledTurrets, stats.Deathes, Quest.TasksStates);
+		}
+		else
+		{
+			Statistics.LooseMission(Profile.Instance.CurrentMission, GameTime, (int)stats.TotalMoney, stats.KilledHeroes, stats.Deathes);
+		}
+
+		BriefingGUI.BriefingState = victory ? BriefingState.Victory : BriefingState.Defeat;
+		BriefingGUI.Show();
+	}
+
+	/// <summary>
+	/// Back to the lobby's mission map.
+	/// </summary>
+	public void Finish()
+	{
+		PhotonNetwork.Disconnect();
+		Config.SelectedDialog = DialogName.Map;
+		LoaderScene.LoadLevel("Lobby");
+	}
+
+	/// <summary>
+	/// The same mission again, from its start.
+	/// </summary>
+	public void Replay()
+	{
+		PhotonNetwork.Disconnect();
+		LoaderScene.LoadPveLevel(Profile.Instance.CurrentMission);
+	}
+
+	/// <summary>
+	/// The player gives the mission up: it ends as a defeat, and the player goes back to the lobby.
+	/// </summary>
+	public void Capitulate()
+	{
+		if (GameState != GameState.End)
+		{
+			GameState = GameState.End;
+			Quest.EndGame(GameTime, false);
+		}
+		Finish();
 	}
 
 	private void OnDestroy()
@@ -104,6 +253,14 @@ public class World : MonoBehaviour
 		{
 			_Shops.Update(GameTime);
 		}
+		if (Quest != null)
+		{
+			Quest.Update(GameTime);
+		}
+		if (IsServer)
+		{
+			UpdateRespawns();
+		}
 
 		_SecondTimer += Time.deltaTime;
 		while (_SecondTimer >= 1f)
@@ -112,6 +269,26 @@ public class World : MonoBehaviour
 			if (OnSecond != null)
 			{
 				OnSecond();
+			}
+		}
+	}
+
+	/// <summary>
+	/// A dead hero comes back at its start once its respawn time has run out.
+	/// </summary>
+	private void UpdateRespawns()
+	{
+		for (int i = 0; i < Heroes.Length; i++)
+		{
+			Hero hero = Heroes[i];
+			if (hero == null || !hero.IsDead)
+			{
+				continue;
+			}
+			hero.RespawnTime -= Time.deltaTime;
+			if (hero.RespawnTime <= 0f)
+			{
+				hero.NetView.RPC("RPC_Respawn", PhotonTargets.All);
 			}
 		}
 	}

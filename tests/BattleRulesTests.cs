@@ -27,6 +27,8 @@ namespace Game.Tests
 			Config.PVP = false;
 			UnityEngine.Random.seed = 7;
 			_World = Scenes.BuildWorld();
+			// The units alone, without a mission: the World does not start one.
+			_World.enabled = false;
 			Engine.Step(1f / 30f);
 		}
 
