@@ -296,6 +296,7 @@ namespace GamePlayer
 		/// <summary>A team's base: its turret, a spawner for each lane and the area where its heroes are near it.</summary>
 		static void BuildBase(TeamType team, float side)
 		{
+			Turret turret = BuildTurret(team, TurretType.Basement, new Vector3(side * 10.5f, 0f, 0f));
 			var basement = Filled(() =>
 			{
 				var go = new GameObject(team + "Base");
@@ -304,7 +305,9 @@ namespace GamePlayer
 				var b = Add<Basement>(go);
 				b.Team = team;
 				b.Invulnerable = true;
+				b.Turret = turret;
 				b.NetView = Add<PhotonView>(go);
+				b.VisibilityZone = SightZone(b);
 				var trigger = Child(b, "Trigger");
 				var area = Add<SphereCollider>(trigger);
 				area.isTrigger = true;
@@ -314,7 +317,6 @@ namespace GamePlayer
 				b.Spawners[1].Lane = 1;
 				return b;
 			});
-			basement.Turret = BuildTurret(team, TurretType.Basement, basement.transform.position + new Vector3(-side, 0f, 0f));
 			basement.gameObject.SetActive(true);
 		}
 
@@ -353,11 +355,7 @@ namespace GamePlayer
 			unit.Type = type;
 			unit.ColliderRadius = radius;
 			unit.NetView = Add<PhotonView>(go);
-			var zone = new GameObject("VisibilityZone");
-			zone.transform.SetParent(go.transform, false);
-			Add<MeshFilter>(zone);
-			Add<MeshRenderer>(zone);
-			unit.VisibilityZone = Add<VisibilityZone>(zone);
+			unit.VisibilityZone = SightZone(unit);
 			var gui = new GameObject("GUICollider");
 			gui.layer = 5;
 			gui.transform.SetParent(go.transform, false);
@@ -366,6 +364,15 @@ namespace GamePlayer
 			guiCollider.isTrigger = true;
 			unit.GUICollider = guiCollider;
 			return unit;
+		}
+
+		/// <summary>The zone an entity sees within, drawn by a mesh.</summary>
+		static VisibilityZone SightZone(Entity entity)
+		{
+			var zone = Child(entity, "VisibilityZone");
+			Add<MeshFilter>(zone);
+			Add<MeshRenderer>(zone);
+			return Add<VisibilityZone>(zone);
 		}
 
 		/// <summary>A child sprite carrying a sprite effect, set on the owner's field of that name.</summary>

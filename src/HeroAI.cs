@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Decides where a hero without a player goes: it pushes toward the enemy base and goes back to its own base
-/// to heal when its health runs low. The hero itself fights what it sees.
+/// when its health runs low, where it heals with an aid kit it has or buys. The hero itself fights what it sees.
 /// </summary>
 public class HeroAI
 {
@@ -70,9 +70,33 @@ public class HeroAI
 		{
 			_State = AIState.MoveToBase;
 		}
-		else if (_State == AIState.MoveToBase && _Hero.NearBase && _Hero.RelativeHealth >= 1f)
+		else if (_State == AIState.MoveToBase && _Hero.NearBase && !_Hero.IsDead)
 		{
+			Heal();
 			_State = AIState.Push;
+		}
+	}
+
+	/// <summary>
+	/// At the base: buys an aid kit from the battle shop when it has none and can afford one, and uses it.
+	/// </summary>
+	private void Heal()
+	{
+		if (_Hero.Inventory[SlotType.AidKit].IsEmpty && World.Instance.Shops != null)
+		{
+			BattleShop shop = World.Instance.Shops.GetBattleShop(_Hero.NetView.viewID);
+			foreach (ShopItem item in shop.ShopItems)
+			{
+				if (!item.IsEmpty && DataBase.HeroItemConfigs[item.ItemName].SlotType == SlotType.AidKit)
+				{
+					World.Instance.RPC_BuyItem(_Hero.NetView.viewID, item.ItemName);
+					break;
+				}
+			}
+		}
+		if (!_Hero.Inventory[SlotType.AidKit].IsEmpty)
+		{
+			_Hero.UseItemOnSelf(SlotType.AidKit);
 		}
 	}
 

@@ -1,0 +1,203 @@
+using System.Linq;
+using GamePlayer;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>A PvE mission as the player reaches it: a first start, the main menu, Fight and the first mission,
+	/// on the map scene the player builds.</summary>
+	public class MissionTests : PlayerTest
+	{
+		MissionConfig _Mission;
+
+		public MissionTests()
+		{
+			foreach (var t in new[] { typeof(CacheManager), typeof(CaptionEffectManager), typeof(SoundManager), typeof(PhotonChat) })
+				SetStatic(t, "_Instance", null);
+			GameAPI.Instance = null;
+			World.Instance = null;
+			Boot();
+			Assert.True(RunUntil(() => Localization.Instance != null && At<SpriteText>("MessageBoxGUI/Caption").Text == Localization.Get(StringName.ChooseNickname)));
+			Run("type MessageBoxGUI/TextInput Player_1");
+			Run("press MessageBoxGUI/OkButton");
+			Assert.True(RunUntil(() => At<UIButton>("GameAPI/MainMenuDlg/PlayPveBtn") != null));
+			Engine.Step(1f / 30f);
+			Run("press GameAPI/MainMenuDlg/NextHero");
+			Run("press GameAPI/MainMenuDlg/PlayPveBtn");
+			Engine.Step(1f / 30f);
+			Run("press GameAPI/MapDlg/Page0/MissionButton(Clone)/Button");
+			Assert.True(RunUntil(() => World.Instance != null && World.Instance.Quest != null, 5f));
+			_Mission = DataBase.MissionPacks.Get(HeroType.VDV).Get(0);
+		}
+
+		static World W { get { return World.Instance; } }
+
+		/// <summary>OK on the briefing: the battle runs.</summary>
+		static void Fight()
+		{
+			Run("press BriefingGUI/GetRewardBtn");
+			Engine.Step(1f / 30f);
+			if (W.TutorialGUI.gameObject.activeSelf)
+			{
+				Run("key Space");
+				Engine.Step(1f / 30f);
+			}
+			Assert.False(W.Pause);
+		}
+
+		static void Run(float seconds)
+		{
+			for (float t = 0; t < seconds; t += 1f / 30f) Engine.Step(1f / 30f);
+		}
+
+		static Turret BaseTurret(TeamType team)
+		{
+			return Object.FindObjectsOfType<Basement>().First(b => b.Team == team).Turret;
+		}
+
+		[Fact]
+		public void AMissionStartsWithItsHeroesTurretLevelsAndMobWaves()
+		{
+			Assert.Equal(Engine.LoadedLevel, _Mission.MapID);
+			Assert.Equal(1 + _Mission.Heroes.AllyHeroCount + _Mission.Heroes.EnemyHeroCount, W.Heroes.Length);
+			Assert.Equal(HeroType.VDV, W.LocalHero.HeroType);
+			Assert.Equal(TeamType.Blue, W.LocalHero.Team);
+			Hero enemy = W.Heroes.Single(h => h.Team == TeamType.Red);
+			Assert.Equal(_Mission.Heroes.EnemyHeroes[0], enemy.HeroType);
+			Assert.Equal(Localization.Get(StringName.MissionName, 1), At<SpriteText>("BriefingGUI/Title").Text);
+			Assert.True(W.Pause);
+
+			foreach (Turret turret in Object.FindObjectsOfType<Turret>())
+				Assert.Equal(System.Math.Max(1, turret.Team == TeamType.Blue ? _Mission.BlueTurretLevel : _Mission.RedTurretLevel), turret.Level);
+
+			Fight();
+			float first = _Mission.Config.Get(TeamType.Blue).FirstWaveTime;
+			Run(first - 0.5f);
+			Assert.Empty(Object.FindObjectsOfType<Mob>());
+			Run(3f);
+			Mob[] mobs = Object.FindObjectsOfType<Mob>();
+			Assert.Contains(mobs, m => m.Team == TeamType.Blue);
+			Assert.Contains(mobs, m => m.Team == TeamType.Red);
+			Assert.True(W.GameTime > first);
+		}
+
+		[Fact]
+		public void ADeadHeroComesBackAtItsBaseAfterItsRespawnTime()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Vector3 start = hero.Position;
+			hero.TM.position = new Vector3(0f, 0f, 0f);
+			hero.ChangeHealth(BaseTurret(TeamType.Red), -10000f);
+			Engine.Step(1f / 30f);
+			Assert.True(hero.IsDead);
+			Assert.False(hero.gameObject.activeSelf);
+			Assert.Equal(1, hero.Stats.Deathes);
+
+			float respawn = DataBase.HeroCommonConfig.Respawn.GetValue(hero.Level);
+			Run(respawn - 0.5f);
+			Assert.True(hero.IsDead);
+			Run(1f);
+			Assert.False(hero.IsDead);
+			Assert.True(hero.gameObject.activeSelf);
+			Assert.Equal(hero.GetParameterValue(ParameterType.HealthMax), hero.Health, 3);
+			Assert.True((hero.Position - start).magnitude < 0.5f);
+		}
+
+		[Fact]
+		public void DestroyingTheEnemyBaseTurretWinsAddsTheStarsAndGoesBackToTheMap()
+		{
+			Fight();
+			int stars = Profile.Instance.Stars;
+			int saves;
+			lock (_Server.Commands) saves = _Server.Commands.Count(c => c == Net.Core.RequestType.SAVE_PROFILE);
+			bool ended = false;
+			W.OnEndGame += () => ended = true;
+
+			BaseTurret(TeamType.Red).ChangeHealth(W.LocalHero, -10000f);
+			Engine.Step(1f / 30f);
+			Assert.True(ended);
+			Assert.Equal(GameState.End, W.GameState);
+			Assert.Equal(TeamType.Blue, W.WinTeam);
+			Assert.Equal(1, W.LocalHero.Stats.KilledBases);
+			Assert.True(W.Quest.Stars > 0);
+			Assert.Equal(stars + W.Quest.Stars, Profile.Instance.Stars);
+			Assert.True(Profile.Instance.SelectedHeroData.GetMission(0).GetMedalsCount() > 0);
+			Assert.True(RunUntil(() => { lock (_Server.Commands) return _Server.Commands.Count(c => c == Net.Core.RequestType.SAVE_PROFILE) > saves; }));
+			Assert.Equal(BriefingState.Victory, W.BriefingGUI.BriefingState);
+			Assert.Equal(Localization.Get(StringName.Victory), At<SpriteText>("BriefingGUI/Caption").Text);
+
+			// Mobs and turrets stop with the battle.
+			float time = W.GameTime;
+			Run(1f);
+			Assert.Equal(time, W.GameTime);
+
+			Run("press BriefingGUI/GetRewardBtn");
+			Assert.True(RunUntil(() => Engine.LoadedLevel == "Lobby" && GameAPI.Instance != null && At<MapDlg>("GameAPI/MapDlg") != null && At<MainMenuDlg>("GameAPI/MainMenuDlg") == null, 5f));
+		}
+
+		[Fact]
+		public void ReplayRestartsTheMissionAndCapitulationEndsItAsADefeat()
+		{
+			Fight();
+			Run(2f);
+			W.BriefingGUI.BriefingState = BriefingState.InProgress;
+			W.BriefingGUI.Show();
+			Assert.True(W.Pause);
+			float paused = W.GameTime;
+			Run(1f);
+			Assert.Equal(paused, W.GameTime);
+
+			Run("press BriefingGUI/ReplayBtn");
+			Engine.Step(1f / 30f);
+			Assert.True(W.ConfirmGUI.gameObject.activeSelf);
+			World old = W;
+			Run("press ConfirmGUI/YesBtn");
+			Assert.True(RunUntil(() => W != null && W != old && W.Quest != null, 5f));
+			Assert.Equal(_Mission.MapID, Engine.LoadedLevel);
+			Assert.True(W.GameTime < paused);
+
+			Fight();
+			int stars = Profile.Instance.Stars;
+			W.BriefingGUI.BriefingState = BriefingState.InProgress;
+			W.BriefingGUI.Show();
+			Run("press BriefingGUI/CapitulateBtn");
+			Engine.Step(1f / 30f);
+			World world = W;
+			Run("press ConfirmGUI/YesBtn");
+			Assert.Equal(GameState.End, world.GameState);
+			Assert.Equal(stars + world.Quest.Stars, Profile.Instance.Stars);
+			Assert.Equal(0, Profile.Instance.SelectedHeroData.GetMission(0).GetMedalsCount());
+			Assert.True(RunUntil(() => Engine.LoadedLevel == "Lobby", 5f));
+		}
+
+		[Fact]
+		public void AnAIHeroPushesRetreatsWhenHurtAndHealsAtItsBase()
+		{
+			Fight();
+			Hero enemy = W.Heroes.Single(h => h.Team == TeamType.Red);
+			var ai = (HeroAI)typeof(Hero).GetField("_AI", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(enemy);
+			// Its skill points went into its tree, in tree order.
+			Assert.True(enemy.Skills.AllSkills.Count > 0);
+
+			Run(3f);
+			Assert.Equal(HeroAI.AIState.Push, ai.State);
+			Assert.True(enemy.Position.x < BaseTurret(TeamType.Red).Position.x - 1f);
+
+			// Hurt away from its base: it goes back, buys an aid kit there and uses it, and pushes again.
+			enemy.TM.position = new Vector3(0f, 0f, 8f);
+			Run(0.5f);
+			Assert.False(enemy.NearBase);
+			float money = enemy.Money + 1000f;
+			enemy.AddMoney(1000f);
+			enemy.ChangeHealth(W.LocalHero, -enemy.Health * 0.8f);
+			float hurt = enemy.Health;
+			Run(0.1f);
+			Assert.Equal(HeroAI.AIState.MoveToBase, ai.State);
+			Assert.True(RunUntil(() => ai.State == HeroAI.AIState.Push, 30f));
+			Assert.True(enemy.Money < money);
+			Assert.True(enemy.Health > hurt);
+		}
+	}
+}
