@@ -385,7 +385,7 @@ public partial class VisibilityZone: Zone
 		// b = c = radius;
 		// alpha = 2*acos((2b^2-a^2)/2b^2) = acos[(2b^2-a^2)/2b^2] = acos(1 - (a^2/2b^2));
 		// a = _ZoneParams.BackDistance.
-		float backAngle = 360.0f - _ZoneParams.Angle - (360.0f / Mathf.PI) * Mathf.Acos(_ZoneParams.BackDistance / (_ZoneParams.Radius));
+		float backAngle = 360.0f - _ZoneParams.Angle - (360.0f / Mathf.PI) * Mathf.Acos(_ZoneParams.BackDistance / (radius));
 		
 		int backSides = (int)(backAngle / step);
 		if ((backSides * step) < backAngle)

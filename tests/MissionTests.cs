@@ -199,5 +199,45 @@ namespace Game.Tests
 			Assert.True(enemy.Money < money);
 			Assert.True(enemy.Health > hurt);
 		}
+
+		[Fact]
+		public void QuestTasksFollowTheHeroCountsAndTheResult()
+		{
+			Hero hero = W.LocalHero;
+			MissionTaskConfig[] tasks = _Mission.Quest.Tasks;
+			Assert.Equal(new[] { MissionTaskGoal.Win, MissionTaskGoal.KillMobs, MissionTaskGoal.DieLimit }, tasks.Select(t => t.Goal).ToArray());
+			var quest = new Quest(hero);
+
+			hero.Stats.KilledMobs = tasks[1].Parameter - 1;
+			quest.Update(10f);
+			Assert.Equal(QuestTaskState.InProgress, quest.GetState(1));
+			hero.Stats.KilledMobs = tasks[1].Parameter;
+			quest.Update(11f);
+			Assert.Equal(QuestTaskState.Completed, quest.GetState(1));
+
+			// A limit fails once it is exceeded, and stays failed.
+			hero.Stats.Deathes = tasks[2].Parameter + 1;
+			quest.Update(12f);
+			Assert.Equal(QuestTaskState.Failed, quest.GetState(2));
+			hero.Stats.Deathes = 0;
+			quest.Update(13f);
+			Assert.Equal(QuestTaskState.Failed, quest.GetState(2));
+
+			// Victory completes Win; the stars are those of the completed tasks, and the tasks are kept.
+			int stars = Profile.Instance.Stars;
+			quest.EndGame(14f, true);
+			Assert.Equal(QuestTaskState.Completed, quest.GetState(0));
+			Assert.Equal(tasks[0].RewardStars + tasks[1].RewardStars, quest.Stars);
+			Assert.Equal(stars + quest.Stars, Profile.Instance.Stars);
+			MissionData data = Profile.Instance.SelectedHeroData.GetMission(0);
+			Assert.True(data[0] && data[1] && !data[2]);
+
+			// A task done before is not assigned again; a defeat fails the open ones and gives the loss stars.
+			var again = new Quest(hero);
+			Assert.Equal(QuestTaskState.NotAssigned, again.GetState(0));
+			again.EndGame(20f, false);
+			Assert.Equal(QuestTaskState.Failed, again.GetState(2));
+			Assert.Equal(_Mission.Quest.DefaultLooseStars, again.Stars);
+		}
 	}
 }
