@@ -12,8 +12,6 @@ namespace Game.Tests
 
 		public LobbyTests()
 		{
-			SetStatic(typeof(PhotonChat), "_Instance", null);
-			GameAPI.Instance = null;
 			Boot();
 			Assert.True(RunUntil(() => Localization.Instance != null && At<SpriteText>("MessageBoxGUI/Caption").Text == Localization.Get(StringName.ChooseNickname)));
 			Run("type MessageBoxGUI/TextInput Player_1");

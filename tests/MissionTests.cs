@@ -13,10 +13,6 @@ namespace Game.Tests
 
 		public MissionTests()
 		{
-			foreach (var t in new[] { typeof(CacheManager), typeof(CaptionEffectManager), typeof(SoundManager), typeof(PhotonChat) })
-				SetStatic(t, "_Instance", null);
-			GameAPI.Instance = null;
-			World.Instance = null;
 			Boot();
 			Assert.True(RunUntil(() => Localization.Instance != null && At<SpriteText>("MessageBoxGUI/Caption").Text == Localization.Get(StringName.ChooseNickname)));
 			Run("type MessageBoxGUI/TextInput Player_1");

@@ -36,6 +36,11 @@ namespace Game.Tests
 			SetStatic(typeof(BelnotiaServer), "_instance", null);
 			SetStatic(typeof(Profile), "_Instance", null);
 			SetStatic(typeof(Billing.BillingManager), "_Instance", null);
+			foreach (var t in new[] { typeof(CacheManager), typeof(CaptionEffectManager), typeof(SoundManager), typeof(PhotonChat) })
+				SetStatic(t, "_Instance", null);
+			GameAPI.Instance = null;
+			World.Instance = null;
+			Config.SelectedDialog = DialogName.MainMenu;
 			Config.Data = null;
 			BelnotiaCommunication.Enabled = true;
 		}
