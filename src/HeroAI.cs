@@ -82,7 +82,7 @@ public class HeroAI
 	/// </summary>
 	private void Heal()
 	{
-		if (_Hero.Inventory[SlotType.AidKit].IsEmpty && World.Instance.Shops != null)
+		if (_Hero.Inventory[SlotType.AidKit].IsEmpty && World.Instance.Shops != null && World.Instance.Shops.IsStarted)
 		{
 			BattleShop shop = World.Instance.Shops.GetBattleShop(_Hero.NetView.viewID);
 			foreach (ShopItem item in shop.ShopItems)
