@@ -93,8 +93,14 @@ public class AutoSpriteBase : SpriteRoot
 	/// <summary>Puts the current animation at that frame; nothing without a current animation.</summary>
 	public void SetCurFrame(int frame)
 	{
-		if (_CurAnim != null) _CurAnim.SetCurrentFrame(frame);
+		// A sprite shows its first animation until another is played.
+		if (_CurAnim == null) _CurAnim = AnimAt(0);
+		_CurAnim.SetCurrentFrame(frame);
+		_FrameSet = true;
 	}
+
+	/// <summary>Set once a frame was chosen for the sprite: it then shows a state, such as a medal or a mark.</summary>
+	protected bool _FrameSet;
 
 	/// <summary>Sets the frames a second of the current animation.</summary>
 	public void SetFramerate(float fps)
