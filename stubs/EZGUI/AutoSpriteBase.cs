@@ -24,6 +24,7 @@ public class AutoSpriteBase : SpriteRoot
 		// A clone shares the original's animation objects until here: give it its own, with nothing playing.
 		_CurAnim = null;
 		_Playing = false;
+		_FrameSet = false;
 		if (animations == null) return;
 		for (int i = 0; i < animations.Length; i++)
 			if (animations[i] != null) animations[i] = animations[i].Copy();

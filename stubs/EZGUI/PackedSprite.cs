@@ -5,5 +5,5 @@ using UnityEngine;
 
 public class PackedSprite : AutoSpriteBase, IShown
 {
-	string IShown.Shown { get { return IsHidden() || !_FrameSet ? null : "<frame " + GetCurAnim().GetCurPosition() + ">"; } }
+	string IShown.Shown { get { return IsHidden() || !_FrameSet || GetCurAnim() == null ? null : "<frame " + GetCurAnim().GetCurPosition() + ">"; } }
 }
