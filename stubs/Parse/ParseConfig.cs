@@ -20,10 +20,18 @@ namespace Parse
 		public static Task<ParseConfig> GetAsync()
 		{
 			string folder = Folder;
+			UnityEngine.Engine.RequestStarted();
 			return Task.Run(() =>
 			{
-				if (!Directory.Exists(folder)) throw new ParseException("The remote config could not be fetched: " + folder);
-				return new ParseConfig(folder);
+				try
+				{
+					if (!Directory.Exists(folder)) throw new ParseException("The remote config could not be fetched: " + folder);
+					return new ParseConfig(folder);
+				}
+				finally
+				{
+					UnityEngine.Engine.RequestEnded();
+				}
 			});
 		}
 

@@ -346,8 +346,26 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Runs frames of 1/30 s for the given seconds (at least one frame), paced to real time so that
-		/// downloads and other work outside the frame loop go on meanwhile.</summary>
+		static int _Requests;
+		static readonly System.Diagnostics.Stopwatch _SinceRequest = new System.Diagnostics.Stopwatch();
+
+		/// <summary>A request to a server outside the frame loop starts or ends (WWW, the remote config).</summary>
+		internal static void RequestStarted() { System.Threading.Interlocked.Increment(ref _Requests); }
+		internal static void RequestEnded()
+		{
+			lock (_SinceRequest) _SinceRequest.Restart();
+			System.Threading.Interlocked.Decrement(ref _Requests);
+		}
+
+		/// <summary>Whether frames keep to real time: while a request is pending, and for a second after one ended
+		/// (what answers it may start the next one).</summary>
+		static bool Paced()
+		{
+			lock (_SinceRequest) return _Requests > 0 || (_SinceRequest.IsRunning && _SinceRequest.ElapsedMilliseconds < 1000);
+		}
+
+		/// <summary>Runs frames of 1/30 s for the given seconds (at least one frame), paced to real time while requests
+		/// to the servers go on, and as fast as they run otherwise.</summary>
 		public static void Run(float seconds)
 		{
 			int frames = Math.Max(1, (int)Math.Round(seconds * 30f));
@@ -355,8 +373,9 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++)
 			{
 				Step(1f / 30f);
-				int ahead = (int)((i + 1) * 1000L / 30 - clock.ElapsedMilliseconds);
-				if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+				int ahead = (int)(1000L / 30 - clock.ElapsedMilliseconds);
+				if (ahead > 0 && Paced()) System.Threading.Thread.Sleep(ahead);
+				clock.Restart();
 			}
 		}
 

@@ -24,6 +24,7 @@ namespace UnityEngine
 			HttpRequestMessage request = form == null
 				? new HttpRequestMessage(HttpMethod.Get, url)
 				: new HttpRequestMessage(HttpMethod.Post, url) { Content = form.Content() };
+			Engine.RequestStarted();
 			_Task = Send(request);
 		}
 
@@ -41,6 +42,10 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				_Error = e.InnerException != null ? e.InnerException.Message : e.Message;
+			}
+			finally
+			{
+				Engine.RequestEnded();
 			}
 		}
 
