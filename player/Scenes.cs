@@ -214,15 +214,18 @@ namespace GamePlayer
 			});
 		}
 
-		/// <summary>The battle's driver as a battle scene holds it, with the cameras, the move and target markers,
-		/// the HUD, the briefing and the confirmation panel (both hidden until shown).</summary>
+		/// <summary>The battle's driver as a battle scene holds it, with the input manager, the cameras, the move and
+		/// target markers, the HUD, the briefing and the confirmation panel (both hidden until shown).</summary>
 		public static World BuildWorld()
 		{
 			return Filled(() =>
 			{
+				Add<UIManager>(new GameObject("UIManager"));
 				var camera = new GameObject("Camera");
 				camera.tag = "MainCamera";
-				Add<Camera>(camera);
+				// Above the map, looking down on all of it (±12.8 × ±9.6).
+				camera.transform.position = new Vector3(0f, 99f, 0f);
+				Add<Camera>(camera).orthographicSize = 9.6f;
 				Add<Camera>(new GameObject("CameraGUI"));
 				var go = new GameObject("World");
 				var world = Add<World>(go);
@@ -261,7 +264,6 @@ namespace GamePlayer
 		/// the field turrets, two lanes each way, the bonus spots, and the World with its panels.</summary>
 		static void BuildBattleMap()
 		{
-			Add<UIManager>(new GameObject("UIManager"));
 			World world = BuildWorld();
 			var routes = new List<Route>();
 			foreach (TeamType team in new[] { TeamType.Blue, TeamType.Red })

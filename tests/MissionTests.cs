@@ -235,5 +235,23 @@ namespace Game.Tests
 			Assert.Equal(QuestTaskState.Failed, again.GetState(2));
 			Assert.Equal(_Mission.Quest.DefaultLooseStars, again.Stars);
 		}
+
+		[Fact]
+		public void TappingTheMapMovesTheHeroAndTappingAnEnemyAttacksIt()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Run("tap 0 3");
+			Assert.Equal(ActionName.Move, hero.Action);
+			Assert.True(RunUntil(() => (hero.Position - new Vector3(0f, 0f, 3f)).magnitude < 0.3f, 20f));
+
+			Hero enemy = W.Heroes.Single(h => h.Team == TeamType.Red);
+			enemy.TM.position = new Vector3(4f, 0f, 3f);
+			Run(0.5f);
+			Run("tap 4 3");
+			Assert.Same(enemy, hero.Target);
+			float health = enemy.Health;
+			Assert.True(RunUntil(() => enemy.Health < health || enemy.IsDead, 10f));
+		}
 	}
 }

@@ -28,7 +28,7 @@ namespace UnityEngine
 
 	public static class TypedLines
 	{
-		public const string Help = "typed lines: show | press PATH | type PATH TEXT | wait SECONDS | key NAME | quit";
+		public const string Help = "typed lines: show | press PATH | type PATH TEXT | wait SECONDS | key NAME | tap X Z | quit";
 
 		/// <summary>Runs one typed line; false once the player should end.</summary>
 		public static bool Run(string line, TextWriter output)
@@ -65,6 +65,23 @@ namespace UnityEngine
 					string[] pathText = rest.Split(new[] { ' ' }, 2);
 					string text = pathText.Length > 1 ? pathText[1] : string.Empty;
 					if (!Control<ITypable>(pathText[0], output, c => c.Type(text))) return true;
+					Engine.Step(1f / 30f);
+					break;
+				case "tap":
+					string[] xz = rest.Split(' ');
+					float x, z;
+					if (xz.Length != 2 || !float.TryParse(xz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out x)
+						|| !float.TryParse(xz[1], NumberStyles.Float, CultureInfo.InvariantCulture, out z))
+					{
+						output.WriteLine("tap takes a point of the map: X Z");
+						return true;
+					}
+					if (Camera.main == null || UIManager.instance == null)
+					{
+						output.WriteLine("nothing to tap here");
+						return true;
+					}
+					UIManager.instance.Tap(Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z)));
 					Engine.Step(1f / 30f);
 					break;
 				case "key":
