@@ -233,13 +233,32 @@ namespace GamePlayer
 				world.Routes = new Route[0];
 				Sprite<MoveEffect>(world, "MoveEffect");
 				Sprite<TargetEffect>(world, "TargetEffect");
-				world.HeroGUI = Add<HeroGUI>(new GameObject("HeroGUI"));
+				world.HeroGUI = BuildHeroGUI();
 				world.BriefingGUI = BuildBriefing();
 				var confirm = new GameObject("ConfirmGUI");
 				confirm.SetActive(false);
 				world.ConfirmGUI = Add<ConfirmGUI>(confirm);
 				return world;
 			});
+		}
+
+		/// <summary>The battle HUD: the shop, pose and autoattack buttons and a button for each activatable skill.</summary>
+		static HeroGUI BuildHeroGUI()
+		{
+			var gui = Add<HeroGUI>(new GameObject("HeroGUI"));
+			gui.SkillButtons = new UIActiveSkillButton[3];
+			for (int i = 0; i < gui.SkillButtons.Length; i++)
+			{
+				var go = Child(gui, "SkillBtn" + i);
+				go.SetActive(false);
+				var skill = Add<UIActiveSkillButton>(go);
+				var cooldown = Child(skill, "Cooldown");
+				Add<Renderer>(cooldown);
+				skill.Cooldown = Add<SimpleSprite>(cooldown);
+				skill.SkillPicturePrefab = Prefab("GUI/Prefabs/SkillPicture");
+				gui.SkillButtons[i] = skill;
+			}
+			return gui;
 		}
 
 		static BriefingGUI BuildBriefing()
@@ -578,6 +597,7 @@ namespace GamePlayer
 				var tutorial = Add<TutorialGUI>(new GameObject("TutorialGUI"));
 				return tutorial.gameObject;
 			});
+			Prefab("GUI/Prefabs/SkillPicture", () => Add<PackedSprite>(new GameObject("SkillPicture")).gameObject);
 			Prefab("GUI/Prefabs/MissionButton", () => Add<UIMissionButton>(new GameObject("MissionButton")).gameObject);
 			Prefab("GUI/Prefabs/MCoinButton", () =>
 			{

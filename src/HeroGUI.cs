@@ -6,12 +6,17 @@ using UnityEngine;
 public class HeroGUI : MonoBehaviour
 {
 	public UIButton ShopBtn;
+	public UIButton PoseBtn;
+	public UIButton AutoattackBtn;
+	public UIActiveSkillButton[] SkillButtons;
 
 	private Hero _Hero;
 
 	private void Start()
 	{
 		UIManager.instance.AddNonUIHitDelegate(OnNonUIHit);
+		PoseBtn.OnClick += id => _Hero.OnPose();
+		AutoattackBtn.OnClick += id => _Hero.OnAutoAttack();
 	}
 
 	private void OnDestroy()
@@ -25,6 +30,22 @@ public class HeroGUI : MonoBehaviour
 	public void SetHero(Hero hero)
 	{
 		_Hero = hero;
+		_Hero.Skills.ActiveSkillsUpdatedEvent += UpdateSkills;
+		UpdateSkills();
+	}
+
+	/// <summary>
+	/// One button a skill that can be activated, in the hero's order; the others are hidden.
+	/// </summary>
+	private void UpdateSkills()
+	{
+		var skills = _Hero.Skills.ActiveSkills;
+		for (int i = 0; i < SkillButtons.Length; i++)
+		{
+			SkillButtons[i].gameObject.SetActive(i < skills.Count);
+			SkillButtons[i].Button.ID = i;
+			SkillButtons[i].ActiveSkill = i < skills.Count ? skills[i] : null;
+		}
 	}
 
 	/// <summary>

@@ -1,5 +1,6 @@
 using System.Linq;
 using GamePlayer;
+using Rpg.Behavior;
 using UnityEngine;
 using Xunit;
 
@@ -252,6 +253,30 @@ namespace Game.Tests
 			Assert.Same(enemy, hero.Target);
 			float health = enemy.Health;
 			Assert.True(RunUntil(() => enemy.Health < health || enemy.IsDead, 10f));
+		}
+
+		[Fact]
+		public void TheHudButtonsSitTheHeroToggleAutoattackAndRunItsSkills()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Run("press HeroGUI/PoseBtn");
+			Assert.Equal(PoseName.Sit, typeof(Hero).GetField("_Pose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hero));
+			Run("press HeroGUI/PoseBtn");
+			Assert.Equal(PoseName.Walk, typeof(Hero).GetField("_Pose", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hero));
+			bool autoattack = (bool)typeof(Hero).GetField("_Autoattack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hero);
+			Run("press HeroGUI/AutoattackBtn");
+			Assert.NotEqual(autoattack, typeof(Hero).GetField("_Autoattack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(hero));
+
+			Assert.DoesNotContain("HeroGUI/SkillBtn0", Run("show"));
+			hero.Skills.Add("Adrenaline", 1);
+			Engine.Step(1f / 30f);
+			var behavior = hero.Skills.GetSkill("Adrenaline").ActivatableBehavior;
+			Run("press HeroGUI/SkillBtn0/Button");
+			Assert.Equal(BehaviorState.Work, behavior.State);
+			Run(0.5f);
+			Assert.Contains("HeroGUI/SkillBtn0/Timer: ", Run("show"));
+			Assert.True(RunUntil(() => behavior.State == BehaviorState.Cooldown, 30f));
 		}
 	}
 }
