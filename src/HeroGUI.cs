@@ -8,6 +8,7 @@ public class HeroGUI : MonoBehaviour
 	public UIButton ShopBtn;
 	public UIButton PoseBtn;
 	public UIButton AutoattackBtn;
+	public UIButton RespawnBtn;
 	public UIActiveSkillButton[] SkillButtons;
 
 	private Hero _Hero;
@@ -17,6 +18,50 @@ public class HeroGUI : MonoBehaviour
 		UIManager.instance.AddNonUIHitDelegate(OnNonUIHit);
 		PoseBtn.OnClick += id => _Hero.OnPose();
 		AutoattackBtn.OnClick += id => _Hero.OnAutoAttack();
+		RespawnBtn.OnClick += OnRespawn;
+	}
+
+	private void Update()
+	{
+		if (_Hero == null)
+		{
+			return;
+		}
+		RespawnBtn.Hide(!_Hero.IsDead);
+		if (_Hero.IsDead)
+		{
+			RespawnBtn.Text = RespawnCost().ToString();
+		}
+	}
+
+	private int RespawnCost()
+	{
+		return (int)DataBase.HeroCommonConfig.MCoinsRespawnCost.GetValue(_Hero.Level);
+	}
+
+	/// <summary>
+	/// A dead hero comes back at once for coins (for gold where coins may not be spent), if it has them.
+	/// </summary>
+	private void OnRespawn(int id)
+	{
+		int cost = RespawnCost();
+		if (!_Hero.IsDead)
+		{
+			return;
+		}
+		if (Config.CanUseMCoins)
+		{
+			if (Profile.Instance.MCoins < cost)
+			{
+				return;
+			}
+			Profile.Instance.MCoins -= cost;
+			_Hero.NetView.RPC("RPC_RequestRespawn", PhotonTargets.MasterClient, cost, true);
+		}
+		else if (_Hero.Money >= cost)
+		{
+			_Hero.NetView.RPC("RPC_RequestRespawn", PhotonTargets.MasterClient, cost, false);
+		}
 	}
 
 	private void OnDestroy()

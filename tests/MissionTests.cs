@@ -278,5 +278,29 @@ namespace Game.Tests
 			Assert.Contains("HeroGUI/SkillBtn0/Timer: ", Run("show"));
 			Assert.True(RunUntil(() => behavior.State == BehaviorState.Cooldown, 30f));
 		}
+
+		[Fact]
+		public void ADeadHeroBuysAnEarlyRespawnWithCoinsItHas()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Assert.DoesNotContain("HeroGUI/RespawnBtn", Run("show"));
+			hero.ChangeHealth(BaseTurret(TeamType.Red), -10000f);
+			Engine.Step(1f / 30f);
+			int cost = (int)DataBase.HeroCommonConfig.MCoinsRespawnCost.GetValue(hero.Level);
+			Assert.Contains("HeroGUI/RespawnBtn: [" + cost + "]", Run("show"));
+
+			Profile.Instance.MCoins = cost - 1;
+			Run("press HeroGUI/RespawnBtn");
+			Run(0.2f);
+			Assert.True(hero.IsDead);
+
+			Profile.Instance.MCoins = cost;
+			Run("press HeroGUI/RespawnBtn");
+			Run(0.2f);
+			Assert.False(hero.IsDead);
+			Assert.Equal(0, Profile.Instance.MCoins);
+			Assert.DoesNotContain("HeroGUI/RespawnBtn", Run("show"));
+		}
 	}
 }
