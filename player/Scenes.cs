@@ -246,6 +246,12 @@ namespace GamePlayer
 		static HeroGUI BuildHeroGUI()
 		{
 			var gui = Add<HeroGUI>(new GameObject("HeroGUI"));
+			// The HUD lies under the GUI camera, away from the map, so that its colliders are not on the battlefield.
+			gui.transform.position = new Vector3(0f, 0f, -1000f);
+			gui.AidKit = ItemButton(gui, "AidKit");
+			gui.AidKitBtn = Button(gui.AidKit.gameObject, "Button", null);
+			gui.Grenade = ItemButton(gui, "Grenade");
+			gui.GrenadeBtn = Button(gui.Grenade.gameObject, "Button", null);
 			gui.SkillButtons = new UIActiveSkillButton[3];
 			for (int i = 0; i < gui.SkillButtons.Length; i++)
 			{
@@ -259,6 +265,17 @@ namespace GamePlayer
 				gui.SkillButtons[i] = skill;
 			}
 			return gui;
+		}
+
+		/// <summary>A slot of usable items on the HUD: its picture and how many it holds.</summary>
+		static UIItemButton ItemButton(Component parent, string name)
+		{
+			var go = Child(parent, name);
+			Add<SphereCollider>(go).isTrigger = true;
+			go.layer = 5;
+			var item = Add<UIItemButton>(go);
+			item.ItemPicturePrefab = Prefab("GUI/Prefabs/SkillPicture");
+			return item;
 		}
 
 		static BriefingGUI BuildBriefing()

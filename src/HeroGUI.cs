@@ -9,9 +9,14 @@ public class HeroGUI : MonoBehaviour
 	public UIButton PoseBtn;
 	public UIButton AutoattackBtn;
 	public UIButton RespawnBtn;
+	public UIItemButton AidKit;
+	public UIButton AidKitBtn;
+	public UIItemButton Grenade;
+	public UIButton GrenadeBtn;
 	public UIActiveSkillButton[] SkillButtons;
 
 	private Hero _Hero;
+	private bool _GrenadeAimed;
 
 	private void Start()
 	{
@@ -19,6 +24,8 @@ public class HeroGUI : MonoBehaviour
 		PoseBtn.OnClick += id => _Hero.OnPose();
 		AutoattackBtn.OnClick += id => _Hero.OnAutoAttack();
 		RespawnBtn.OnClick += OnRespawn;
+		AidKitBtn.OnClick += id => _Hero.UseItemOnSelf(SlotType.AidKit);
+		GrenadeBtn.OnClick += id => _GrenadeAimed = !_Hero.Inventory[SlotType.Grenade].IsEmpty;
 	}
 
 	private void Update()
@@ -77,6 +84,8 @@ public class HeroGUI : MonoBehaviour
 		_Hero = hero;
 		_Hero.Skills.ActiveSkillsUpdatedEvent += UpdateSkills;
 		UpdateSkills();
+		AidKit.Slot = _Hero.Inventory[SlotType.AidKit] as UsableSlot;
+		Grenade.Slot = _Hero.Inventory[SlotType.Grenade] as UsableSlot;
 	}
 
 	/// <summary>
@@ -94,14 +103,22 @@ public class HeroGUI : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A tap on the map, not on a control: the local hero moves there, or attacks the enemy tapped.
+	/// A tap on the map, not on a control: a grenade made ready is thrown there; otherwise the local hero moves
+	/// there, or attacks the enemy tapped.
 	/// </summary>
 	private void OnNonUIHit(POINTER_INFO ptr)
 	{
-		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP && _Hero != null && !World.Instance.Pause)
+		if (ptr.evt != POINTER_INFO.INPUT_EVENT.TAP || _Hero == null || World.Instance.Pause)
 		{
-			_Hero.OnTap(ptr.devicePos);
+			return;
 		}
+		if (_GrenadeAimed)
+		{
+			_GrenadeAimed = false;
+			_Hero.UseItem(Camera.main.ScreenToWorldPoint(ptr.devicePos), SlotType.Grenade);
+			return;
+		}
+		_Hero.OnTap(ptr.devicePos);
 	}
 
 	public void Show()

@@ -302,5 +302,34 @@ namespace Game.Tests
 			Assert.Equal(0, Profile.Instance.MCoins);
 			Assert.DoesNotContain("HeroGUI/RespawnBtn", Run("show"));
 		}
+
+		[Fact]
+		public void TheItemButtonsUseAnAidKitAndThrowAGrenadeAtATappedPoint()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			hero.GiveItem("AidKitSmall");
+			hero.GiveItem("FragGrenade");
+			Engine.Step(1f / 30f);
+			Assert.Contains("HeroGUI/AidKit/Amount: 1", Run("show"));
+
+			hero.ChangeHealth(BaseTurret(TeamType.Red), -hero.Health / 2f);
+			float health = hero.Health;
+			Run("press HeroGUI/AidKit/Button");
+			Run(0.1f);
+			Assert.True(hero.Health > health);
+			Assert.True(hero.Inventory[SlotType.AidKit].IsEmpty);
+			Assert.DoesNotContain("HeroGUI/AidKit/Amount", Run("show"));
+
+			Hero enemy = W.Heroes.Single(h => h.Team == TeamType.Red);
+			enemy.TM.position = new Vector3(-6f, 0f, 0f);
+			Run(0.2f);
+			float enemyHealth = enemy.Health;
+			Run("press HeroGUI/Grenade/Button");
+			Run("tap -6 0");
+			Run(Grenade.Timer + 0.5f);
+			Assert.True(enemy.Health < enemyHealth || enemy.IsDead);
+			Assert.True(hero.Inventory[SlotType.Grenade].IsEmpty);
+		}
 	}
 }
