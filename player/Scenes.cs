@@ -252,6 +252,10 @@ namespace GamePlayer
 			gui.AidKitBtn = Button(gui.AidKit.gameObject, "Button", null);
 			gui.Grenade = ItemButton(gui, "Grenade");
 			gui.GrenadeBtn = Button(gui.Grenade.gameObject, "Button", null);
+			gui.ShopPanel = Child(gui, "ShopPanel");
+			gui.ShopPanel.SetActive(false);
+			gui.ShopButtons = Children<UIBattleShopButton>(gui.ShopPanel.transform, "Item", BattleShopsGroup.ITEMS_COUNT);
+			foreach (UIBattleShopButton item in gui.ShopButtons) item.ItemPicturePrefab = Prefab("GUI/Prefabs/SkillPicture");
 			gui.SkillButtons = new UIActiveSkillButton[3];
 			for (int i = 0; i < gui.SkillButtons.Length; i++)
 			{

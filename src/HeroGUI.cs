@@ -6,6 +6,8 @@ using UnityEngine;
 public class HeroGUI : MonoBehaviour
 {
 	public UIButton ShopBtn;
+	public GameObject ShopPanel;
+	public UIBattleShopButton[] ShopButtons;
 	public UIButton PoseBtn;
 	public UIButton AutoattackBtn;
 	public UIButton RespawnBtn;
@@ -26,6 +28,53 @@ public class HeroGUI : MonoBehaviour
 		RespawnBtn.OnClick += OnRespawn;
 		AidKitBtn.OnClick += id => _Hero.UseItemOnSelf(SlotType.AidKit);
 		GrenadeBtn.OnClick += id => _GrenadeAimed = !_Hero.Inventory[SlotType.Grenade].IsEmpty;
+		ShopBtn.OnClick += id => ShowShop(!ShopPanel.activeSelf);
+		for (int i = 0; i < ShopButtons.Length; i++)
+		{
+			ShopButtons[i].Button.ID = i;
+			ShopButtons[i].Button.OnClick += OnBuy;
+		}
+		ShowShop(false);
+	}
+
+	/// <summary>
+	/// The shop opens near the base only: one button for each item of the hero's shop, with its price.
+	/// </summary>
+	private void ShowShop(bool show)
+	{
+		show = show && _Hero != null && _Hero.NearBase && World.Instance.Shops != null && World.Instance.Shops.IsStarted;
+		ShopPanel.SetActive(show);
+		if (!show)
+		{
+			return;
+		}
+		ShopItem[] items = World.Instance.Shops.GetBattleShop(_Hero.NetView.viewID).ShopItems;
+		for (int i = 0; i < ShopButtons.Length; i++)
+		{
+			ShopButtons[i].gameObject.SetActive(i < items.Length);
+			if (i < items.Length)
+			{
+				ShopButtons[i].Hero = _Hero;
+				ShopButtons[i].ShopItem = items[i];
+				ShopButtons[i].UpdateData();
+				ShopButtons[i].UpdatePrice((int)_Hero.Money);
+			}
+		}
+	}
+
+	/// <summary>
+	/// The server sells the item if the hero may have it and affords it.
+	/// </summary>
+	private void OnBuy(int id)
+	{
+		ShopItem item = ShopButtons[id].ShopItem;
+		if (item == null || !ShopButtons[id].CanBeBought || _Hero.GetItemPrice(item.ItemName) > _Hero.Money)
+		{
+			return;
+		}
+		SoundManager.Play(SoundName.BuyItem);
+		World.Instance.NetView.RPC("RPC_BuyItem", PhotonTargets.MasterClient, _Hero.NetView.viewID, item.ItemName);
+		ShowShop(true);
 	}
 
 	private void Update()
@@ -35,6 +84,11 @@ public class HeroGUI : MonoBehaviour
 			return;
 		}
 		RespawnBtn.Hide(!_Hero.IsDead);
+		ShopBtn.controlIsEnabled = _Hero.NearBase;
+		if (ShopPanel.activeSelf && !_Hero.NearBase)
+		{
+			ShowShop(false);
+		}
 		if (_Hero.IsDead)
 		{
 			RespawnBtn.Text = RespawnCost().ToString();

@@ -331,5 +331,36 @@ namespace Game.Tests
 			Assert.True(enemy.Health < enemyHealth || enemy.IsDead);
 			Assert.True(hero.Inventory[SlotType.Grenade].IsEmpty);
 		}
+
+		[Fact]
+		public void NearTheBaseTheShopSellsWhatTheHeroAffordsAndMayUse()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Assert.True(hero.NearBase);
+			Run("press HeroGUI/ShopBtn");
+			Assert.True(W.HeroGUI.ShopPanel.activeSelf);
+			ShopItem[] items = W.Shops.GetBattleShop(hero.NetView.viewID).ShopItems;
+			int i = System.Array.FindIndex(items, it => !it.IsEmpty && BattleShop.CanByItem(it.ItemName, hero) && hero.GetItemPrice(it.ItemName) <= hero.Money);
+			ShopItem item = items[i];
+			Assert.Contains("HeroGUI/ShopPanel/Item" + i + "/PriceText: " + hero.GetItemPrice(item.ItemName), Run("show"));
+
+			float money = hero.Money;
+			Run("press HeroGUI/ShopPanel/Item" + i + "/Button");
+			Assert.Equal(money - hero.GetItemPrice(item.ItemName), hero.Money, 3);
+			Assert.Equal(item.ItemName, hero.Inventory[DataBase.HeroItemConfigs[item.ItemName].SlotType].Item.Name);
+
+			// Short of gold, nothing is sold.
+			hero.SpendMoney(hero.Money);
+			int j = System.Array.FindIndex(items, it => !it.IsEmpty && it.ItemName != item.ItemName && BattleShop.CanByItem(it.ItemName, hero));
+			Run("press HeroGUI/ShopPanel/Item" + j + "/Button");
+			Assert.True(hero.Inventory[DataBase.HeroItemConfigs[items[j].ItemName].SlotType].IsEmpty);
+
+			// Away from the base the shop closes.
+			hero.TM.position = new Vector3(0f, 0f, 0f);
+			Run(0.5f);
+			Assert.False(W.HeroGUI.ShopPanel.activeSelf);
+			Assert.Contains("HeroGUI/ShopBtn: [] (disabled)", Run("show"));
+		}
 	}
 }
