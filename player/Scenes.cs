@@ -252,6 +252,9 @@ namespace GamePlayer
 			gui.AidKitBtn = Button(gui.AidKit.gameObject, "Button", null);
 			gui.Grenade = ItemButton(gui, "Grenade");
 			gui.GrenadeBtn = Button(gui.Grenade.gameObject, "Button", null);
+			gui.Buffs = Add<UIBuffAuraList>(Child(gui, "Buffs"));
+			gui.Buffs.BuffItemPrefab = Prefab("GUI/Prefabs/BuffItem");
+			gui.Buffs.AuraItemPrefab = Prefab("GUI/Prefabs/SkillPicture");
 			gui.ShopPanel = Child(gui, "ShopPanel");
 			gui.ShopPanel.SetActive(false);
 			gui.ShopButtons = Children<UIBattleShopButton>(gui.ShopPanel.transform, "Item", BattleShopsGroup.ITEMS_COUNT);
@@ -619,6 +622,14 @@ namespace GamePlayer
 				return tutorial.gameObject;
 			});
 			Prefab("GUI/Prefabs/SkillPicture", () => Add<PackedSprite>(new GameObject("SkillPicture")).gameObject);
+			Prefab("GUI/Prefabs/BuffItem", () =>
+			{
+				var buff = Add<UIBuffItem>(new GameObject("BuffItem"));
+				var cooldown = Child(buff, "Cooldown");
+				Add<Renderer>(cooldown);
+				buff.Cooldown = Add<SimpleSprite>(cooldown);
+				return buff.gameObject;
+			});
 			Prefab("GUI/Prefabs/MissionButton", () => Add<UIMissionButton>(new GameObject("MissionButton")).gameObject);
 			Prefab("GUI/Prefabs/MCoinButton", () =>
 			{

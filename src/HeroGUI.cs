@@ -16,6 +16,11 @@ public class HeroGUI : MonoBehaviour
 	public UIItemButton Grenade;
 	public UIButton GrenadeBtn;
 	public UIActiveSkillButton[] SkillButtons;
+	public SpriteText Gold;
+	public SpriteText Level;
+	public UIProgressBar Experience;
+	public SpriteText ExperienceText;
+	public UIBuffAuraList Buffs;
 
 	private Hero _Hero;
 	private bool _GrenadeAimed;
@@ -83,6 +88,11 @@ public class HeroGUI : MonoBehaviour
 		{
 			return;
 		}
+		Gold.Text = ((int)_Hero.Money).ToString();
+		Level.Text = _Hero.Level.ToString();
+		string caption;
+		Experience.Value = _Hero.GetLevelProgress(out caption);
+		ExperienceText.Text = caption;
 		RespawnBtn.Hide(!_Hero.IsDead);
 		ShopBtn.controlIsEnabled = _Hero.NearBase;
 		if (ShopPanel.activeSelf && !_Hero.NearBase)
@@ -138,6 +148,10 @@ public class HeroGUI : MonoBehaviour
 		_Hero = hero;
 		_Hero.Skills.ActiveSkillsUpdatedEvent += UpdateSkills;
 		UpdateSkills();
+		_Hero.Buffs.OnAdded += Buffs.OnBuffAdded;
+		_Hero.Buffs.OnRemoved += Buffs.OnBuffDeleted;
+		_Hero.AuraAddedEvent += Buffs.OnAuraAdded;
+		_Hero.AuraRemovedEvent += Buffs.OnAuraDeleted;
 		AidKit.Slot = _Hero.Inventory[SlotType.AidKit] as UsableSlot;
 		Grenade.Slot = _Hero.Inventory[SlotType.Grenade] as UsableSlot;
 	}

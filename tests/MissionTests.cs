@@ -362,5 +362,27 @@ namespace Game.Tests
 			Assert.False(W.HeroGUI.ShopPanel.activeSelf);
 			Assert.Contains("HeroGUI/ShopBtn: [] (disabled)", Run("show"));
 		}
+
+		[Fact]
+		public void TheHudShowsGoldLevelExperienceAndTheBuffsOfTheHero()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Assert.Contains("HeroGUI/Gold: " + (int)hero.Money, Run("show"));
+			Assert.Contains("HeroGUI/Level: 1", Run("show"));
+			hero.AddMoney(50f);
+			Engine.Step(1f / 30f);
+			Assert.Contains("HeroGUI/Gold: " + (int)hero.Money, Run("show"));
+
+			int needed = DataBase.HeroCommonConfig.GetExperienceForLevel(2);
+			hero.Experience = needed / 2;
+			Engine.Step(1f / 30f);
+			Assert.Contains("HeroGUI/ExperienceText: " + (needed / 2 - DataBase.HeroCommonConfig.GetExperienceForLevel(1)) + " / ", Run("show"));
+
+			hero.Buffs.Server_AddBuff("Haste", hero);
+			Engine.Step(1f / 30f);
+			Assert.Single(W.HeroGUI.Buffs.GetComponentsInChildren<UIBuffItem>());
+			Assert.True(RunUntil(() => W.HeroGUI.Buffs.GetComponentsInChildren<UIBuffItem>().Length == 0, 30f));
+		}
 	}
 }
