@@ -223,9 +223,16 @@ namespace GamePlayer
 				Add<UIManager>(new GameObject("UIManager"));
 				var camera = new GameObject("Camera");
 				camera.tag = "MainCamera";
-				// Above the map, looking down on all of it (±12.8 × ±9.6).
+				// Above the map, looking down on all of it (±12.8 × ±9.6); it follows the local hero.
 				camera.transform.position = new Vector3(0f, 99f, 0f);
 				Add<Camera>(camera).orthographicSize = 9.6f;
+				var fog = new GameObject("FogOfWar");
+				fog.transform.SetParent(camera.transform, false);
+				var fogOfWar = Add<FogOfWar>(fog);
+				fogOfWar.CameraFOW = Add<Camera>(fog);
+				fogOfWar.Modulate2x = new Material("Modulate2x");
+				fogOfWar.ImageEffect = new Material("FogOfWar");
+				Add<GameCamera2DNew>(camera).FOW = fogOfWar;
 				Add<Camera>(new GameObject("CameraGUI"));
 				var go = new GameObject("World");
 				var world = Add<World>(go);

@@ -146,6 +146,11 @@ public class HeroGUI : MonoBehaviour
 	public void SetHero(Hero hero)
 	{
 		_Hero = hero;
+		BaseCamera2D camera = Camera.main.GetComponent<BaseCamera2D>();
+		if (camera != null)
+		{
+			camera.SetTarget(hero.TM);
+		}
 		_Hero.Skills.ActiveSkillsUpdatedEvent += UpdateSkills;
 		UpdateSkills();
 		_Hero.Buffs.OnAdded += Buffs.OnBuffAdded;

@@ -384,5 +384,25 @@ namespace Game.Tests
 			Assert.Single(W.HeroGUI.Buffs.GetComponentsInChildren<UIBuffItem>());
 			Assert.True(RunUntil(() => W.HeroGUI.Buffs.GetComponentsInChildren<UIBuffItem>().Length == 0, 30f));
 		}
+
+		[Fact]
+		public void TheCameraFollowsTheLocalHeroOrStaysWhereItIsInFreeMode()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			Transform camera = Camera.main.transform;
+			Run("tap 0 3");
+			Assert.True(RunUntil(() => (hero.Position - new Vector3(0f, 0f, 3f)).magnitude < 0.3f, 20f));
+			Run(1f);
+			Assert.True(Mathf.Abs(camera.position.x - hero.Position.x) < 1f, "camera at " + camera.position);
+
+			Config.CameraMode = 1;
+			Vector3 at = camera.position;
+			Run("tap -6 -3");
+			Assert.True(RunUntil(() => (hero.Position - new Vector3(-6f, 0f, -3f)).magnitude < 0.3f, 20f));
+			Assert.Equal(at.x, camera.position.x, 1);
+			Assert.Equal(at.z, camera.position.z, 1);
+			Config.CameraMode = 0;
+		}
 	}
 }
