@@ -11,6 +11,7 @@ public class HeroGUI : MonoBehaviour
 	public UIButton PoseBtn;
 	public UIButton AutoattackBtn;
 	public UIButton RespawnBtn;
+	public UIButton ZoomBtn;
 	public UIItemButton AidKit;
 	public UIButton AidKitBtn;
 	public UIItemButton Grenade;
@@ -31,6 +32,7 @@ public class HeroGUI : MonoBehaviour
 		PoseBtn.OnClick += id => _Hero.OnPose();
 		AutoattackBtn.OnClick += id => _Hero.OnAutoAttack();
 		RespawnBtn.OnClick += OnRespawn;
+		ZoomBtn.OnClick += id => Camera.main.GetComponent<BaseCamera2D>().ChangeZoom();
 		AidKitBtn.OnClick += id => _Hero.UseItemOnSelf(SlotType.AidKit);
 		GrenadeBtn.OnClick += id => _GrenadeAimed = !_Hero.Inventory[SlotType.Grenade].IsEmpty;
 		ShopBtn.OnClick += id => ShowShop(!ShopPanel.activeSelf);

@@ -403,6 +403,15 @@ namespace Game.Tests
 			Assert.Equal(at.x, camera.position.x, 1);
 			Assert.Equal(at.z, camera.position.z, 1);
 			Config.CameraMode = 0;
+
+			// The zoom button toggles the overview of the whole map.
+			float size = Camera.main.orthographicSize;
+			Run("press HeroGUI/ZoomBtn");
+			Run(2f);
+			Assert.True(Camera.main.orthographicSize > size);
+			Run("press HeroGUI/ZoomBtn");
+			Run(2f);
+			Assert.Equal(size, Camera.main.orthographicSize, 2);
 		}
 	}
 }
