@@ -144,6 +144,26 @@ namespace Rpg.Behavior
             }
         }
 
+        /// <summary>
+        /// Adds the parameters at the container's values scaled by factor: a relative value is a factor around 1,
+        /// so its distance from 1 is scaled.
+        /// </summary>
+        protected void AddParametersScaled(Entity entity, float factor)
+        {
+            for (int p = 0; p < _Parameters.Length; p++)
+            {
+                ParameterModifier parameter = entity.GetParameter(_Parameters[p].Type);
+                if (parameter == null)
+                {
+                    continue;
+                }
+                ParameterModifierType modifier = _Parameters[p].Config.Modifier;
+                float value = _Container.GetValue(_Parameters[p].Config);
+                bool relative = modifier == ParameterModifierType.RelativeStackable || modifier == ParameterModifierType.RelativeNonstackable;
+                parameter.Add(this, modifier, relative ? 1 + (value - 1) * factor : value * factor);
+            }
+        }
+
         protected void ModifyParameters(Entity entity, int level = int.MinValue)
         {
             if (level == int.MinValue)

@@ -47,17 +47,7 @@ namespace Rpg.Behavior
             if(_Applied)
                 RemoveParameters(_Owner);
             _Applied = true;
-            for(int p = 0; p < _Parameters.Length; p++)
-            {
-                ParameterModifier parameter = _Owner.GetParameter(_Parameters[p].Type);
-                if(parameter == null)
-                    continue;
-                ParameterModifierType modifier = _Parameters[p].Config.Modifier;
-                float value = _Container.GetValue(_Parameters[p].Config);
-                // Relative values are factors around 1, so their distance from 1 is scaled.
-                bool relative = modifier == ParameterModifierType.RelativeStackable || modifier == ParameterModifierType.RelativeNonstackable;
-                parameter.Add(this, modifier, relative ? 1 + (value - 1) * range : value * range);
-            }
+            AddParametersScaled(_Owner, range);
             _Applying = false;
         }
 

@@ -70,17 +70,7 @@ namespace Rpg.Behavior
             _Applied = _Count > 0;
             if(!_Applied)
                 return;
-            for(int p = 0; p < _Parameters.Length; p++)
-            {
-                ParameterModifier parameter = _Owner.GetParameter(_Parameters[p].Type);
-                if(parameter == null)
-                    continue;
-                ParameterModifierType modifier = _Parameters[p].Config.Modifier;
-                float value = _Container.GetValue(_Parameters[p].Config);
-                // Relative values are factors around 1, so their distance from 1 is multiplied.
-                bool relative = modifier == ParameterModifierType.RelativeStackable || modifier == ParameterModifierType.RelativeNonstackable;
-                parameter.Add(this, modifier, relative ? 1 + (value - 1) * _Count : value * _Count);
-            }
+            AddParametersScaled(_Owner, _Count);
         }
 
         public override void Server_Use()
