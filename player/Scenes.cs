@@ -239,7 +239,8 @@ namespace GamePlayer
 				world.NetView = Add<PhotonView>(go);
 				world.Routes = new Route[0];
 				Sprite<MoveEffect>(world, "MoveEffect");
-				Sprite<TargetEffect>(world, "TargetEffect");
+				// The target marker's sprite plays its animation, so it shows whenever the marker is on.
+				Sprite<TargetEffect>(world, "TargetEffect").GetComponent<PackedSprite>().animations = new[] { new UVAnimation() };
 				world.HeroGUI = BuildHeroGUI();
 				world.BriefingGUI = BuildBriefing();
 				var confirm = new GameObject("ConfirmGUI");

@@ -12,6 +12,7 @@ public class HeroGUI : MonoBehaviour
 	public UIButton AutoattackBtn;
 	public UIButton RespawnBtn;
 	public UIButton ZoomBtn;
+	public UIButton TasksBtn;
 	public UIItemButton AidKit;
 	public UIButton AidKitBtn;
 	public UIItemButton Grenade;
@@ -36,6 +37,8 @@ public class HeroGUI : MonoBehaviour
 		AidKitBtn.OnClick += id => _Hero.UseItemOnSelf(SlotType.AidKit);
 		GrenadeBtn.OnClick += id => _GrenadeAimed = !_Hero.Inventory[SlotType.Grenade].IsEmpty;
 		ShopBtn.OnClick += id => ShowShop(!ShopPanel.activeSelf);
+		TasksBtn.OnClick += OnTasks;
+		TasksBtn.Hide(Config.PVP);
 		for (int i = 0; i < ShopButtons.Length; i++)
 		{
 			ShopButtons[i].Button.ID = i;
@@ -67,6 +70,17 @@ public class HeroGUI : MonoBehaviour
 				ShopButtons[i].UpdatePrice((int)_Hero.Money);
 			}
 		}
+	}
+
+	/// <summary>
+	/// The mission's task list with their states: the briefing in its in-battle layout, which pauses the battle until
+	/// it is closed.
+	/// </summary>
+	private void OnTasks(int id)
+	{
+		gameObject.SetActive(false);
+		World.Instance.BriefingGUI.BriefingState = BriefingState.InProgress;
+		World.Instance.BriefingGUI.Show();
 	}
 
 	/// <summary>

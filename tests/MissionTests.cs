@@ -139,9 +139,10 @@ namespace Game.Tests
 		{
 			Fight();
 			Run(2f);
-			W.BriefingGUI.BriefingState = BriefingState.InProgress;
-			W.BriefingGUI.Show();
+			Run("press HeroGUI/TasksBtn");
 			Assert.True(W.Pause);
+			Assert.False(W.HeroGUI.gameObject.activeSelf);
+			Assert.Contains("BriefingGUI/Task0/MarkIcon: <frame 1>", Run("show"));
 			float paused = W.GameTime;
 			Run(1f);
 			Assert.Equal(paused, W.GameTime);
@@ -157,8 +158,7 @@ namespace Game.Tests
 
 			Fight();
 			int stars = Profile.Instance.Stars;
-			W.BriefingGUI.BriefingState = BriefingState.InProgress;
-			W.BriefingGUI.Show();
+			Run("press HeroGUI/TasksBtn");
 			Run("press BriefingGUI/CapitulateBtn");
 			Engine.Step(1f / 30f);
 			World world = W;
@@ -251,6 +251,7 @@ namespace Game.Tests
 			Run(0.5f);
 			Run("tap 4 3");
 			Assert.Same(enemy, hero.Target);
+			Assert.Contains("World/TargetEffect: ", Run("show"));
 			float health = enemy.Health;
 			Assert.True(RunUntil(() => enemy.Health < health || enemy.IsDead, 10f));
 		}
@@ -361,6 +362,37 @@ namespace Game.Tests
 			Run(0.5f);
 			Assert.False(W.HeroGUI.ShopPanel.activeSelf);
 			Assert.Contains("HeroGUI/ShopBtn: [] (disabled)", Run("show"));
+		}
+
+		[Fact]
+		public void TheHudSellsNoLockedItemNorIntoAFullSlotAndSkipsASkillOnCooldown()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			ShopItem[] items = W.Shops.GetBattleShop(hero.NetView.viewID).ShopItems;
+			int locked = System.Array.FindIndex(items, it => !it.IsEmpty && DataBase.HeroItemConfigs[it.ItemName].RequiredLevel > hero.Level);
+			int aidKit = System.Array.FindIndex(items, it => !it.IsEmpty && it.ItemName == "AidKitSmall");
+			Run("press HeroGUI/ShopBtn");
+			Assert.Contains("HeroGUI/ShopPanel/Item" + locked + "/RequiredLevelText: " + DataBase.HeroItemConfigs[items[locked].ItemName].RequiredLevel, Run("show"));
+			float money = hero.Money;
+			Run("press HeroGUI/ShopPanel/Item" + locked + "/Button");
+			Assert.Equal(money, hero.Money);
+
+			// The row was drawn while the slot had room: the server refuses what no longer fits.
+			while (hero.Inventory.HasSpace("AidKitSmall")) hero.GiveItem("AidKitSmall");
+			int amount = hero.Inventory[SlotType.AidKit].Amount;
+			Run("press HeroGUI/ShopPanel/Item" + aidKit + "/Button");
+			Assert.Equal(money, hero.Money);
+			Assert.Equal(amount, hero.Inventory[SlotType.AidKit].Amount);
+
+			hero.Skills.Add("Adrenaline", 1);
+			Engine.Step(1f / 30f);
+			var behavior = hero.Skills.GetSkill("Adrenaline").ActivatableBehavior;
+			Run("press HeroGUI/SkillBtn0/Button");
+			Assert.True(RunUntil(() => behavior.State == BehaviorState.Cooldown, 30f));
+			Run("press HeroGUI/SkillBtn0/Button");
+			Run(0.1f);
+			Assert.Equal(BehaviorState.Cooldown, behavior.State);
 		}
 
 		[Fact]

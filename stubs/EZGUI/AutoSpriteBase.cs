@@ -8,7 +8,7 @@ public class AutoSpriteBase : SpriteRoot
 {
 	/// <summary>The sprite's animations, set by a scene builder (entries may be left null).</summary>
 	public UVAnimation[] animations = new UVAnimation[0];
-	/// <summary>Whether the first animation plays when the sprite starts; kept, not acted on.</summary>
+	/// <summary>Whether the first animation plays when the sprite wakes (a sprite built with animations then shows).</summary>
 	public bool playAnimOnStart = true;
 
 	// Animations asked for that are not in `animations`: there is no art here, so any name or index the code
@@ -28,6 +28,11 @@ public class AutoSpriteBase : SpriteRoot
 		if (animations == null) return;
 		for (int i = 0; i < animations.Length; i++)
 			if (animations[i] != null) animations[i] = animations[i].Copy();
+		if (playAnimOnStart && animations.Length > 0 && animations[0] != null)
+		{
+			Play(animations[0], 0);
+			_FrameSet = true;
+		}
 	}
 
 	/// <summary>The callers run it by hand before looking animations up; nothing is left to build by then.</summary>
