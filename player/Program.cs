@@ -1,7 +1,8 @@
 // The start: plays the Unity player's part on the console. It registers the scenes and prefabs, loads the
 // first scene, then runs the typed lines of standard input until `quit` or the end of input. The game's
 // account server runs in this process, on this machine (stubs/Server). With
-// `-editor NAME` it plays the editor's part for the config holder NAME instead.
+// `-editor NAME` it plays the editor's part for the config holder NAME instead; with `-batchmode` it is the
+// dedicated console server.
 using System;
 using System.IO;
 using Server;
@@ -19,6 +20,7 @@ namespace GamePlayer
 			using (var accounts = new AccountServer(Path.Combine(Application.persistentDataPath, "accounts.json")))
 			{
 				Scenes.AccountServerPort = accounts.Start();
+				Scenes.DedicatedServer = Array.IndexOf(args, "-batchmode") >= 0;
 				return Play();
 			}
 		}

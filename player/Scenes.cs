@@ -19,11 +19,21 @@ namespace GamePlayer
 
 		static readonly List<Component> _Added = new List<Component>();
 
+		/// <summary>Whether this is the dedicated server's build (started with -batchmode): its start scene loads the
+		/// console server's scene instead of the Loader.</summary>
+		public static bool DedicatedServer;
+
 		public static void Register()
 		{
 			Scene("Start", () =>
 			{
-				Add<StartSceneComponent>(new GameObject("Start")).SceneName = "Loader";
+				Add<StartSceneComponent>(new GameObject("Start")).SceneName = DedicatedServer ? "ConsoleServer" : "Loader";
+			});
+
+			// The dedicated server's scene: the lobby of the console server, which makes its room on the master.
+			Scene("ConsoleServer", () =>
+			{
+				Add<ConsoleServerLobby>(new GameObject("ConsoleServerLobby"));
 			});
 
 			Scene("Loader", () =>

@@ -138,7 +138,6 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 		Init();
 		
         UnityEngine.Random.seed = DateTime.Now.Millisecond;
-		UnityEngine.Application.targetFrameRate = Config.Data.ServerTargetFrameRate;
 		// Photon event callbacks are sent only to this object.
 		PhotonNetwork.SendMonoMessageTargets = new HashSet<UnityEngine.GameObject>();
         PhotonNetwork.SendMonoMessageTargets.Add(gameObject);
@@ -225,11 +224,12 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 
 			Config.Setup(task.Result);
 
-			if(Config.IsVersionSupported())
+			if(!Config.IsVersionSupported())
 			{
 				UnityEngine.Application.Quit	();
 				return;
 			}
+			UnityEngine.Application.targetFrameRate = Config.Data.ServerTargetFrameRate;
 
 			ChangeState(State.Connect);
 		}
@@ -245,6 +245,7 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 		{
 			UnityEngine.Debug.Log("Request stop!");
 			UnityEngine.Application.Quit	();
+			return;
 		}
 		
 		PhotonNetwork.player.name = Name;
@@ -253,6 +254,7 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 		// The wait flag stays set; OnJoinedLobby moves the state on to CreateRoom.
 		PhotonNetwork.autoJoinLobby = true;
 		PhotonNetwork.MaxResendsBeforeDisconnect = 10;
+		PhotonNetwork.ConnectToMaster(Config.LocalHost, Config.LocalHostPort, Config.AppID, Config.ClientVersion);
 	}
 
 	void Reconnect()

@@ -18,6 +18,7 @@ namespace Game.Tests
 			Directory.CreateDirectory(DataDir);
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
 			Engine.Reset();
+			Scenes.DedicatedServer = false;
 			Scenes.Register();
 		}
 
