@@ -19,10 +19,16 @@ public class UIRoomHeroBtn : MonoBehaviour
 		Refresh();
 	}
 
+	/// <summary>
+	/// Reads the room's published players, so that it also works for a client of a room whose master (a console
+	/// server) has no player properties.
+	/// </summary>
 	public void Refresh()
 	{
 		object team = PhotonNetwork.player.customProperties[PlayerProperties.Team];
-		Button.controlIsEnabled = team == null || RoomDlg.HeroIsFree((TeamType)(int)team, _Hero);
+		string players = PhotonNetwork.inRoom ? (string)PhotonNetwork.room.customProperties[RoomProperties.Players] : null;
+		Button.controlIsEnabled = team == null || _Hero == HeroType.None || string.IsNullOrEmpty(players)
+			|| !System.Array.Exists(XML.DeserializeFromString<RoomPlayerInfo[]>(players), p => !p.IsBot && p.ID != PhotonNetwork.player.ID && p.Team == (TeamType)(int)team && p.Hero == _Hero);
 	}
 
 	public void Disable()

@@ -6,11 +6,11 @@ using Xunit;
 namespace Game.Tests
 {
 	/// <summary>The Lobby scene as the player builds it, reached by a first start and driven by typed lines.</summary>
-	public class LobbyTests : PlayerTest
+	public abstract class LobbyTest : PlayerTest
 	{
-		const string Menu = "GameAPI/MainMenuDlg/";
+		protected const string Menu = "GameAPI/MainMenuDlg/";
 
-		public LobbyTests()
+		protected LobbyTest()
 		{
 			Boot();
 			Assert.True(RunUntil(() => Localization.Instance != null && At<SpriteText>("MessageBoxGUI/Caption").Text == Localization.Get(StringName.ChooseNickname)));
@@ -19,25 +19,25 @@ namespace Game.Tests
 			Assert.True(RunUntil(() => Shown(DialogName.MainMenu)));
 		}
 
-		static bool Shown(DialogName dialog)
+		protected static bool Shown(DialogName dialog)
 		{
 			// The dialogs are known once GameAPI has started.
 			return Engine.LoadedLevel == "Lobby" && GameAPI.Instance != null && At<Dialog>("GameAPI/" + dialog + "Dlg") != null
 				&& typeof(GameAPI).GetField("_Dialogs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(GameAPI.Instance) != null;
 		}
 
-		static string Text(string path)
+		protected static string Text(string path)
 		{
 			return At<SpriteText>(path).Text;
 		}
 
-		static bool Enabled(string path)
+		protected static bool Enabled(string path)
 		{
 			return At<UIButton>(path).controlIsEnabled;
 		}
 
 		/// <summary>Closes the three tooltips of a first visit.</summary>
-		static void SkipTutorial()
+		protected static void SkipTutorial()
 		{
 			for (int i = 0; i < 3; i++)
 			{
@@ -46,12 +46,15 @@ namespace Game.Tests
 			}
 		}
 
-		static void Press(string path)
+		protected static void Press(string path)
 		{
 			Assert.DoesNotContain("no ", Run("press " + path));
 			Engine.Step(1f / 30f);
 		}
+	}
 
+	public class LobbyTests : LobbyTest
+	{
 		[Fact]
 		public void TheHeroBrowserShowsEachHeroAndKeepsTheChoice()
 		{

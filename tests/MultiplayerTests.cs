@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using ExitGames.Client.Photon;
 using GamePlayer;
 using UnityEngine;
@@ -8,8 +9,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The multiplayer: the dedicated console server.</summary>
-	public class MultiplayerTests : PlayerTest
+	/// <summary>The dedicated console server, started as the player starts it.</summary>
+	public class ConsoleServerTests : PlayerTest
 	{
 		protected override void NewProcess()
 		{
@@ -79,15 +80,8 @@ namespace Game.Tests
 				Assert.DoesNotContain("OnJoinedLobby", output);
 			}
 
-			string folder = Path.Combine(DataDir, "remote");
-			Directory.CreateDirectory(folder);
-			foreach (string file in Directory.GetFiles(Parse.ParseConfig.Folder))
-				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
-			string config = Path.Combine(folder, "Config_063.xml");
-			File.WriteAllText(config, File.ReadAllText(config).Replace("<RequestStopDedicatedServer>-1<", "<RequestStopDedicatedServer>1<"));
-			string previous = Parse.ParseConfig.Folder;
+			EditRemoteConfig("<RequestStopDedicatedServer>-1<", "<RequestStopDedicatedServer>1<");
 			string directory = Directory.GetCurrentDirectory();
-			Parse.ParseConfig.Folder = folder;
 			try
 			{
 				StartConsoleServer();
@@ -96,9 +90,109 @@ namespace Game.Tests
 			}
 			finally
 			{
-				Parse.ParseConfig.Folder = previous;
 				Directory.SetCurrentDirectory(directory);
 			}
+		}
+	}
+
+	/// <summary>The multiplayer of the lobby: connecting, the room list and the rooms, on the in-process master.</summary>
+	public class MultiplayerTests : LobbyTest
+	{
+		public MultiplayerTests()
+		{
+			SkipTutorial();
+			Press(Menu + "NextHero");
+		}
+
+		static bool Showing(DialogName dialog, StringName caption)
+		{
+			return Shown(dialog) && At<SpriteText>("GameAPI/" + dialog + "Dlg/Caption").Text == Localization.Get(caption);
+		}
+
+		/// <summary>The path of the room list's row for that room.</summary>
+		static string RoomItem(string room)
+		{
+			string line = Run("show").Split('\n').Single(l => l.StartsWith("GameAPI/SelectRoomDlg/ScrollList/") && l.EndsWith("/Name: " + room));
+			return line.Substring(0, line.LastIndexOf("/Name: "));
+		}
+
+		/// <summary>A room of a console server on the master: its server is the room's master client.</summary>
+		static Room ServerRoom(string name, MatchType match)
+		{
+			var properties = new Hashtable();
+			properties[RoomProperties.MatchType] = match;
+			properties[RoomProperties.Players] = string.Empty;
+			properties[RoomProperties.Host] = name;
+			return PhotonMasterServer.AddRoom(name, properties, 1, Config.MaxPlayers + 1);
+		}
+
+		[Fact]
+		public void MultiplayerAsksForARegionConnectsAndJoinsARandomRoomOrTellsThereIsNone()
+		{
+			Run("press " + Menu + "PlayPvpBtn");
+			Assert.True(Shown(DialogName.WaitingResponse));
+			Assert.True(RunUntil(() => Shown(DialogName.Options)));
+			Assert.False(PhotonNetwork.connected);
+			Press("GameAPI/OptionsDlg/ContinueBtn");
+
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Showing(DialogName.Message, StringName.NoServers)));
+			Assert.True(PhotonNetwork.connected);
+			Hashtable props = PhotonNetwork.player.customProperties;
+			Assert.Equal(PlayerType.Player, props[PlayerProperties.PlayerType]);
+			Assert.Equal(TeamType.Neutral, props[PlayerProperties.Team]);
+			Assert.Equal((byte)255, props[PlayerProperties.Slot]);
+			Assert.Equal(HeroType.VDV, props[PlayerProperties.Hero]);
+			Press("GameAPI/MessageDlg/OkButton");
+
+			ServerRoom("ConsoleServer3", Config.Data.Match);
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.RandomRoom)));
+			Assert.Equal("ConsoleServer3", PhotonNetwork.room.name);
+			Assert.True(Config.PVP);
+		}
+
+		[Fact]
+		public void TheRoomListJoinsAListedRoomCreatesOneAndTellsWhyAJoinOrACreateFails()
+		{
+			EditRemoteConfig("<Match>UnlimitedPick<", "<Match>None<");
+			Config.ServerIndex = 0;
+			ServerRoom("Room A", MatchType.UnlimitedPick);
+			ServerRoom("Room B", MatchType.UnlimitedPick);
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.SelectRoom)));
+			string list = Run("show");
+			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)/Name: Room A", list);
+			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Name: Room B", list);
+			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Players: 1/" + (Config.MaxPlayers + 1), list);
+
+			Press(RoomItem("Room B") + "/Button");
+			Assert.True(RunUntil(() => Shown(DialogName.Room)));
+			Assert.Equal("Room B", PhotonNetwork.room.name);
+			Press("GameAPI/RoomDlg/BackBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.MainMenu)));
+			Assert.False(PhotonNetwork.connected);
+
+			// A room that fills up before the join, and a name already taken.
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.SelectRoom)));
+			Room full = PhotonMasterServer.FindRoom("Room A");
+			for (int i = full.playerCount; i < full.maxPlayers; i++) PhotonMasterServer.AddPlayer("Room A", "Player" + i, new Hashtable());
+			Engine.Step(1f / 30f);
+			Press(RoomItem("Room A") + "/Button");
+			Assert.True(RunUntil(() => Showing(DialogName.Message, StringName.JoinToRoom)));
+			Press("GameAPI/MessageDlg/OkButton");
+			Run("type GameAPI/SelectRoomDlg/RoomNameInput Room B");
+			Press("GameAPI/SelectRoomDlg/CreateRoom");
+			Assert.True(RunUntil(() => Showing(DialogName.Message, StringName.CreationRoom)));
+			Press("GameAPI/MessageDlg/OkButton");
+
+			Run("type GameAPI/SelectRoomDlg/RoomNameInput My room");
+			Press("GameAPI/SelectRoomDlg/CreateRoom");
+			Assert.True(RunUntil(() => Shown(DialogName.Room)));
+			Assert.Equal("My room", PhotonNetwork.room.name);
+			Assert.True(PhotonNetwork.isMasterClient);
+			Assert.Equal("My room", Config.CustomRoomName);
 		}
 	}
 }

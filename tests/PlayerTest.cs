@@ -14,6 +14,7 @@ namespace Game.Tests
 	public abstract class PlayerTest : EngineTest
 	{
 		protected AccountServer _Server;
+		readonly string _ParseFolder = Parse.ParseConfig.Folder;
 
 		protected PlayerTest()
 		{
@@ -24,6 +25,7 @@ namespace Game.Tests
 
 		public override void Dispose()
 		{
+			Parse.ParseConfig.Folder = _ParseFolder;
 			_Server.Dispose();
 			base.Dispose();
 		}
@@ -43,6 +45,18 @@ namespace Game.Tests
 			Config.SelectedDialog = DialogName.MainMenu;
 			Config.Data = null;
 			BelnotiaCommunication.Enabled = true;
+		}
+
+		/// <summary>The remote config from now on: the shipped one with that text of Config_063 replaced.</summary>
+		protected void EditRemoteConfig(string text, string replacement)
+		{
+			string folder = Path.Combine(DataDir, "remote");
+			Directory.CreateDirectory(folder);
+			foreach (string file in Directory.GetFiles(_ParseFolder))
+				File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
+			string config = Path.Combine(folder, "Config_063.xml");
+			File.WriteAllText(config, File.ReadAllText(config).Replace(text, replacement));
+			Parse.ParseConfig.Folder = folder;
 		}
 
 		protected static void SetStatic(Type type, string field, object value)
