@@ -61,6 +61,8 @@ namespace GamePlayer
 
 			Scene("Map1", BuildBattleMap);
 			Scene("Map2", BuildBattleMap);
+			// The PvP arena that a room starts (RPC_StartGame loads "World").
+			Scene("World", BuildBattleMap);
 
 			Scene("Lobby", () =>
 			{

@@ -341,6 +341,7 @@ public class RoomDlg : Dialog
 
         _BotJoinTeam = playerTeam;
         _BotJoinSlot = GetFirstFreeSlot(playerTeam);
+        _BotJoinTime = (int)PhotonNetwork.time + (int)Config.WaitingTime;
         
         NetView.RPC("RPC_BotWaitTime", PhotonTargets.OthersBuffered, (byte)BotJoinTeam, BotJoinSlot, BotJoinTime);
 
@@ -493,6 +494,7 @@ public class RoomDlg : Dialog
                     players[i].ID = 0;
                 }
             }
+            PhotonNetwork.room.customProperties[RoomProperties.Players] = XML.SerializeToString(players);
 
         }
 

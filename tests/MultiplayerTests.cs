@@ -194,5 +194,112 @@ namespace Game.Tests
 			Assert.True(PhotonNetwork.isMasterClient);
 			Assert.Equal("My room", Config.CustomRoomName);
 		}
+	
+		/// <summary>Joins an empty room of that match type on the master as its master client.</summary>
+		void HostRoom(MatchType match)
+		{
+			EditRemoteConfig("<Match>UnlimitedPick<", "<Match>" + match + "<");
+			Config.ServerIndex = 0;
+			var properties = new Hashtable();
+			properties[RoomProperties.MatchType] = match;
+			properties[RoomProperties.Players] = string.Empty;
+			PhotonMasterServer.AddRoom("Arena", properties, 0, Config.MaxPlayers);
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.RandomRoom)));
+			Assert.True(PhotonNetwork.isMasterClient);
+		}
+
+		static RoomPlayerInfo[] RoomPlayers()
+		{
+			return XML.DeserializeFromString<RoomPlayerInfo[]>((string)PhotonNetwork.room.customProperties[RoomProperties.Players]);
+		}
+
+		[Fact]
+		public void TheMasterFillsARandomRoomWithBotsAndStartsTheArena()
+		{
+			HostRoom(MatchType.UnlimitedPick);
+			RoomPlayerInfo me = RoomPlayers().Single();
+			Assert.Equal(PhotonNetwork.player.ID, me.ID);
+			Assert.Equal(TeamType.Blue, me.Team);
+			Assert.Equal(0, me.Slot);
+			Assert.Contains("GameAPI/RandomRoomDlg/BlueSlot0/PlayerName: Player_1", Run("show"));
+			Assert.Equal((int)PhotonNetwork.time + (int)Config.WaitingTime, RoomDlg.BotJoinTime);
+
+			// A player who leaves is played by a bot.
+			PhotonPlayer bob = Join("Bob");
+			Engine.Step(1f / 30f);
+			Assert.Equal(TeamType.Red, Seat(bob).Team);
+			PhotonMasterServer.RemovePlayer(bob);
+			Assert.Contains(RoomPlayers(), p => p.IsBot && p.Team == TeamType.Red && p.Slot == 0);
+
+			Assert.True(RunUntil(() => Engine.LoadedLevel == "World", 30f));
+			RoomPlayerInfo[] players = RoomPlayers();
+			Assert.Equal(Config.MaxPlayers, players.Length);
+			Assert.Equal(Config.MaxPlayers - 1, players.Count(p => p.IsBot));
+			Assert.Equal(Config.MaxPlayers / 2, players.Count(p => p.Team == TeamType.Red));
+			Assert.False(PhotonNetwork.room.open);
+		}
+	
+		static PhotonPlayer Join(string name)
+		{
+			var properties = new Hashtable();
+			properties[PlayerProperties.PlayerType] = PlayerType.Player;
+			properties[PlayerProperties.Slot] = (byte)255;
+			properties[PlayerProperties.Team] = TeamType.Neutral;
+			properties[PlayerProperties.Hero] = HeroType.Lara;
+			properties[PlayerProperties.Skills] = string.Empty;
+			return PhotonMasterServer.AddPlayer("Arena", name, properties);
+		}
+
+		static RoomPlayerInfo Seat(PhotonPlayer player)
+		{
+			return RoomPlayers().Single(p => p.ID == player.ID);
+		}
+
+		[Fact]
+		public void TheMasterSeatsPlayersOnAlternateTeamsAndRulesHeroesTeamsKicksChatAndTheStart()
+		{
+			const string Room = "GameAPI/RandomRoomDlg/";
+			HostRoom(MatchType.MirrorPick);
+			PhotonPlayer bob = Join("Bob");
+			PhotonPlayer ann = Join("Ann");
+			Engine.Step(1f / 30f);
+			Assert.Equal(TeamType.Red, Seat(bob).Team);
+			Assert.Equal(TeamType.Blue, Seat(ann).Team);
+			Assert.Equal(1, Seat(ann).Slot);
+			Assert.Equal(HeroType.None, Seat(ann).Hero);
+			Assert.Contains(Room + "RedSlot0/PlayerName: Bob", Run("show"));
+			Assert.DoesNotContain(Room + "StartServerButton", Run("show"));
+
+			// A hero is taken once in a team: Ann cannot have the hero I picked, Bob of the other team can.
+			Press(Room + "HeroBtn2/Button");
+			HeroType mine = Seat(PhotonNetwork.player).Hero;
+			Assert.Equal(GUIHelper.GetHeroType(2), mine);
+			RoomDlg room = At<RoomDlg>("GameAPI/RandomRoomDlg");
+			room.NetView.RPC("RPC_RequestChangeHero", PhotonTargets.MasterClient, ann.ID, (int)mine, string.Empty);
+			Assert.Equal(HeroType.None, Seat(ann).Hero);
+			room.NetView.RPC("RPC_RequestChangeHero", PhotonTargets.MasterClient, bob.ID, (int)mine, string.Empty);
+			Assert.Equal(mine, Seat(bob).Hero);
+
+			// Bob moves to the blue team, which has room, and loses the hero taken there.
+			Press(Room + "RedSlot0/ChangeTeamButton");
+			Assert.Equal(TeamType.Blue, Seat(bob).Team);
+			Assert.Equal(2, Seat(bob).Slot);
+			Assert.Equal(HeroType.None, Seat(bob).Hero);
+
+			Press(Room + "BlueSlot1/KickButton");
+			Assert.DoesNotContain(RoomPlayers(), p => p.ID == ann.ID);
+			Assert.Null(PhotonPlayer.Find(ann.ID));
+
+			Run("type " + Room + "ChatInput Hello");
+			Press(Room + "ChatSendBtn");
+			Assert.Contains("Player_1*: ", Run("show"));
+
+			room.NetView.RPC("RPC_RequestChangeHero", PhotonTargets.MasterClient, bob.ID, (int)GUIHelper.GetHeroType(0), string.Empty);
+			Engine.Step(1f / 30f);
+			Press(Room + "StartServerButton");
+			Assert.False(PhotonNetwork.room.open);
+			Assert.True(RunUntil(() => Engine.LoadedLevel == "World", 10f));
+		}
 	}
 }
