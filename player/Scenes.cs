@@ -258,6 +258,10 @@ namespace GamePlayer
 				var confirm = new GameObject("ConfirmGUI");
 				confirm.SetActive(false);
 				world.ConfirmGUI = Add<ConfirmGUI>(confirm);
+				var waiting = new GameObject("WaitingGUI");
+				waiting.SetActive(false);
+				world.WaitingGUI = Add<WaitingGUI>(waiting);
+				BuildResults(world);
 				return world;
 			});
 		}
@@ -292,6 +296,25 @@ namespace GamePlayer
 				gui.SkillButtons[i] = skill;
 			}
 			return gui;
+		}
+
+		/// <summary>The results of a PvP battle, hidden until its end: a panel a hero and OK back to the lobby.</summary>
+		static void BuildResults(World world)
+		{
+			world.ResultsGUI = new GameObject("ResultsGUI");
+			world.ResultsGUI.SetActive(false);
+			world.ResultPanels = Children<UIPlayerResultPanel>(world.ResultsGUI.transform, "Player", Config.MaxPlayers);
+			foreach (UIPlayerResultPanel panel in world.ResultPanels)
+			{
+				panel.HeroIconPrefab = Prefab("GUI/Prefabs/SkillPicture");
+				panel.ItemIconPrefab = Prefab("GUI/Prefabs/SkillPicture");
+				panel.RedBack = Add<Renderer>(Child(panel, "RedBack")).gameObject;
+				panel.BlueBack = Add<Renderer>(Child(panel, "BlueBack")).gameObject;
+				panel.ItemPlaces = Children<PackedSprite>(panel, "Item", 6);
+			}
+			var ok = Add<UIButton>(Child(world.ResultsGUI, "OkBtn"));
+			ok.scriptWithMethodToInvoke = world;
+			ok.methodToInvoke = "Finish";
 		}
 
 		/// <summary>A slot of usable items on the HUD: its picture and how many it holds.</summary>
@@ -369,6 +392,8 @@ namespace GamePlayer
 				go.transform.position = new Vector3(side * 11.5f, 0f, 0f);
 				var b = Add<Basement>(go);
 				b.Team = team;
+				// A building: of the kinds of entities, a base is a turret (always seen, never a hero).
+				b.Type = EntityType.Turret;
 				b.Invulnerable = true;
 				b.Turret = turret;
 				b.NetView = Add<PhotonView>(go);

@@ -35,6 +35,11 @@ public static class FlurryLogger
         LogSimpleEvent(StatisticsEventType.PvpBattle);
     }
 
+    public static void EndPvpBattle(PvpBattleInfo battleInfo)
+    {
+        Log(StatisticsEventType.EndPvpBattle, new Dictionary<string, string> { { "winTeam", battleInfo.WinTeam.ToString() }, { "time", battleInfo.GameTime.ToString() } });
+    }
+
     public static void LooseMission(int level, float time, int money, int killed, int deaths)
     {
         Log(StatisticsEventType.LooseMission, new Dictionary<string, string> { { "level", level.ToString() }, { "deaths", deaths.ToString() } });

@@ -90,6 +90,13 @@ public static class ParseLogger
         Track(StatisticsEventType.PvpBattle, new Dictionary<string, string>());
     }
 
+    public static void EndPvpBattle(PvpBattleInfo battleInfo)
+    {
+        Track(StatisticsEventType.EndPvpBattle, new Dictionary<string, string> {
+            { "map", battleInfo.MapID }, { "winTeam", battleInfo.WinTeam.ToString() }, { "finished", battleInfo.Finished.ToString() },
+            { "time", battleInfo.GameTime.ToString() }, { "blue", battleInfo.BlueTeam.Count.ToString() }, { "red", battleInfo.RedTeam.Count.ToString() } });
+    }
+
     public static void LooseMission(int level, float time, int money, int killed, int deaths)
     {
         Track(StatisticsEventType.LooseMission, new Dictionary<string, string> {

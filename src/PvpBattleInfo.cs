@@ -23,8 +23,8 @@ public class PvpBattleInfo
 		BlueTeam = new List<PvpBattlePlayerInfo>();
 		_Players = new Dictionary<int, PvpBattlePlayerInfo>();
 		_Teams = new Dictionary<TeamType, List<PvpBattlePlayerInfo>>();
-		_Teams.Add(TeamType.Blue, RedTeam);
-		_Teams.Add(TeamType.Red, BlueTeam);
+		_Teams.Add(TeamType.Blue, BlueTeam);
+		_Teams.Add(TeamType.Red, RedTeam);
 	}
 
 	public void AddPlayer(Hero hero)

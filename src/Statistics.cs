@@ -4,7 +4,7 @@ using UnityEngine;
 /// Static facade that forwards each play event to the analytics loggers, so game code reports an
 /// event once rather than calling each service itself.
 /// </summary>
-public static partial class Statistics
+public static class Statistics
 {
     #region Missions
 
@@ -29,6 +29,11 @@ public static partial class Statistics
         FlurryLogger.StartPvpBattle();
     }
 
+    public static void EndPvpBattle(PvpBattleInfo battleInfo)
+    {
+        ParseLogger.EndPvpBattle(battleInfo);
+        FlurryLogger.EndPvpBattle(battleInfo);
+    }
 
 
     /// <summary>

@@ -17,6 +17,10 @@ public class World : MonoBehaviour
 	public HeroGUI HeroGUI;
 	public BriefingGUI BriefingGUI;
 	public ConfirmGUI ConfirmGUI;
+	public WaitingGUI WaitingGUI;
+	/// <summary>The results of a PvP battle: a panel a hero, and the button back to the lobby.</summary>
+	public GameObject ResultsGUI;
+	public UIPlayerResultPanel[] ResultPanels;
 	[HideInInspector]
 	public TutorialGUI TutorialGUI;
 	public MoveEffect MoveEffect;
@@ -82,7 +86,12 @@ public class World : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		if (Config.PVP || !IsServer)
+		if (Config.PVP)
+		{
+			StartPvp();
+			return;
+		}
+		if (!IsServer)
 		{
 			return;
 		}
@@ -104,11 +113,7 @@ public class World : MonoBehaviour
 		}
 		Heroes = heroes.ToArray();
 		LocalHero = Heroes[0];
-
-		foreach (Basement basement in FindObjectsOfType<Basement>())
-		{
-			basement.Turret.KilledEvent += BaseKilled;
-		}
+		WatchBases();
 
 		Quest = new Quest(LocalHero);
 		StartShops(BattleShopType.OneForTeam);
@@ -117,6 +122,68 @@ public class World : MonoBehaviour
 
 		BriefingGUI.BriefingState = BriefingState.Briefing;
 		BriefingGUI.Show();
+	}
+
+	private void WatchBases()
+	{
+		foreach (Basement basement in FindObjectsOfType<Basement>())
+		{
+			basement.Turret.KilledEvent += BaseKilled;
+		}
+	}
+
+	/// <summary>
+	/// A PvP arena: the local player tells the room it has loaded the level, and the battle waits (the waiting
+	/// panel shows) until the master client has seen every player load, or the loading time is up.
+	/// </summary>
+	private void StartPvp()
+	{
+		PhotonNetwork.isMessageQueueRunning = true;
+		GameState = GameState.Waiting;
+		var props = new ExitGames.Client.Photon.Hashtable();
+		props[PlayerProperties.LevelLoaded] = true;
+		PhotonNetwork.player.SetCustomProperties(props);
+		WaitingGUI.gameObject.SetActive(true);
+	}
+
+	private static bool AllPlayersLoaded()
+	{
+		foreach (PhotonPlayer player in PhotonNetwork.playerList)
+		{
+			object type = player.customProperties[PlayerProperties.PlayerType];
+			if (type != null && (PlayerType)type == PlayerType.Player && !true.Equals(player.customProperties[PlayerProperties.LevelLoaded]))
+			{
+				return false;
+			}
+		}
+		return true;
+	}
+
+	/// <summary>
+	/// The master puts the room's players (PvP) and bots on their teams and slots, and the battle begins for all.
+	/// </summary>
+	private void BeginPvp()
+	{
+		var heroes = new List<Hero>();
+		foreach (RoomPlayerInfo player in XML.DeserializeFromString<RoomPlayerInfo[]>((string)PhotonNetwork.room.customProperties[RoomProperties.Players]))
+		{
+			object[] data = player.IsBot ? new object[] { -1, (int)player.Hero, player.SkillPoints, (int)player.Team, (int)player.Slot } : new object[] { player.ID };
+			heroes.Add(SpawnHero(player.Team, player.Slot, data));
+		}
+		Heroes = heroes.ToArray();
+		LocalHero = heroes.Find(h => h.Owner != null && h.Owner.isLocal);
+		WatchBases();
+		StartShops(BattleShopType.OneForTeam);
+		Statistics.StartPvpBattle();
+		NetView.RPC("RPC_BeginPvp", PhotonTargets.All);
+	}
+
+	[RPC]
+	private void RPC_BeginPvp()
+	{
+		GameTime = 0f;
+		GameState = GameState.Game;
+		WaitingGUI.gameObject.SetActive(false);
 	}
 
 	/// <summary>
@@ -169,6 +236,12 @@ public class World : MonoBehaviour
 			_Shops.Stop();
 		}
 
+		if (Config.PVP)
+		{
+			EndPvp();
+			return;
+		}
+
 		bool victory = winTeam == LocalTeam;
 		Quest.EndGame(GameTime, victory);
 		HeroStats stats = LocalHero.Stats;
@@ -186,12 +259,72 @@ public class World : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back to the lobby's mission map.
+	/// The end of a PvP battle: each hero's results; the local player's rating change goes to the account server,
+	/// its stars to the profile, and the report of the battle to the statistics.
+	/// </summary>
+	private void EndPvp()
+	{
+		ResultsGUI.SetActive(true);
+		for (int i = 0; i < ResultPanels.Length; i++)
+		{
+			ResultPanels[i].gameObject.SetActive(i < Heroes.Length);
+			if (i < Heroes.Length)
+			{
+				ResultPanels[i].Setup(Heroes[i]);
+				ResultPanels[i].Show(false);
+			}
+		}
+		if (LocalHero == null)
+		{
+			return;
+		}
+
+		bool victory = WinTeam == LocalHero.Team;
+		if (victory)
+		{
+			Config.WinCount++;
+		}
+		else
+		{
+			Config.LooseCount++;
+		}
+		Profile.Instance.Stars += HeroStats.CalcReward(LocalHero, victory);
+		Profile.Instance.Save();
+		BelnotiaCommunication.UpdateRatingScore(LocalHero.Stats.CalcRating(LocalHero.Team, true), victory, OnRatingUpdated);
+
+		var info = new PvpBattleInfo();
+		info.MapID = DataBase.MissionPacks.ArenaConfig.MapID;
+		info.WinTeam = WinTeam;
+		info.Finished = true;
+		info.GameTime = (int)GameTime;
+		foreach (Hero hero in Heroes)
+		{
+			if (hero.Owner != null)
+			{
+				info.AddPlayer(hero);
+			}
+		}
+		Statistics.EndPvpBattle(info);
+	}
+
+	/// <summary>
+	/// The account server's new rating of the player is kept for the lobby (heroes unlocked by rating).
+	/// </summary>
+	private void OnRatingUpdated(BelnotiaErrorType result, int rating)
+	{
+		if (result == BelnotiaErrorType.Success)
+		{
+			PlayerPrefs.SetInt("PlayerRating", rating);
+		}
+	}
+
+	/// <summary>
+	/// Back to the lobby: the mission map after a mission, the main menu after a PvP battle.
 	/// </summary>
 	public void Finish()
 	{
 		PhotonNetwork.Disconnect();
-		Config.SelectedDialog = DialogName.Map;
+		Config.SelectedDialog = Config.PVP ? DialogName.MainMenu : DialogName.Map;
 		LoaderScene.LoadLevel("Lobby");
 	}
 
@@ -249,6 +382,19 @@ public class World : MonoBehaviour
 		}
 
 		GameTime += Time.deltaTime;
+		if (GameState == GameState.Waiting)
+		{
+			if (IsServer && (AllPlayersLoaded() || GameTime >= Config.MaxLoadingTime))
+			{
+				BeginPvp();
+			}
+		}
+		else if (Config.PVP && IsServer && GameTime >= DataBase.MissionPacks.ArenaConfig.MaxGameTime)
+		{
+			// Time is up with both bases standing: no team wins.
+			EndGame(TeamType.Neutral);
+			return;
+		}
 		if (IsServer && _Shops != null)
 		{
 			_Shops.Update(GameTime);

@@ -301,5 +301,59 @@ namespace Game.Tests
 			Assert.False(PhotonNetwork.room.open);
 			Assert.True(RunUntil(() => Engine.LoadedLevel == "World", 10f));
 		}
+	
+		/// <summary>A random room of mine filled with bots, started, and its arena begun.</summary>
+		World EnterArena()
+		{
+			HostRoom(MatchType.UnlimitedPick);
+			Assert.True(RunUntil(() => World.Instance != null && World.Instance.GameState == GameState.Game, 30f));
+			return World.Instance;
+		}
+
+		[Fact]
+		public void TheArenaPutsTheRoomOnItsSlotsAndItsEndShowsResultsSendsTheRatingAndGoesBack()
+		{
+			World world = EnterArena();
+			Assert.True(Config.PVP);
+			Assert.Equal(Config.MaxPlayers, world.Heroes.Length);
+			foreach (RoomPlayerInfo player in RoomPlayers())
+				Assert.Single(world.Heroes, h => h.Team == player.Team && h.SlotIndex == player.Slot && h.HeroType == player.Hero);
+			Hero mine = world.LocalHero;
+			Assert.Same(PhotonNetwork.player, mine.Owner);
+			Assert.False(world.WaitingGUI.gameObject.activeSelf);
+
+			int stars = Profile.Instance.Stars;
+			Turret red = System.Array.Find(UnityEngine.Object.FindObjectsOfType<Basement>(), b => b.Team == TeamType.Red).Turret;
+			red.ChangeHealth(mine, -100000f);
+			Assert.Equal(GameState.End, world.GameState);
+			Assert.Equal(TeamType.Blue, world.WinTeam);
+			Assert.Equal(1, mine.Stats.KilledBases);
+			string results = Run("show");
+			int rating = mine.Stats.CalcRating(TeamType.Blue, true);
+			Assert.Contains("ResultsGUI/Player0/RatingText: " + rating, results);
+			Assert.Contains("ResultsGUI/Player0/StarsCount: " + HeroStats.CalcReward(mine, true), results);
+			Assert.Contains("ResultsGUI/Player" + (Config.MaxPlayers - 1) + "/KillCount: 0", results);
+			Assert.Equal(stars + HeroStats.CalcReward(mine, true), Profile.Instance.Stars);
+			Assert.Equal(1, Config.WinCount);
+			Assert.Contains(Parse.ParseAnalytics.Events, e => e.Key == StatisticsEventType.EndPvpBattle && e.Value["blue"] == "1");
+			Assert.True(RunUntil(() => PlayerPrefs.GetInt("PlayerRating", 0) == rating));
+			lock (_Server.Commands) Assert.Contains("update_rating_score", _Server.Commands);
+
+			Press("ResultsGUI/OkBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.MainMenu)));
+			Assert.False(PhotonNetwork.connected);
+		}
+
+		[Fact]
+		public void AtTheArenasTimeLimitWithBothBasesStandingNoTeamWins()
+		{
+			World world = EnterArena();
+			world.GameTime = DataBase.MissionPacks.ArenaConfig.MaxGameTime - 0.01f;
+			Engine.Step(1f / 30f);
+			Assert.Equal(GameState.End, world.GameState);
+			Assert.Equal(TeamType.Neutral, world.WinTeam);
+			Assert.Equal(1, Config.LooseCount);
+			Assert.True(world.ResultsGUI.activeSelf);
+		}
 	}
 }
