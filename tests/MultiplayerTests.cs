@@ -153,6 +153,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AVersionTheConfigNoLongerSupportsAsksForTheUpdate()
+		{
+			Config.ServerIndex = 0;
+			EditRemoteConfig("<Match>", "<Match>");
+			File.WriteAllText(Path.Combine(Parse.ParseConfig.Folder, "SupportedVersions.txt"), "0.7.0");
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Showing(DialogName.Confirmation, StringName.VersionExpired)));
+			Assert.False(PhotonNetwork.connected);
+		}
+
+		[Fact]
 		public void TheRoomListJoinsAListedRoomCreatesOneAndTellsWhyAJoinOrACreateFails()
 		{
 			EditRemoteConfig("<Match>UnlimitedPick<", "<Match>None<");

@@ -1,6 +1,7 @@
 // Stand-in for the EZ GUI asset's SpriteText (the asset is not on this machine): a text on the screen,
-// which `show` prints while it is not hidden; its colour is kept but not shown. Every set of Text raises
-// TextChangedEvent (a project addition to the asset).
+// which `show` prints while it is not hidden; its colour is kept but not shown, and colour tags in the text
+// ("RGBA(r, g, b, a)", as a Color writes itself) colour what follows and are not printed. Every set of Text
+// raises TextChangedEvent (a project addition to the asset).
 using System;
 using UnityEngine;
 
@@ -51,5 +52,5 @@ public class SpriteText : MonoBehaviour, IShown
 	public bool IsHidden() { return _Hidden; }
 	public bool IsVisible { get { return !_Hidden; } }
 
-	string IShown.Shown { get { return _Hidden || _OfControl ? null : _Text; } }
+	string IShown.Shown { get { return _Hidden || _OfControl ? null : System.Text.RegularExpressions.Regex.Replace(_Text, @"RGBA\([^)]*\)", string.Empty); } }
 }
