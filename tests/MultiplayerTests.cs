@@ -176,6 +176,8 @@ namespace Game.Tests
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)/Name: Room A", list);
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Name: Room B", list);
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Players: 1/" + (Config.MaxPlayers + 1), list);
+			Run("wait 1");
+			Assert.Equal(string.Format(Localization.Get(StringName.ServerRoomsInfo), 3, 0, 2), Text("GameAPI/SelectRoomDlg/InfoText"));
 
 			Press(RoomItem("Room B") + "/Button");
 			Assert.True(RunUntil(() => Shown(DialogName.Room)));
@@ -197,7 +199,12 @@ namespace Game.Tests
 			Press("GameAPI/SelectRoomDlg/CreateRoom");
 			Assert.True(RunUntil(() => Showing(DialogName.Message, StringName.CreationRoom)));
 			Press("GameAPI/MessageDlg/OkButton");
+			Press("GameAPI/SelectRoomDlg/CloseBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.MainMenu)));
+			Assert.False(PhotonNetwork.connected);
 
+			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Shown(DialogName.SelectRoom)));
 			Run("type GameAPI/SelectRoomDlg/RoomNameInput My room");
 			Press("GameAPI/SelectRoomDlg/CreateRoom");
 			Assert.True(RunUntil(() => Shown(DialogName.Room)));
