@@ -176,7 +176,7 @@ namespace Game.Tests
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)/Name: Room A", list);
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Name: Room B", list);
 			Assert.Contains("GameAPI/SelectRoomDlg/ScrollList/RoomItem(Clone)[1]/Players: 1/" + (Config.MaxPlayers + 1), list);
-			Run("wait 1");
+			for (int i = 0; i < 31; i++) Engine.Step(1f / 30f);
 			Assert.Equal(string.Format(Localization.Get(StringName.ServerRoomsInfo), 3, 0, 2), Text("GameAPI/SelectRoomDlg/InfoText"));
 
 			Press(RoomItem("Room B") + "/Button");
