@@ -135,7 +135,12 @@ namespace Game.Tests
 			Assert.False(PhotonNetwork.connected);
 			Press("GameAPI/OptionsDlg/ContinueBtn");
 
+			// The master cannot be reached: try again once it is back.
+			PhotonMasterServer.Up = false;
 			Press(Menu + "PlayPvpBtn");
+			Assert.True(RunUntil(() => Showing(DialogName.Confirmation, StringName.ConnectionError)));
+			PhotonMasterServer.Up = true;
+			Press("GameAPI/ConfirmationDlg/OkButton");
 			Assert.True(RunUntil(() => Showing(DialogName.Message, StringName.NoServers)));
 			Assert.True(PhotonNetwork.connected);
 			Hashtable props = PhotonNetwork.player.customProperties;
