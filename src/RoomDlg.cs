@@ -417,7 +417,7 @@ public class RoomDlg : Dialog
 
     static MatchType MatchType { get {return _MatchType;}}
 
-    private static RoomPlayerInfo[] GetRoomPlayers() {
+    public static RoomPlayerInfo[] GetRoomPlayers() {
         string roomPlayers = (string)PhotonNetwork.room.customProperties[RoomProperties.Players];
         if (string.IsNullOrEmpty(roomPlayers)) {
             return new RoomPlayerInfo[0];

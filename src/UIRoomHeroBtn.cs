@@ -26,9 +26,8 @@ public class UIRoomHeroBtn : MonoBehaviour
 	public void Refresh()
 	{
 		object team = PhotonNetwork.player.customProperties[PlayerProperties.Team];
-		string players = PhotonNetwork.inRoom ? (string)PhotonNetwork.room.customProperties[RoomProperties.Players] : null;
-		Button.controlIsEnabled = team == null || _Hero == HeroType.None || string.IsNullOrEmpty(players)
-			|| !System.Array.Exists(XML.DeserializeFromString<RoomPlayerInfo[]>(players), p => !p.IsBot && p.ID != PhotonNetwork.player.ID && p.Team == (TeamType)(int)team && p.Hero == _Hero);
+		Button.controlIsEnabled = team == null || _Hero == HeroType.None
+			|| !System.Array.Exists(RoomDlg.GetRoomPlayers(), p => !p.IsBot && p.ID != PhotonNetwork.player.ID && p.Team == (TeamType)(int)team && p.Hero == _Hero);
 	}
 
 	public void Disable()
