@@ -165,7 +165,7 @@ public class World : MonoBehaviour
 	private void BeginPvp()
 	{
 		var heroes = new List<Hero>();
-		foreach (RoomPlayerInfo player in XML.DeserializeFromString<RoomPlayerInfo[]>((string)PhotonNetwork.room.customProperties[RoomProperties.Players]))
+		foreach (RoomPlayerInfo player in RoomDlg.GetRoomPlayers())
 		{
 			object[] data = player.IsBot ? new object[] { -1, (int)player.Hero, player.SkillPoints, (int)player.Team, (int)player.Slot } : new object[] { player.ID };
 			heroes.Add(SpawnHero(player.Team, player.Slot, data));
