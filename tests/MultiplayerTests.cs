@@ -232,16 +232,11 @@ namespace Game.Tests
 			Assert.True(PhotonNetwork.isMasterClient);
 		}
 
-		static RoomPlayerInfo[] RoomPlayers()
-		{
-			return XML.DeserializeFromString<RoomPlayerInfo[]>((string)PhotonNetwork.room.customProperties[RoomProperties.Players]);
-		}
-
 		[Fact]
 		public void TheMasterFillsARandomRoomWithBotsAndStartsTheArena()
 		{
 			HostRoom(MatchType.UnlimitedPick);
-			RoomPlayerInfo me = RoomPlayers().Single();
+			RoomPlayerInfo me = RoomDlg.GetRoomPlayers().Single();
 			Assert.Equal(PhotonNetwork.player.ID, me.ID);
 			Assert.Equal(TeamType.Blue, me.Team);
 			Assert.Equal(0, me.Slot);
@@ -253,10 +248,10 @@ namespace Game.Tests
 			Engine.Step(1f / 30f);
 			Assert.Equal(TeamType.Red, Seat(bob).Team);
 			PhotonMasterServer.RemovePlayer(bob);
-			Assert.Contains(RoomPlayers(), p => p.IsBot && p.Team == TeamType.Red && p.Slot == 0);
+			Assert.Contains(RoomDlg.GetRoomPlayers(), p => p.IsBot && p.Team == TeamType.Red && p.Slot == 0);
 
 			Assert.True(RunUntil(() => Engine.LoadedLevel == "World", 30f));
-			RoomPlayerInfo[] players = RoomPlayers();
+			RoomPlayerInfo[] players = RoomDlg.GetRoomPlayers();
 			Assert.Equal(Config.MaxPlayers, players.Length);
 			Assert.Equal(Config.MaxPlayers - 1, players.Count(p => p.IsBot));
 			Assert.Equal(Config.MaxPlayers / 2, players.Count(p => p.Team == TeamType.Red));
@@ -276,7 +271,7 @@ namespace Game.Tests
 
 		static RoomPlayerInfo Seat(PhotonPlayer player)
 		{
-			return RoomPlayers().Single(p => p.ID == player.ID);
+			return RoomDlg.GetRoomPlayers().Single(p => p.ID == player.ID);
 		}
 
 		[Fact]
@@ -311,7 +306,7 @@ namespace Game.Tests
 			Assert.Equal(HeroType.None, Seat(bob).Hero);
 
 			Press(Room + "BlueSlot1/KickButton");
-			Assert.DoesNotContain(RoomPlayers(), p => p.ID == ann.ID);
+			Assert.DoesNotContain(RoomDlg.GetRoomPlayers(), p => p.ID == ann.ID);
 			Assert.Null(PhotonPlayer.Find(ann.ID));
 
 			Run("type " + Room + "ChatInput Hello");
@@ -339,7 +334,7 @@ namespace Game.Tests
 			World world = EnterArena();
 			Assert.True(Config.PVP);
 			Assert.Equal(Config.MaxPlayers, world.Heroes.Length);
-			foreach (RoomPlayerInfo player in RoomPlayers())
+			foreach (RoomPlayerInfo player in RoomDlg.GetRoomPlayers())
 				Assert.Single(world.Heroes, h => h.Team == player.Team && h.SlotIndex == player.Slot && h.HeroType == player.Hero);
 			Hero mine = world.LocalHero;
 			Assert.Same(PhotonNetwork.player, mine.Owner);
