@@ -262,6 +262,17 @@ namespace Game.Tests
 			hero.TM.position = spot.transform.position;
 			Assert.True(RunUntil(() => bonus == null, 2f));
 			Assert.Contains(hero.Buffs.ActiveBuffs, b => b.BuffConfig.ID == buff);
+
+			// The health bonus heals a hurt hero over its buff's time, beyond the hero's own regeneration.
+			var hurt = Hero(HeroType.VDV, TeamType.Blue, -20f);
+			Run(0.1f);
+			hurt.ChangeHealth(hurt, -hurt.Health / 2f);
+			float regeneration = hurt.GetParameterValue(ParameterType.Regeneration);
+			_World.SpawnBonus(hurt.Position, Array.FindIndex(DataBase.BonusConfigs.Bonuses, b => b.ID == "HealthBonus"));
+			Assert.True(RunUntil(() => hurt.Buffs.ActiveBuffs.Any(b => b.BuffConfig.ID == "Healing"), 2f));
+			float health = hurt.Health, taken = Time.time;
+			Assert.True(RunUntil(() => hurt.Buffs.ActiveBuffs.Count == 0, 30f));
+			Assert.True(hurt.Health - health > regeneration * (Time.time - taken) + 1f, "healed " + (hurt.Health - health));
 		}
 
 		[Fact]
