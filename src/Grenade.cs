@@ -126,7 +126,9 @@ public class Grenade : Projectile
 
         if (World.IsServer && _Timer <= 0)
         {
-            // The server plays its own effects locally, since the RPC goes only to others.
+            // The server plays its own effects locally, since the RPC goes only to others. Disabled,
+            // the grenade gets no more fixed steps before its destroy takes effect: it explodes once.
+            enabled = false;
             Client_Explode();
             Server_Explode();
         }

@@ -218,6 +218,15 @@ namespace Game.Tests
 			Run(Grenade.Timer + 0.5f);
 			Assert.True(near.Health < nearHealth || near.IsDead);
 			Assert.Equal(farHealth, far.Health, 3);
+
+			// On a slow server frame several fixed steps run before the grenade is destroyed: it explodes once.
+			int blasts = 0;
+			far.TakenDamageEvent += (killer, damage, shield, critical) => { if (killer == hero) blasts++; };
+			hero.Weapon.enabled = false;
+			hero.GiveItem("FragGrenade");
+			hero.UseItem(far.Position, SlotType.Grenade);
+			for (float t = 0; t < Grenade.Timer + 0.5f; t += 0.1f) Engine.Step(0.1f);
+			Assert.Equal(1, blasts);
 		}
 
 		[Fact]
