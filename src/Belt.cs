@@ -19,8 +19,8 @@ public class Belt : ISlotCollection
         _Slots = new UsableSlot[BELT_SLOTS_COUNT];
         for (int i = 0; i < BELT_SLOTS_COUNT; i++)
         {
-            // The slot array is freshly allocated here, so every element is still null when this
-            // subscription runs.
+            // The two consumable slots: grenades, then aid kits.
+            _Slots[i] = new UsableSlot(_Owner, SlotType.Grenade + i);
             _Slots[i].OnUpdated += _OnSlotUpdated;
         }
     }

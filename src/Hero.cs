@@ -489,6 +489,7 @@ public class Hero : MovableUnit {
 
 	[RPC]
 	public void RPC_CheatAddMoney(float amount) {
+		if (!Config.CheatsOn) return;
 		AddMoney(amount);
 	}
 
@@ -942,6 +943,10 @@ public class Hero : MovableUnit {
 	[RPC]
 	void RPC_RequestRespawn(int money, bool isMcoins) {
 		if (!isMcoins) {
+			if (money != (int)DataBase.HeroCommonConfig.MCoinsRespawnCost.GetValue(Level) || _Money < money) {
+				Debug.LogError("Hero | RPC_RequestRespawn wrong respawn cost " + money + "!");
+				return;
+			}
 			_HeroStats.RespawnSpentMoney += money;
 			SpendMoney(money);
 		} else {
@@ -1168,7 +1173,7 @@ public class Hero : MovableUnit {
 
 	[RPC]
 	public void RPC_CheatAddExperience(int value) {
-		if (_Level == DataBase.HeroCommonConfig.LevelMax) {
+		if (!Config.CheatsOn || _Level == DataBase.HeroCommonConfig.LevelMax) {
 			return;
 		}
 
@@ -1361,7 +1366,7 @@ public class Hero : MovableUnit {
 
 	protected override void PlayWalkAnimation() {
 		LegsSprite.PlayAnim(UnitAnimType.Walk, _WalkAnim[0].GetCurPosition());
-		TorsoSprite.PlayAnim(UnitAnimType.Walk, (int)(_WalkAnim[0].GetCurPosition() * _AnimConfig.WalkLersFrameRate / _AnimConfig.WalkTorsoFrameRate));
+		TorsoSprite.PlayAnim(UnitAnimType.Walk, (int)(_WalkAnim[0].GetCurPosition() * _AnimConfig.WalkTorsoFrameRate / _AnimConfig.WalkLersFrameRate));
 	}
 
 	[RPC]
