@@ -25,7 +25,7 @@ public class ShopBattleConfig : IDatabaseConfig {
 
     public bool Initialize(ref string message)
     {
-        // The dictionary only detects duplicate names. An item's own Initialize result is ignored.
+        // The dictionary only detects duplicate names.
         Dictionary<string, ShopItemConfig> nameDict = new Dictionary<string, ShopItemConfig>();
         for (int i = 0; i < Configs.Length; i++)
         {
@@ -34,7 +34,10 @@ public class ShopBattleConfig : IDatabaseConfig {
                 message += "Duplicate name " + Configs[i].Name + " (replaced)!\n";
                 return false;
             }
-            Configs[i].Initialize(ref message);
+            if (!Configs[i].Initialize(ref message))
+            {
+                return false;
+            }
             nameDict.Add(Configs[i].Name, Configs[i]);
         }
 
@@ -138,9 +141,9 @@ public class ShopBattleConfig : IDatabaseConfig {
                 fromDict[slotType].RemoveAt(0);
                 slotCount--;
                 count--;
-                // Stops early once the total is used up but quota remains. Restrictions still to
-                // come are dropped.
-                if (count <= 0 && slotCount != 0)
+                // Stops once the total is used up while quota remains or restrictions are still to
+                // come; they are dropped.
+                if (count <= 0 && (slotCount != 0 || i + 1 < Generator.Restrictions.Length))
                 {
                     Debug.LogError("Total amount of items more than possible!");
                     return Sort(itemsList.ToArray(), level);

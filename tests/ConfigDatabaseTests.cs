@@ -166,6 +166,8 @@ namespace Game.Tests
 			Assert.Contains(grenade.AmountMax, amounts);
 			Assert.Contains(grenade.AmountMin, amounts);
 			Assert.DoesNotContain(grenade.AmountMax + 1, amounts);
+			// A total used up just as a restriction's quota ends gives no more items than asked.
+			Assert.Single(shop.GenerateShop(1, 10));
 		}
 
 		[Fact]
