@@ -66,6 +66,7 @@ public class Weapon : MonoBehaviour
 
         if (_Targets.Count == 0)
         {
+            _Firing = false;
             if (OnFireEnd != null)
                 OnFireEnd();
             return;
@@ -232,6 +233,7 @@ public class Weapon : MonoBehaviour
                 // speed 2 gives 0.1 seconds.
                 var speed = 1 / _Owner.GetParameterValue(ParameterType.AttackSpeed);
                 _NextTimer = _Config.ProjectileTime * speed;
+                _NextFire = _NextTimer;
                 _Firing = true;
             }
             else
@@ -341,6 +343,7 @@ public class Weapon : MonoBehaviour
 
         // Reset every shot, since _Damage is reused across hits.
         _Damage.Multiplier = 1;
+        _Damage.Critical = false;
 
         if (criticalProbability > 0)
         {

@@ -332,6 +332,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ABurstSpacesItsProjectilesAndEndsOnceWhenItsTargetDies()
+		{
+			var shooter = Hero(HeroType.VDV, TeamType.Blue, -20f);
+			var target = Hero(HeroType.VDV, TeamType.Red, 20f);
+			Run(0.1f);
+			shooter.GetParameter(ParameterType.WeaponAccuracy).Add(new Key(), ParameterModifierType.AbsoluteStackable, 5f);
+			shooter.Weapon.Config.ProjectileCount = 3;
+			shooter.Weapon.Config.ProjectileTime = 0.5f;
+			int hits = 0, ends = 0;
+			target.TakenDamageEvent += (killer, damage, shield, critical) => hits++;
+			shooter.Weapon.OnFireEnd += () => ends++;
+
+			shooter.Weapon.Fire(target);
+			Run(0.1f);
+			Assert.Equal(1, hits);
+			Assert.True(RunUntil(() => hits == 2, 1f));
+
+			target.ChangeHealth(shooter, -target.Health - 1f);
+			Run(1f);
+			Assert.Equal(1, ends);
+		}
+
+		[Fact]
 		public void ArmourReducesItsOwnDamageTypeAndShieldsAbsorbFirst()
 		{
 			var shooter = Hero(HeroType.VDV, TeamType.Blue, -20f);
