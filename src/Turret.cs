@@ -295,7 +295,7 @@ public class Turret : Unit
         }
         // Fire starts at or below 50% and stops above 50% or at death, when the explosion takes
         // over.
-        if (!HasEffect(EffectName.TowerFire) && Health <= 0.5f * max)
+        if (!HasEffect(EffectName.TowerFire) && Health <= 0.5f * max && Health > 0)
         {
 			AddEffect(EffectName.TowerFire, TM, true, this);
         }
@@ -429,15 +429,14 @@ public class Turret : Unit
 
         if (CheckCanFire(_Weapon, _Target.Entity))
         {
-            // The gap is not wrapped across 0/360, so 359 versus 1 counts as 358 and blocks firing
-            // until the angles line up.
+            // The gap is wrapped across 0/360, so 359 versus 1 counts as 2.
             float difference = Math.Abs(_Angle - angle);
-            if (difference > 360)
-                difference -= 360;
+            if (difference > 180)
+                difference = 360 - difference;
 
             // Fires when the remaining gap is within one frame of turning plus a 5 degree
             // tolerance.
-            bool turnToAngle = (currentAngularSpeed * Time.deltaTime + 5f) > difference;
+            bool turnToAngle = (Math.Abs(currentAngularSpeed) * Time.deltaTime + 5f) > difference;
 
             if (CanAttack && turnToAngle)
             {

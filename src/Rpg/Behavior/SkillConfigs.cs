@@ -87,7 +87,7 @@ namespace Rpg.Behavior
                     return i;
                 }
             }
-            return 0;
+            return -1;
         }
     }
 }
