@@ -84,6 +84,7 @@ public class ConfirmGUI : MonoBehaviour
 			Caption.Text = caption;
 			Message.Text = message;
 			CheckBox.Hide(true);
+			CheckBox.SetToggleState("Normal");
 			gameObject.SetActive(true);
 		}
 		else

@@ -131,6 +131,11 @@ public class UIBattleShopButton : MonoBehaviour
                 _ItemConfig = DataBase.ItemConfigs[_ShopItem.Config.Name];
                 _HeroItemConfig = DataBase.HeroItemConfigs[_ShopItem.Config.Name];
             }
+            else
+            {
+                _ItemConfig = null;
+                _HeroItemConfig = null;
+            }
 
             OnItemUpdated(_ShopItem);
         }
@@ -202,7 +207,7 @@ public class UIBattleShopButton : MonoBehaviour
 
     public void UpdatePrice(int money)
     {
-        if (ShopItem == null)
+        if (ShopItem == null || _Hero == null)
         {
             return;
         }

@@ -35,6 +35,13 @@ public class UIInventoryButton : MonoBehaviour
         // Refreshes the display for a slot assigned before Start.
         OnSlotUpdated(_Slot);
     }
+    private void OnDestroy()
+    {
+        if (_Slot != null)
+        {
+            _Slot.OnUpdated -= OnSlotUpdated;
+        }
+    }
     #endregion UnityEvents
 
     #region Private Funcs

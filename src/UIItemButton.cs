@@ -139,4 +139,12 @@ public class UIItemButton : MonoBehaviour
 	{
 		UpdatePicture ();
 	}
+
+	void OnDestroy ()
+	{
+		if( _Slot != null )
+		{
+			_Slot.OnUpdated -= OnSlotUpdated;
+		}
+	}
 } 

@@ -396,6 +396,45 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void HudWidgetsBearAnEmptiedRowARowWithoutAHeroAStaleCheckAndTheirOwnDestruction()
+		{
+			Fight();
+			Hero hero = W.LocalHero;
+			ShopItem[] items = W.Shops.GetBattleShop(hero.NetView.viewID).ShopItems;
+			int locked = System.Array.FindIndex(items, it => !it.IsEmpty && DataBase.HeroItemConfigs[it.ItemName].RequiredLevel > hero.Level);
+
+			// A row priced while it has no hero, where coins may not be spent; then a locked row emptied.
+			Run("press HeroGUI/ShopBtn");
+			UIBattleShopButton row = W.HeroGUI.ShopButtons[locked];
+			row.Hero = null;
+			Config.PVP = true;
+			row.UpdatePrice((int)hero.Money);
+			Config.PVP = false;
+			row.Hero = hero;
+			row.ShopItem = null;
+			Assert.True(row.Lock.IsHidden());
+			Assert.True(row.RequiredLevelText.IsHidden());
+
+			// A box ticked on an earlier showing is no answer of a showing that hides it.
+			bool? dontAsk = null;
+			W.ConfirmGUI.Show(string.Empty, string.Empty, "Don't ask", false);
+			Run("press ConfirmGUI/CheckBox");
+			Run("press ConfirmGUI/NoBtn");
+			W.ConfirmGUI.YesEvent += d => dontAsk = d;
+			W.ConfirmGUI.Show(string.Empty, string.Empty, string.Empty, true);
+			Run("press ConfirmGUI/YesBtn");
+			Assert.False(dontAsk);
+
+			// A destroyed item button no longer follows its slot.
+			UIItemButton aidKit = W.HeroGUI.AidKit;
+			Assert.True(aidKit.Amount.IsHidden());
+			Object.Destroy(aidKit.gameObject);
+			Engine.Step(1f / 30f);
+			hero.GiveItem("AidKitSmall");
+			Assert.True(aidKit.Amount.IsHidden());
+		}
+
+		[Fact]
 		public void TheHudShowsGoldLevelExperienceAndTheBuffsOfTheHero()
 		{
 			Fight();
