@@ -11,12 +11,11 @@ public class ButtonTransitionConfEditable : MonoBehaviour
         TransitionCopyClass copy = new TransitionCopyClass();
         copy.transitions = button.GetTransitions(UIButton.State.Hover);
 
-        // Saves under the button's type name but loads TransitionCopyClass.xml from streaming
-        // assets, so the two files are different.
+        // Saves TransitionCopyClass.xml, the file that Load reads once it is in streaming assets.
         if (Application.isEditor)
         {
             XML.RootDirectory = Application.dataPath + "/Resources/XML/";
-            XML.Save(button.GetType().Name + _Extension, copy);
+            XML.Save(GetFileName<TransitionCopyClass>(string.Empty), copy);
         }
     }
 
@@ -24,8 +23,11 @@ public class ButtonTransitionConfEditable : MonoBehaviour
     {
         XML.RootDirectory = Application.streamingAssetsPath + "/";
 
-        // The loaded result is thrown away.
-        XML.Load<TransitionCopyClass>(GetFileName<TransitionCopyClass>(string.Empty), false);
+        TransitionCopyClass copy = XML.Load<TransitionCopyClass>(GetFileName<TransitionCopyClass>(string.Empty), false);
+        if (copy != null)
+        {
+            copy.transitions.CopyTo(this.GetComponent<UIButton>().GetTransitions(UIButton.State.Hover));
+        }
     }
 
     /// <summary>
