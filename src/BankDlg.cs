@@ -89,6 +89,7 @@ public class BankDlg : Dialog
         base.Hide();
 
         Profile.Instance.MCoinsChangedEvent -= MCoinsChangedHadler;
+        ScrollList.RemoveItemSnappedDelegate(OnItemSnapped);
     }
 
     #endregion ProtectedFuncs

@@ -423,6 +423,7 @@ public class MainMenuDlg : Dialog
         PhotonNetwork.SendMonoMessageTargets = null;
         _Profile.MCoinsChangedEvent -= UpdateGold; 
         _Profile.SelectedHeroChanged -= SelectedHeroChanged;
+        HeroScrollList.RemoveItemSnappedDelegate(OnHeroSnapped);
          
         UnsubscribeFromChat(); 
 

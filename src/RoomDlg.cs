@@ -250,7 +250,7 @@ public class RoomDlg : Dialog
     }
 
     public override void Hide() {
-        ScrollList.ClearList(false);
+        ScrollList.ClearList(true);
         PhotonNetwork.SendMonoMessageTargets = null;
         base.Hide();
     }

@@ -55,6 +55,7 @@ public class SelectRoomDlg : Dialog
 	public override void Hide()
 	{
 		PhotonNetwork.SendMonoMessageTargets = null;
+		ScrollList.RemoveItemSnappedDelegate(OnItemSnapped);
 		
 		base.Hide();
 	}

@@ -38,15 +38,17 @@ public class UICommandButton : MonoBehaviour
         if (_Selected)
             Picture.Color = Color.white;
         else
+        {
             Picture.Color = new Color(1f, 1f, 1f, 0.5f);
+            _Transform.localScale = new Vector3(_Scale, _Scale, 1f);
+        }
     }
 
     private void Update()
     {
         if (_Selected)
         {
-            // Pulses ±10% around the base scale while selected; the last pulse size stays after
-            // deselect.
+            // Pulses ±10% around the base scale while selected; deselecting restores the base.
             float val = _Scale * (0.1f * Mathf.Sin(Time.timeSinceLevelLoad * 10f) + 1);
             _Transform.localScale = new Vector3(val, val, 1f);
         }

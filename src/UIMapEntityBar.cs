@@ -12,7 +12,7 @@ public class UIMapEntityBar : MonoBehaviour, ICacheable
 	public SpriteText Level;
 	public SpriteText Name;
 
-	private static MapLayerName _Layer;
+	private MapLayerName _Layer;
 	private Transform _TM;
 	private Entity _Entity;
 	private float _HealthBarZ;

@@ -266,6 +266,7 @@ public class UIPlayerResultPanel : MonoBehaviour
 		if( slot.IsEmpty )
 		{
 			_Items[index].Hide( true );
+			ItemPlaces[ index ].Hide( false );
 		}
 		else
 		{

@@ -38,13 +38,15 @@ public class WaitingGUI : MonoBehaviour
         // Fills the labels at once so they are not blank until the first tick.
         OnSecond();
         Setup();
+    }
 
+    void OnEnable()
+    {
         World.Instance.OnSecond += OnSecond;
     }
 
     /// <summary>
-    /// Unsubscribes on disable. The subscription is made in Start, which runs only once per
-    /// component.
+    /// Unsubscribes on disable; OnEnable subscribes again when the overlay shows again.
     /// </summary>
     void OnDisable()
     {

@@ -121,6 +121,9 @@ public class UIScrollList : MonoBehaviour
 	/// <summary>Adds a handler called with the item each scroll ends on (a handler added twice is called twice).</summary>
 	public void AddItemSnappedDelegate(Action<IUIListObject> handler) { _Snapped += handler; }
 
+	/// <summary>Removes a handler added by AddItemSnappedDelegate (once for each time it was added).</summary>
+	public void RemoveItemSnappedDelegate(Action<IUIListObject> handler) { _Snapped -= handler; }
+
 	/// <summary>Lays the items out; nothing is drawn, so there is nothing to do.</summary>
 	public void PositionItems() { }
 
