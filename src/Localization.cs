@@ -140,12 +140,16 @@ public class Localization {
 #region Tips
         t = 0;
         lines = LoadTxt(path + "Tips");
-        // Every line after the header becomes a tip, with no blank-line skipping.
+        // Every line after the header becomes a tip; blank lines, such as the one after a final
+        // newline, are skipped.
         Tips = new string[lines.Length-1];
         for (int i = 1; i < lines.Length; i++) {
+            if (string.IsNullOrEmpty(lines[i]))
+                continue;
             string[] items = lines[i].Split('\t');
-            Tips[i-1] = items[l + 1];
+            Tips[t++] = items[l + 1];
         }
+        System.Array.Resize(ref Tips, t);
 #endregion
 
 

@@ -1,5 +1,7 @@
 using System;
 using System.Globalization;
+using System.IO;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -43,6 +45,41 @@ namespace Game.Tests
 				CultureInfo.CurrentUICulture = previous;
 				TestData.ForgetLocalization();
 			}
+		}
+
+		/// <summary>Runs the case with the working folder in the data folder, which holds a copy of the shipped
+		/// tables (Assets/Resources/TXT), so that they are the ones the game reads and writes.</summary>
+		void WithTablesCopy(Action<string> run)
+		{
+			string tables = Path.Combine(DataDir, "Assets", "Resources", "TXT");
+			Directory.CreateDirectory(tables);
+			foreach (string file in Directory.GetFiles(Path.Combine(Application.dataPath, "Resources", "TXT")))
+				File.Copy(file, Path.Combine(tables, Path.GetFileName(file)));
+			string previous = Directory.GetCurrentDirectory();
+			Directory.SetCurrentDirectory(DataDir);
+			try
+			{
+				TestData.ForgetLocalization();
+				run(tables);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(previous);
+				TestData.ForgetLocalization();
+			}
+		}
+
+		[Fact]
+		public void TipsEndingWithANewlineGiveOnlyTheirTips()
+		{
+			WithTablesCopy(tables =>
+			{
+				File.AppendAllText(Path.Combine(tables, "Tips.txt"), "\n");
+				Localization.Init();
+
+				for (int i = 0; i < 50; i++)
+					Assert.False(string.IsNullOrEmpty(Localization.GetRandomTip()));
+			});
 		}
 	}
 }
