@@ -39,6 +39,7 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 	private State _State;
 	private float _Timer;
 	private bool _Wait;
+	private Task<ParseConfig> _ConfigTask;
 
 	static StreamWriter _FileLog=null;
 	
@@ -162,9 +163,16 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 			return;
 		}		
 
-		// Set while an async step is pending; cleared only by ChangeState.
+		// Set while an async step is pending; cleared only by ChangeState. A pending config fetch is
+		// finished here, on the main thread, once its task has ended.
 		if (_Wait)
 		{
+			if (_ConfigTask != null && _ConfigTask.IsCompleted)
+			{
+				Task<ParseConfig> task = _ConfigTask;
+				_ConfigTask = null;
+				LoadParseConfigOperationEnd(task);
+			}
 			return;
 		}
 
@@ -205,8 +213,8 @@ public class ConsoleServerLobby:UnityEngine.MonoBehaviour
 	{
 		_Wait = true;
 
-		// The continuation runs when the task ends, which may be on another thread than Unity's.
-		ParseConfig.GetAsync().ContinueWith(LoadParseConfigOperationEnd);
+		// The task may end on another thread than Unity's, so Update takes its result.
+		_ConfigTask = ParseConfig.GetAsync();
 	}
 
 	void LoadParseConfigOperationEnd(Task<ParseConfig> task)

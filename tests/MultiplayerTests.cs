@@ -62,6 +62,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheConsoleServerTakesTheLoadedConfigOnItsMainThread()
+		{
+			string previous = Directory.GetCurrentDirectory();
+			try
+			{
+				Application.isEditor = true;
+				Directory.SetCurrentDirectory(DataDir);
+				Engine.LoadLevel("ConsoleServer");
+				var threads = new System.Collections.Concurrent.ConcurrentQueue<int>();
+				Application.RegisterLogCallback((text, stack, type) =>
+				{
+					if (text.StartsWith("ChangeState")) threads.Enqueue(Environment.CurrentManagedThreadId);
+				});
+				Assert.True(RunUntil(() => PhotonMasterServer.FindRoom("ConsoleServer1") != null));
+				Assert.Equal(Enumerable.Repeat(Environment.CurrentManagedThreadId, 3), threads);
+			}
+			finally
+			{
+				Directory.SetCurrentDirectory(previous);
+			}
+		}
+
+		[Fact]
 		public void TheConsoleServerQuitsWithoutAnIdOrWhenTheConfigStopsIt()
 		{
 			var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" -batchmode -nographics")
