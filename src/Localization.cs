@@ -57,10 +57,11 @@ public class Localization {
 
     /// <summary>
     /// Writes only the current language's text, one text column per key, as UTF-16
-    /// (Encoding.Unicode) into a path relative to the working directory.
+    /// (Encoding.Unicode) into a path relative to the working directory: files named after the
+    /// language (En_Strings.txt ...) beside the tables, which keep every language.
     /// </summary>
     public void SaveAsText() {
-        string path = @"Assets/Resources/TXT/";
+        string path = @"Assets/Resources/TXT/" + Language + "_";
         Encoding encoding = Encoding.Unicode;
 
         StreamWriter sw = new StreamWriter(path + "Strings.txt", false, encoding);

@@ -81,5 +81,22 @@ namespace Game.Tests
 					Assert.False(string.IsNullOrEmpty(Localization.GetRandomTip()));
 			});
 		}
+
+		[Fact]
+		public void SavingTheTextsAsTextKeepsTheTablesOfEveryLanguage()
+		{
+			WithTablesCopy(tables =>
+			{
+				string[] names = Directory.GetFiles(tables);
+				string[] texts = Array.ConvertAll(names, File.ReadAllText);
+				Localization.Init();
+				string authors = Localization.Get(StringName.Authors);
+
+				Localization.Instance.SaveAsText();
+
+				Assert.Equal(texts, Array.ConvertAll(names, File.ReadAllText));
+				Assert.Contains("Authors\t" + authors, File.ReadAllText(Path.Combine(tables, Localization.Instance.Language + "_Strings.txt")));
+			});
+		}
 	}
 }
