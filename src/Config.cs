@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Text.RegularExpressions;
 
 public static class Config
 {
@@ -31,9 +32,9 @@ public static class Config
     /// </summary>
     public static bool IsVersionSupported()
     {
-        // A plain substring test on the server's list, so "0.6.3" would also match inside
+        // The version must stand whole in the server's list, so "0.6.3" does not match inside
         // "10.6.31".
-        bool success = _SupportedVersions.Contains(_ClientVersion);
+        bool success = Regex.IsMatch(_SupportedVersions, "(?<![0-9.])" + Regex.Escape(_ClientVersion) + "(?![0-9.])");
         if (!success)
         {
             Debug.LogError("Wrong application version: " + _ClientVersion + " must be " + _SupportedVersions);
