@@ -57,10 +57,11 @@ public class Localization {
 
     /// <summary>
     /// Writes only the current language's text, one text column per key, as UTF-16
-    /// (Encoding.Unicode) into a path relative to the working directory.
+    /// (Encoding.Unicode) into a path relative to the working directory: files named after the
+    /// language (En_Strings.txt ...) beside the tables, which keep every language.
     /// </summary>
     public void SaveAsText() {
-        string path = @"Assets/Resources/TXT/";
+        string path = @"Assets/Resources/TXT/" + Language + "_";
         Encoding encoding = Encoding.Unicode;
 
         StreamWriter sw = new StreamWriter(path + "Strings.txt", false, encoding);
@@ -140,12 +141,16 @@ public class Localization {
 #region Tips
         t = 0;
         lines = LoadTxt(path + "Tips");
-        // Every line after the header becomes a tip, with no blank-line skipping.
+        // Every line after the header becomes a tip; blank lines, such as the one after a final
+        // newline, are skipped.
         Tips = new string[lines.Length-1];
         for (int i = 1; i < lines.Length; i++) {
+            if (string.IsNullOrEmpty(lines[i]))
+                continue;
             string[] items = lines[i].Split('\t');
-            Tips[i-1] = items[l + 1];
+            Tips[t++] = items[l + 1];
         }
+        System.Array.Resize(ref Tips, t);
 #endregion
 
 
