@@ -337,8 +337,7 @@ public class GameCamera2DNew : BaseCamera2D
 			}
 			break;
 		case ZoomState.In:
-			// Unlike the other states, this reads Target without a null check.
-			if (Config.Data.AllowMaxZoom)
+			if (Config.Data.AllowMaxZoom && Target != null)
 			{
 				float heightCache = _CameraTargetPos.y;
 				_CameraTargetPos = Target.localPosition;
