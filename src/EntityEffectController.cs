@@ -148,7 +148,11 @@ public class EntityEffectController
     private void OnNoLoopEffectCompleted(Effect effect)
     {
         effect.OnComplete -= OnNoLoopEffectCompleted;
-        _NoLoopEffects.Remove(effect);
+        // Effects still playing at Destroy keep this handler after the list is gone.
+        if (_NoLoopEffects != null)
+        {
+            _NoLoopEffects.Remove(effect);
+        }
     }
 
     // ====================================================================================== //

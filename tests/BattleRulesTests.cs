@@ -410,6 +410,35 @@ namespace Game.Tests
 			Assert.NotNull(hero.Inventory.AddItem("AidKitSmall"));
 		}
 
+		[Fact]
+		public void TheMapOverviewZoomsBackInWithNoHeroToFollow()
+		{
+			var camera = Camera.main.GetComponent<GameCamera2DNew>();
+			camera.ChangeZoom();
+			Run(0.5f);
+			Assert.Equal(camera.ZoomMax, Camera.main.orthographicSize, 3);
+
+			camera.ChangeZoom();
+			Run(0.5f);
+			Assert.Equal(camera.DefaultZoom, Camera.main.orthographicSize, 3);
+		}
+
+		[Fact]
+		public void AUnitKilledWhileAnEffectPlaysOnItLeavesTheEffectToEndQuietly()
+		{
+			var mob = Mob("Soldier", TeamType.Blue, 0f);
+			var enemy = Mob("Soldier", TeamType.Red, 20f);
+			Run(0.1f);
+			var exceptions = new List<string>();
+			Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); });
+
+			mob.AddEffect(EffectName.LevelUp, mob.transform, true);
+			mob.ChangeHealth(enemy, -mob.Health - 1f);
+			Assert.True(mob.IsDead);
+			Run(3f);
+			Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+		}
+
 		class Key : IObject
 		{
 			static int _Next;
