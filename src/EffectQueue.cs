@@ -21,11 +21,11 @@ public class EffectQueue
 
 	public void Add(EffectName name, float delay = DefaultDelay)
 	{
-		// With an idle, empty queue the request is not enqueued. Only the default spacing is
-		// started.
-		if(_Timer <= 0f && _Queue.Count == 0)
-			_Timer += DefaultDelay;
-		else {
+		// With an idle, empty queue the effect plays at once and its delay gates the next one.
+		if(_Timer <= 0f && _Queue.Count == 0) {
+			_Timer = delay;
+			CacheManager.Instance.Get(name, _ParentTM, true);
+		} else {
 			Entry entry = new Entry(name, delay);
 			_Queue.Enqueue(entry);
 		}
@@ -37,6 +37,7 @@ public class EffectQueue
 		if(_Timer <= 0f && _Queue.Count > 0) {
 			Entry entry = _Queue.Dequeue();
 			_Timer = entry.Delay;
+			CacheManager.Instance.Get(entry.Name, _ParentTM, true);
 		}
 	}
 

@@ -439,6 +439,27 @@ namespace Game.Tests
 			Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
 		}
 
+		[Fact]
+		public void AnEffectQueuePlaysEachEffectInTurnEvenAfterALongIdle()
+		{
+			var unit = new GameObject("Unit").transform;
+			var queue = (EffectQueue)Activator.CreateInstance(typeof(EffectQueue), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { unit }, null);
+			Func<int> playing = () => UnityEngine.Object.FindObjectsOfType<Effect>().Count(e => e.ParentTM == unit);
+			queue.Update(100f);
+
+			queue.Add(EffectName.LevelUp);
+			Assert.Equal(1, playing());
+			queue.Add(EffectName.Explosion, 0.5f);
+			queue.Add(EffectName.MetalHit);
+			Assert.Equal(1, playing());
+			queue.Update(0.4f);
+			Assert.Equal(2, playing());
+			queue.Update(0.4f);
+			Assert.Equal(2, playing());
+			queue.Update(0.2f);
+			Assert.Equal(3, playing());
+		}
+
 		class Key : IObject
 		{
 			static int _Next;
