@@ -41,11 +41,14 @@ public class DayTimeSettings
 	}
 
 	/// <summary>
-	/// Only stores the time.
+	/// Stores the time and computes the day phase, the colour and the factors for it.
 	/// </summary>
 	public void Update(float gameTime)
 	{
         _GameTime = gameTime;
+        CalcParameters();
+        CalcColor();
+        CalcCoefs();
 	}
 
     public string GetTimeDescription()

@@ -460,6 +460,17 @@ namespace Game.Tests
 			Assert.Equal(3, playing());
 		}
 
+		[Fact]
+		public void TheDayTimeFollowsTheGameTime()
+		{
+			DayTimeSettings.Create();
+			DayTimeSettings.Instance.Update(15f);
+			Assert.Equal("18:00, Day", DayTimeSettings.Instance.GetTimeDescription());
+			Assert.Equal(new DayTimeDesc().Colors[1], DayTimeSettings.Instance.Color);
+			Assert.Equal(1f, DayTimeSettings.Instance.VisibilityCoef);
+			Assert.Equal(1f, DayTimeSettings.Instance.AudiobilityCoef);
+		}
+
 		class Key : IObject
 		{
 			static int _Next;
