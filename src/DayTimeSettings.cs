@@ -121,7 +121,7 @@ public class DayTimeSettings
 			} 
 			else
 			{
-				_T = (24 - _Desc.DayTimes[3] + _Time - _Desc.DayTimes[0]) / nightLength;
+				_T = (24 - _Desc.DayTimes[3] + _Time) / nightLength;
 			}
 
 		}
