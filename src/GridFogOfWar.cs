@@ -33,7 +33,7 @@ public class GridFogOfWar : MonoBehaviour
 			for (int j = 0; j < _GridSizeY; j++)
 			{
 
-				pos.y += gridStep;
+				pos.z -= gridStep;
 			}
 		}
 	}
