@@ -16,7 +16,11 @@ public class TestPlayer : MonoBehaviour
 	
 	}
 
-	void OnDestroy() {Debug.Log("Destroyed " + name);}
+	void OnDestroy() {
+		Debug.Log("Destroyed " + name);
+		ZoneTrigger.EnterEvent -= EnterHander;
+		ZoneTrigger.ExitEvent -= ExitHander;
+	}
 
 	void EnterHander(Collider obj)
 	{	Debug.Log(name + " enter " +  obj.name); }
