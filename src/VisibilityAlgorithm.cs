@@ -238,13 +238,13 @@ public class VisibilityAlgorithm
 				{
 					i = 0;
 					Segment segIt = (_Open.Count == 0) ? null : _Open[0];
-					// Stops at the last open segment, so a new segment is never placed after it.
-					while((i < _Open.Count - 1) &&
+					// Passes the open segments nearer than the new one; past them all it is appended.
+					while((i < _Open.Count) &&
 						  (SegmentInFrontOf(endPoint.segment, segIt))
 						 )
 					{
 						i++;
-						segIt = _Open[i];
+						segIt = (i == _Open.Count) ? null : _Open[i];
 					}
 
 					if(i == _Open.Count)

@@ -471,6 +471,17 @@ namespace Game.Tests
 			Assert.Equal(1f, DayTimeSettings.Instance.AudiobilityCoef);
 		}
 
+		[Fact]
+		public void AWallBehindTheNearOneIsSeenOnlyPastItsEnd()
+		{
+			VisibilityAlgorithm.Create();
+			VisibilityAlgorithm.Instance.Clear();
+			VisibilityAlgorithm.Instance.AddSegment(new Vector3(1f, 0f, -1f), new Vector3(1f, 0f, 1f));
+			VisibilityAlgorithm.Instance.AddSegment(new Vector3(5f, 0f, -2f), new Vector3(5f, 0f, 8f));
+			Vector3[] fan = VisibilityAlgorithm.Instance.Run(0f, 0f);
+			Assert.Equal("(0.0, 0.0, 0.0) (1.0, 0.0, -1.0) (1.0, 0.0, 1.0) (5.0, 0.0, 5.0) (5.0, 0.0, 8.0)", string.Join(" ", fan.Select(v => v.ToString())));
+		}
+
 		class Key : IObject
 		{
 			static int _Next;
