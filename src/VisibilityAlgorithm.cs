@@ -190,11 +190,12 @@ public class VisibilityAlgorithm
 	/// </summary>
 	private bool SegmentInFrontOf(Segment a, Segment b)
 	{
-		bool a1 = LeftOf(a, b.p1);
-		bool a2 = LeftOf(a, b.p2);
+		// Points just inside each end, so an end shared with or lying on the other line decides nothing.
+		bool a1 = LeftOf(a, Interpolate(b.p1, b.p2, 0.01f));
+		bool a2 = LeftOf(a, Interpolate(b.p2, b.p1, 0.01f));
 		bool a3 = LeftOf(a, Point.zero);
-		bool b1 = LeftOf(b, a.p1);
-		bool b2 = LeftOf(b, a.p2);
+		bool b1 = LeftOf(b, Interpolate(a.p1, a.p2, 0.01f));
+		bool b2 = LeftOf(b, Interpolate(a.p2, a.p1, 0.01f));
 		bool b3 = LeftOf(b, Point.zero);
 
 		bool inFrontOf = false;
