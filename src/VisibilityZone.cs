@@ -240,7 +240,8 @@ public partial class VisibilityZone: Zone
 
 			if (SegmentIntersection(c,d,a,b,out intersection))
 			{
-				if (SegmentInFrontOf(a,intersection,c,d))
+				// The piece from b to the crossing, tested by its middle, which is off the border line.
+				if (SegmentInFrontOf(b,0.5f*(b+intersection),c,d))
 				{
 					_InnerSegements[index+1] = intersection;
 
@@ -291,17 +292,17 @@ public partial class VisibilityZone: Zone
 	}
 
 	/// <summary>
-	/// The world origin stands in as the third reference point for each side test.
+	/// The zone's origin, its parent's position, is the third reference point for each side test.
 	/// </summary>
 	private bool SegmentInFrontOf(Vector3 a1, Vector3 a2, Vector3 b1, Vector3 b2)
 	{
 		bool a3 = LeftOf(a1, a2, b1);
 		bool b3 = LeftOf(a1, a2, b2);
-		bool c3 = LeftOf(a1, a2, Vector3.zero);
+		bool c3 = LeftOf(a1, a2, _ParentTM.localPosition);
 		
 		bool a4 = LeftOf(b1, b2, a1);
 		bool b4 = LeftOf(b1, b2, a2);
-		bool c4 = LeftOf(b1, b2, Vector3.zero);
+		bool c4 = LeftOf(b1, b2, _ParentTM.localPosition);
 		
 		bool result = false;
 

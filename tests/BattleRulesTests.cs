@@ -482,6 +482,32 @@ namespace Game.Tests
 			Assert.Equal("(0.0, 0.0, 0.0) (1.0, 0.0, -1.0) (1.0, 0.0, 1.0) (5.0, 0.0, 5.0) (5.0, 0.0, 8.0)", string.Join(" ", fan.Select(v => v.ToString())));
 		}
 
+		[Fact]
+		public void AWallAcrossTheSightBorderHidesWhatIsBehindIt()
+		{
+			VisibilityAlgorithm.Create();
+			var viewer = new GameObject("Viewer");
+			viewer.transform.position = new Vector3(-10f, 0f, 0f);
+			var go = new GameObject("VisibilityZone");
+			go.SetActive(false);
+			go.transform.SetParent(viewer.transform, false);
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			var zone = go.AddComponent<VisibilityZone>();
+			zone.Raycast = true;
+			zone.ZoneParams = new ZoneParams { ZoneType = ZoneType.Circle, Radius = 3f };
+			go.SetActive(true);
+			var wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(-7.7f, 0f, 5f);
+			var box = wall.AddComponent<BoxCollider>();
+			box.size = new Vector3(1f, 1f, 10f);
+			wall.AddComponent<FogOfWarObject>();
+
+			zone.EnterZoneHandler(box);
+			zone.Build();
+			Assert.True(go.GetComponent<MeshFilter>().mesh.vertices.All(v => v.z < 0.01f || v.x < -8.19f), string.Join(" ", go.GetComponent<MeshFilter>().mesh.vertices));
+		}
+
 		class Key : IObject
 		{
 			static int _Next;
