@@ -248,6 +248,9 @@ public class Zone: MonoBehaviour
 		Mesh mesh = collider.sharedMesh;
 		mesh.vertices = vertices;
 		mesh.triangles = triangles;
+		// The collider takes its shape when a mesh is assigned, so the filled mesh is assigned anew.
+		collider.sharedMesh = null;
+		collider.sharedMesh = mesh;
 	}
 	
 	
