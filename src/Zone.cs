@@ -129,7 +129,7 @@ public class Zone: MonoBehaviour
 		switch (_ZoneParams.ZoneType)
 		{
 		case ZoneType.Circle:
-			_SphereCollider.radius = _Coef * _ZoneParams.Radius;
+			_SphereCollider.radius = _ZoneParams.Radius;
 			break;
 		case ZoneType.Sector:
 			break;

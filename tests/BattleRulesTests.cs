@@ -118,6 +118,17 @@ namespace Game.Tests
 			red.TM.position = new Vector3(20f, 0f, 0f);
 			Run(0.5f);
 			Assert.False(red.IsVisible(TeamType.Blue));
+
+			// A sight zone rebuilt with a coefficient reaches that much farther, once.
+			blue.VisibilityZone.Coef = 1.5f;
+			blue.VisibilityZone.BuildTrigger();
+			float reach = 1.5f * blue.VisibilityZone.ZoneParams.Radius;
+			red.TM.position = blue.TM.position + new Vector3(reach + 2.5f, 0f, 0f);
+			Run(0.2f);
+			Assert.False(red.IsVisible(TeamType.Blue));
+			red.TM.position = blue.TM.position + new Vector3(reach - 2.5f, 0f, 0f);
+			Run(0.2f);
+			Assert.True(red.IsVisible(TeamType.Blue));
 		}
 
 		[Fact]
