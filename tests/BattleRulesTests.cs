@@ -514,6 +514,7 @@ namespace Game.Tests
 			box.size = new Vector3(1f, 1f, 10f);
 			wall.AddComponent<FogOfWarObject>();
 
+			// The viewer sees 3 around; the wall's near face, x = -8.2, runs from z = 0 out across the border.
 			zone.EnterZoneHandler(box);
 			zone.Build();
 			Assert.True(go.GetComponent<MeshFilter>().mesh.vertices.All(v => v.z < 0.01f || v.x < -8.19f), string.Join(" ", go.GetComponent<MeshFilter>().mesh.vertices));
