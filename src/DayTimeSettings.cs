@@ -41,11 +41,14 @@ public class DayTimeSettings
 	}
 
 	/// <summary>
-	/// Only stores the time.
+	/// Stores the time and computes the day phase, the colour and the factors for it.
 	/// </summary>
 	public void Update(float gameTime)
 	{
         _GameTime = gameTime;
+        CalcParameters();
+        CalcColor();
+        CalcCoefs();
 	}
 
     public string GetTimeDescription()
@@ -118,7 +121,7 @@ public class DayTimeSettings
 			} 
 			else
 			{
-				_T = (24 - _Desc.DayTimes[3] + _Time - _Desc.DayTimes[0]) / nightLength;
+				_T = (24 - _Desc.DayTimes[3] + _Time) / nightLength;
 			}
 
 		}

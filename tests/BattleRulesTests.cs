@@ -118,6 +118,17 @@ namespace Game.Tests
 			red.TM.position = new Vector3(20f, 0f, 0f);
 			Run(0.5f);
 			Assert.False(red.IsVisible(TeamType.Blue));
+
+			// A sight zone rebuilt with a coefficient reaches that much farther, once.
+			blue.VisibilityZone.Coef = 1.5f;
+			blue.VisibilityZone.BuildTrigger();
+			float reach = 1.5f * blue.VisibilityZone.ZoneParams.Radius;
+			red.TM.position = blue.TM.position + new Vector3(reach + 2.5f, 0f, 0f);
+			Run(0.2f);
+			Assert.False(red.IsVisible(TeamType.Blue));
+			red.TM.position = blue.TM.position + new Vector3(reach - 2.5f, 0f, 0f);
+			Run(0.2f);
+			Assert.True(red.IsVisible(TeamType.Blue));
 		}
 
 		[Fact]
@@ -440,6 +451,105 @@ namespace Game.Tests
 			// A wider pocket takes one more.
 			hero.GetParameter(ParameterType.AidKitPocketCapacity).Add(new Key(), ParameterModifierType.AbsoluteStackable, 1f);
 			Assert.NotNull(hero.Inventory.AddItem("AidKitSmall"));
+		}
+
+		[Fact]
+		public void TheMapOverviewZoomsBackInWithNoHeroToFollow()
+		{
+			var camera = Camera.main.GetComponent<GameCamera2DNew>();
+			camera.ChangeZoom();
+			Run(0.5f);
+			Assert.Equal(camera.ZoomMax, Camera.main.orthographicSize, 3);
+
+			camera.ChangeZoom();
+			Run(0.5f);
+			Assert.Equal(camera.DefaultZoom, Camera.main.orthographicSize, 3);
+		}
+
+		[Fact]
+		public void AUnitKilledWhileAnEffectPlaysOnItLeavesTheEffectToEndQuietly()
+		{
+			var mob = Mob("Soldier", TeamType.Blue, 0f);
+			var enemy = Mob("Soldier", TeamType.Red, 20f);
+			Run(0.1f);
+			var exceptions = new List<string>();
+			Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) exceptions.Add(text); });
+
+			mob.AddEffect(EffectName.LevelUp, mob.transform, true);
+			mob.ChangeHealth(enemy, -mob.Health - 1f);
+			Assert.True(mob.IsDead);
+			Run(3f);
+			Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
+		}
+
+		[Fact]
+		public void AnEffectQueuePlaysEachEffectInTurnEvenAfterALongIdle()
+		{
+			var unit = new GameObject("Unit").transform;
+			var queue = (EffectQueue)Activator.CreateInstance(typeof(EffectQueue), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { unit }, null);
+			Func<int> playing = () => UnityEngine.Object.FindObjectsOfType<Effect>().Count(e => e.ParentTM == unit);
+			queue.Update(100f);
+
+			queue.Add(EffectName.LevelUp);
+			Assert.Equal(1, playing());
+			queue.Add(EffectName.Explosion, 0.5f);
+			queue.Add(EffectName.MetalHit);
+			Assert.Equal(1, playing());
+			queue.Update(0.4f);
+			Assert.Equal(2, playing());
+			queue.Update(0.4f);
+			Assert.Equal(2, playing());
+			queue.Update(0.2f);
+			Assert.Equal(3, playing());
+		}
+
+		[Fact]
+		public void TheDayTimeFollowsTheGameTime()
+		{
+			DayTimeSettings.Create();
+			DayTimeSettings.Instance.Update(15f);
+			Assert.Equal("18:00, Day", DayTimeSettings.Instance.GetTimeDescription());
+			Assert.Equal(new DayTimeDesc().Colors[1], DayTimeSettings.Instance.Color);
+			Assert.Equal(1f, DayTimeSettings.Instance.VisibilityCoef);
+			Assert.Equal(1f, DayTimeSettings.Instance.AudiobilityCoef);
+		}
+
+		[Fact]
+		public void AWallBehindTheNearOneIsSeenOnlyPastItsEnd()
+		{
+			VisibilityAlgorithm.Create();
+			VisibilityAlgorithm.Instance.Clear();
+			VisibilityAlgorithm.Instance.AddSegment(new Vector3(1f, 0f, -1f), new Vector3(1f, 0f, 1f));
+			VisibilityAlgorithm.Instance.AddSegment(new Vector3(5f, 0f, -2f), new Vector3(5f, 0f, 8f));
+			Vector3[] fan = VisibilityAlgorithm.Instance.Run(0f, 0f);
+			Assert.Equal("(0.0, 0.0, 0.0) (1.0, 0.0, -1.0) (1.0, 0.0, 1.0) (5.0, 0.0, 5.0) (5.0, 0.0, 8.0)", string.Join(" ", fan.Select(v => v.ToString())));
+		}
+
+		[Fact]
+		public void AWallAcrossTheSightBorderHidesWhatIsBehindIt()
+		{
+			VisibilityAlgorithm.Create();
+			var viewer = new GameObject("Viewer");
+			viewer.transform.position = new Vector3(-10f, 0f, 0f);
+			var go = new GameObject("VisibilityZone");
+			go.SetActive(false);
+			go.transform.SetParent(viewer.transform, false);
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+			var zone = go.AddComponent<VisibilityZone>();
+			zone.Raycast = true;
+			zone.ZoneParams = new ZoneParams { ZoneType = ZoneType.Circle, Radius = 3f };
+			go.SetActive(true);
+			var wall = new GameObject("Wall");
+			wall.transform.position = new Vector3(-7.7f, 0f, 5f);
+			var box = wall.AddComponent<BoxCollider>();
+			box.size = new Vector3(1f, 1f, 10f);
+			wall.AddComponent<FogOfWarObject>();
+
+			// The viewer sees 3 around; the wall's near face, x = -8.2, runs from z = 0 out across the border.
+			zone.EnterZoneHandler(box);
+			zone.Build();
+			Assert.True(go.GetComponent<MeshFilter>().mesh.vertices.All(v => v.z < 0.01f || v.x < -8.19f), string.Join(" ", go.GetComponent<MeshFilter>().mesh.vertices));
 		}
 
 		class Key : IObject
