@@ -60,7 +60,7 @@ public class BelnotiaCommunication
             request.AddParam("device_id", UnityEngine.SystemInfo.deviceUniqueIdentifier);
             request.AddParam("nickname", Profile.Instance.Name);
             request.AddParam("platform", GetPlatform());
-            request.AddParam("profile_version", 4);
+            request.AddParam("profile_version", Profile.Version);
 
             var xml = Profile.Instance.ToXmlString();
             request.AddParam("profile", xml);
@@ -119,7 +119,7 @@ public class BelnotiaCommunication
         else
         {
             Profile.LoadFromFile();
-            var result = Profile.Instance.ValidateProfile(4);
+            var result = Profile.Instance.ValidateProfile(Profile.Version);
 
             if (LoginEvent != null)
             {
@@ -188,7 +188,7 @@ public class BelnotiaCommunication
             request.AddParam("device_id", UnityEngine.SystemInfo.deviceUniqueIdentifier);
             request.AddParam("nickname", Profile.Instance.Name);
             request.AddParam("platform", GetPlatform());
-            request.AddParam("profile_version", 4);
+            request.AddParam("profile_version", Profile.Version);
 
             var xml = Profile.Instance.ToXmlString();
             request.AddParam("profile", xml);
@@ -253,7 +253,7 @@ public class BelnotiaCommunication
         else
         {
             Profile.LoadFromFile();
-            var result = Profile.Instance.ValidateProfile(4);
+            var result = Profile.Instance.ValidateProfile(Profile.Version);
 
             if (LoginEvent != null)
             {
@@ -471,7 +471,7 @@ public class BelnotiaCommunication
         {
             var request = new NetRequest(RequestType.SAVE_PROFILE);
             request.AddParam("nickname", nickname);
-            request.AddParam("profile_version", 4);
+            request.AddParam("profile_version", Profile.Version);
 
             var xml = Profile.Instance.ToXmlString();
             request.AddParam("profile", xml);
