@@ -243,7 +243,7 @@ public class Localization {
 #region ItemTypes
         lines = LoadTxt(path + "ItemTypes");
         // 14 slots must cover every ItemType value. Types missing from the file stay null.
-        ItemTypes = new string[14];
+        ItemTypes = new string[(int)ItemType.Count];
         ItemType itemType;
         for (int i = 1; i < lines.Length; i++) {
             if (string.IsNullOrEmpty(lines[i]))
