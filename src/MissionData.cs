@@ -22,7 +22,7 @@ public class MissionData
 		int count = 0;
 
 		// Only the first three task bits count as medals.
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < MissionQuestConfig.TaskCount; i++)
 		{
 			if (CompletedTasks[i]) count++;
 		}
