@@ -43,15 +43,13 @@ namespace Net.Core
 
         public void AddParam(string key, string value)
         {
-            var strValue = value;
-
             if (ContainsKey(key))
             {
-                this[key] = strValue;
+                this[key] = value;
             }
             else
             {
-                Add(key, strValue);
+                Add(key, value);
             }
         }
 
