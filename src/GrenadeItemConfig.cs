@@ -23,7 +23,7 @@ public class GrenadeItemConfig : UsableItemConfig
 	{
 		// Four slots, one per DamageArmorType value. A later entry with the same type replaces an
 		// earlier one, and types that are not listed stay null.
-		_Damage = new WeaponDamageConfig[4];
+		_Damage = new WeaponDamageConfig[(int)DamageArmorType.Count];
 
 		for (int i = 0; i < Damage.Length; i++)
 		{

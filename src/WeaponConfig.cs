@@ -43,7 +43,7 @@ public class WeaponConfig : IDatabaseConfig
 	{
 		// The damage table is rebuilt here, so GetDamage only works after ResolveReferences has
 		// run; it has room for four damage types, indexed by enum value.
-		_Damage = new WeaponDamageConfig[4];
+		_Damage = new WeaponDamageConfig[(int)DamageArmorType.Count];
 
 		for (int i = 0; i < Damage.Length; i++)
 		{
