@@ -40,8 +40,7 @@ public class InAppConfigs : IDatabaseConfig
             if (!Configs[i].Initialize(ref message))
             {
                 // Keeps the pack's own error text first and appends the failing index.
-                string initMsg = message;
-                message = initMsg + "InAppConfigs[ " + i + " ] init failed!\n";
+                message += "InAppConfigs[ " + i + " ] init failed!\n";
                 return false;
             }
         }
