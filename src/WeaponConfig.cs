@@ -47,15 +47,15 @@ public class WeaponConfig : IDatabaseConfig
 
 		for (int i = 0; i < Damage.Length; i++)
 		{
-			WeaponDamageConfig destType = Damage[i];
+			WeaponDamageConfig damage = Damage[i];
 			// Each damage type may appear only once per weapon.
-			if (_Damage[(int)destType.DamageType] != null)
+			if (_Damage[(int)damage.DamageType] != null)
 			{
-				message += "WeaponConfig | ResolveReferences weapon " + ID + " duplicate damageType " + destType.DamageType + "!\n";
+				message += "WeaponConfig | ResolveReferences weapon " + ID + " duplicate damageType " + damage.DamageType + "!\n";
 				return false;
 			}
 
-			_Damage[(int)destType.DamageType] = destType;
+			_Damage[(int)damage.DamageType] = damage;
 		}
 
 		return true;
