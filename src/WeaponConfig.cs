@@ -43,19 +43,19 @@ public class WeaponConfig : IDatabaseConfig
 	{
 		// The damage table is rebuilt here, so GetDamage only works after ResolveReferences has
 		// run; it has room for four damage types, indexed by enum value.
-		_Damage = new WeaponDamageConfig[4];
+		_Damage = new WeaponDamageConfig[(int)DamageArmorType.Count];
 
 		for (int i = 0; i < Damage.Length; i++)
 		{
-			WeaponDamageConfig destType = Damage[i];
+			WeaponDamageConfig damage = Damage[i];
 			// Each damage type may appear only once per weapon.
-			if (_Damage[(int)destType.DamageType] != null)
+			if (_Damage[(int)damage.DamageType] != null)
 			{
-				message += "WeaponConfig | ResolveReferences weapon " + ID + " duplicate damageType " + destType.DamageType + "!\n";
+				message += "WeaponConfig | ResolveReferences weapon " + ID + " duplicate damageType " + damage.DamageType + "!\n";
 				return false;
 			}
 
-			_Damage[(int)destType.DamageType] = destType;
+			_Damage[(int)damage.DamageType] = damage;
 		}
 
 		return true;
