@@ -71,20 +71,20 @@ namespace Rpg.Behavior
             for (int s = _Skills.Count - 1; s >= 0; s--)
             {
                 SkillConfig skillCfg = _Skills[s].SkillConfig;
-                bool remove = !skillCfg.HasRequirements;
-                if (!remove)
+                bool keep = !skillCfg.HasRequirements;
+                if (!keep)
                 {
                     for (int i = 0; i < hero.Inventory.Lenght; i++)
                     {
-                        InventorySlot s2 = hero.Inventory[(SlotType)i];
-                        if (!s2.IsEmpty && CheckRequirements(skillCfg, s2.Item.Config.HeroItemConfig))
+                        InventorySlot wornSlot = hero.Inventory[(SlotType)i];
+                        if (!wornSlot.IsEmpty && CheckRequirements(skillCfg, wornSlot.Item.Config.HeroItemConfig))
                         {
-                            remove = true;
+                            keep = true;
                             break;
                         }
                     }
                 }
-                if (!remove)
+                if (!keep)
                 {
                     _Owner.NetView.RPC("RPC_RemoveSkill", PhotonTargets.All, _Skills[s].ID);
                 }
@@ -103,16 +103,16 @@ namespace Rpg.Behavior
                 }
                 for (int k = 0; k < skills.Length; k++)
                 {
-                    string s2 = skills[k].SkillID;
-                    SkillConfig skillCfg = DataBase.SkillConfigs[s2];
+                    string skillId = skills[k].SkillID;
+                    SkillConfig skillCfg = DataBase.SkillConfigs[skillId];
                     int newLevel = GetAdditionalSkillLevel(skillCfg, s.Item.Config.HeroItemConfig);
                     if (newLevel > 0)
                     {
-                        if (!newLevels.ContainsKey(s2))
+                        if (!newLevels.ContainsKey(skillId))
                         {
-                            newLevels[s2] = 0;
+                            newLevels[skillId] = 0;
                         }
-                        newLevels[s2] += newLevel;
+                        newLevels[skillId] += newLevel;
                     }
                 }
             }
