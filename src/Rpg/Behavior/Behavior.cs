@@ -198,7 +198,7 @@ namespace Rpg.Behavior
             }
         }
 
-        protected void AddBuffs(Entity enemy, BehaviorBuff[] buffs)
+        protected void AddBuffs(Entity entity, BehaviorBuff[] buffs)
         {
             for (int b = 0; b < buffs.Length; b++)
             {
@@ -208,7 +208,7 @@ namespace Rpg.Behavior
                 if (probability >= 1.0f || Random.Range(0.0f, 1.0f) <= probability)
                 {
                     // Level is narrowed to a byte, so levels above 255 wrap around.
-                    enemy.Buffs.Server_AddBuff(buffs[b].Buff, _Initiator, (byte)_Container.Level);
+                    entity.Buffs.Server_AddBuff(buffs[b].Buff, _Initiator, (byte)_Container.Level);
                 }
             }
         }
