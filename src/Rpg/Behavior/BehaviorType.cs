@@ -4,7 +4,7 @@ namespace Rpg.Behavior
 {
     /// <summary>
     /// Every value is explicit, so reordering members keeps their numbers; each number must stay
-    /// unique, and new kinds go after 25.
+    /// unique, and new kinds go after 26.
     /// </summary>
     public enum BehaviorType
     {
