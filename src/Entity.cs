@@ -636,7 +636,7 @@ public class Entity : MonoBehaviour, IObject
 		damage.Multiplier = 1;
 		damage.Critical = false;
 
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < (int)DamageArmorType.Count; i++)
 		{
 			var type = (DamageArmorType) i;
 			WeaponDamageConfig conf = configs[i];

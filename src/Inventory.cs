@@ -14,8 +14,8 @@ public class Inventory : ISlotCollection
     public Inventory(Unit unit)
     {
         _Owner = unit;
-        _Slots = new InventorySlot[6];
-        for (int i = 0; i < 6; i++)
+        _Slots = new InventorySlot[(int)SlotType.Count];
+        for (int i = 0; i < (int)SlotType.Count; i++)
         {
             _Slots[i] = ItemHelper.CreateItemSlot(unit, (SlotType)i);
             _Slots[i].OnUpdated += _OnSlotUpdated;
