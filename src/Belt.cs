@@ -142,7 +142,7 @@ public class Belt : ISlotCollection
 
     private int GetAllowableCount(HeroBeltType type)
     {
-        return (int)_Owner.GetParameterValue((ParameterType)(int)Enum.Parse(typeof(ParameterType), type + "PocketCapacity"),
+        return (int)_Owner.GetParameterValue((ParameterType)Enum.Parse(typeof(ParameterType), type + "PocketCapacity"),
             (float)_Owner.HeroConfig.GetType().GetField(type + "PocketCount").GetValue(_Owner.HeroConfig));
 
     }

@@ -132,7 +132,7 @@ public class InventorySlot
             return 1;
         }
 
-        return (int)_Owner.GetParameterValue((ParameterType)(int)Enum.Parse(typeof(ParameterType), _Type + "PocketCapacity"),
+        return (int)_Owner.GetParameterValue((ParameterType)Enum.Parse(typeof(ParameterType), _Type + "PocketCapacity"),
                    (float)_Owner.UnitConfig.GetType().GetField(_Type + "PocketCount").GetValue(_Owner.UnitConfig));
     }
 
@@ -147,7 +147,7 @@ public class InventorySlot
             return;
         }
 
-        ParameterModifier pmod = _Owner.GetParameter((ParameterType)(int)Enum.Parse(typeof(ParameterType), _Type + "PocketCapacity"));
+        ParameterModifier pmod = _Owner.GetParameter((ParameterType)Enum.Parse(typeof(ParameterType), _Type + "PocketCapacity"));
         if (pmod != null)
         {
             pmod.ValueChangedEvent += MaxValueChangedHandler;
