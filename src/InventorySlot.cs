@@ -154,7 +154,7 @@ public class InventorySlot
         }
     }
 
-    private void MaxValueChangedHandler(Entity owner, ParameterType arg1, float arg2, float arg3)
+    private void MaxValueChangedHandler(Entity owner, ParameterType parameterType, float oldValue, float newValue)
     {
         OnUpdated(this);
     }
