@@ -198,8 +198,8 @@ public class Unit : Entity, IPunObservable
 	protected bool CheckCanFire( Weapon weapon, Entity target )
 	{
 		float range = weapon.Range;
-		float sqrt = this.GetSqrDistance( target );
-		if( sqrt <= range * range )
+		float sqrDistance = this.GetSqrDistance( target );
+		if( sqrDistance <= range * range )
 		{
 			if( range <= GetParameterValue( ParameterType.VisibilityDistance ) )
 			{
@@ -211,7 +211,7 @@ public class Unit : Entity, IPunObservable
 
 				Vector3 dir = target.Position - this.Position;
 
-				if( !Physics.Raycast( this.Position, dir, Mathf.Sqrt( sqrt ), layerMask ) )
+				if( !Physics.Raycast( this.Position, dir, Mathf.Sqrt( sqrDistance ), layerMask ) )
 				{
 					return true;
 				}
