@@ -368,16 +368,16 @@ public class Weapon : MonoBehaviour
             }
 
             ParameterType paramType = ConfigHelper.GetParameterDamage(damageArmorType);
-            float min = _Owner.GetParameterValue(paramType, damageConfig.DamageMax);
+            float damage = _Owner.GetParameterValue(paramType, damageConfig.DamageMax);
             
             // Config damage is spread across projectiles, e.g. 30 over 3 projectiles deals 10
             // each.
             if (_Config.ProjectileCount > 0)
             {
-                min /= _Config.ProjectileCount;
+                damage /= _Config.ProjectileCount;
             }
             // Stored as a negative number, following the Damage convention.
-            _Damage.Damages[i].Amount = -min;
+            _Damage.Damages[i].Amount = -damage;
         }
     }
 }
