@@ -766,9 +766,9 @@ public class Hero : MovableUnit {
 	}
 
 	void OnSecond() {
-		float second = _HeroConfig.GoldPerSecond;
-		_Money += second;
-		Stats.TotalMoney += second;
+		float gold = _HeroConfig.GoldPerSecond;
+		_Money += gold;
+		Stats.TotalMoney += gold;
 
 		NetView.RPC("RPC_Money", PhotonTargets.Others, _Money, Stats.TotalMoney);
 
