@@ -29,23 +29,23 @@ public class Grenade : Projectile
     private void OnPhotonInstantiate(PhotonMessageInfo info)
     {
         // Data order set by the spawner: owner view id, item id, target position.
-        int playerID = (int)NetView.instantiationData[0];
+        int ownerID = (int)NetView.instantiationData[0];
         string itemId = (string)NetView.instantiationData[1];
         Vector3 target = (Vector3)NetView.instantiationData[2];
         
-        var player = PhotonNetwork.networkingPeer.GetPhotonView(playerID).GetComponent<Unit>();
+        var owner = PhotonNetwork.networkingPeer.GetPhotonView(ownerID).GetComponent<Unit>();
 
         _Config = (GrenadeItemConfig)DataBase.ItemConfigs[itemId];
-        Init(player);
+        Init(owner);
 
         if (World.IsServer)
         {
             // Damage is only calculated on the server, because only the server explodes the
             // grenade.
-            _Damage = player.CalculateDamage(_Config.GetDamages());
+            _Damage = owner.CalculateDamage(_Config.GetDamages());
         }
 
-        var radius = player.GetParameterValue(ParameterType.GrenadeExplosionRadius, _Config.Radius);
+        var radius = owner.GetParameterValue(ParameterType.GrenadeExplosionRadius, _Config.Radius);
         Throw(target, radius, itemId);
     }
 
