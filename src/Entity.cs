@@ -570,7 +570,7 @@ public class Entity : MonoBehaviour, IObject
 	}
 
 	[RPC]
-	public void RPC_RemoveBehaviour(string str, byte behaviourID)
+	public void RPC_RemoveBehaviour(string behaviourName, byte behaviourID)
 	{
 		if (World.IsServer)
 		{
@@ -587,12 +587,12 @@ public class Entity : MonoBehaviour, IObject
 				}
 				else
 				{
-					Debug.LogError(InternalName + "::RPC_RemoveBehaviour already removed! " + str + " index " + behaviourID + " of " + _Behaviors.Count);
+					Debug.LogError(InternalName + "::RPC_RemoveBehaviour already removed! " + behaviourName + " index " + behaviourID + " of " + _Behaviors.Count);
 				}
 			}
 			else
 			{
-				Debug.LogError(InternalName + "::RPC_RemoveBehaviour " + str + " index " + behaviourID + " of " + _Behaviors.Count);
+				Debug.LogError(InternalName + "::RPC_RemoveBehaviour " + behaviourName + " index " + behaviourID + " of " + _Behaviors.Count);
 			}
 		}
 	}
