@@ -179,10 +179,10 @@ public class Hero : MovableUnit {
 		AddParameter(ParameterType.WeaponRangeTime, _HeroConfig.WeaponRangeTime);
 
 		if (_Owner != null) {
-			GameObject target = (GameObject)Instantiate(WeaponZonePrefab);
-			target.transform.parent = this.transform;
-			target.transform.localPosition = new Vector3(0f, 5f, 0f);
-			target.transform.localRotation = Quaternion.identity;
+			GameObject weaponZone = (GameObject)Instantiate(WeaponZonePrefab);
+			weaponZone.transform.parent = this.transform;
+			weaponZone.transform.localPosition = new Vector3(0f, 5f, 0f);
+			weaponZone.transform.localRotation = Quaternion.identity;
 		}
 
 		if (_Owner != null) {
