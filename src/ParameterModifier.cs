@@ -285,10 +285,10 @@ public class ParameterModifier
 
             case ParameterModifierType.AbsoluteNonstackable:
             {
-                var absolute = false;
+                var hasPenalty = false;
                 var minAbs = 0f;
 
-                var nonabsolute = false;
+                var hasBonus = false;
                 var maxAbs = 0f;
 
                 // Nonstackable: only the largest bonus and the worst penalty count, e.g. +5, +3,
@@ -300,25 +300,25 @@ public class ParameterModifier
                     if (minAbs > val)
                     {
                         minAbs = val;
-                        absolute = true;
+                        hasPenalty = true;
                     }
 
                     if (maxAbs < val)
                     {
                         maxAbs = val;
-                        nonabsolute = true;
+                        hasBonus = true;
                     }
                 }
 
-                if (nonabsolute && absolute)
+                if (hasBonus && hasPenalty)
                 {
                     _B = minAbs + maxAbs;
                 }
-                else if (nonabsolute)
+                else if (hasBonus)
                 {
                     _B = maxAbs;
                 }
-                else if (absolute)
+                else if (hasPenalty)
                 {
                     _B = minAbs;
                 }
@@ -350,10 +350,10 @@ public class ParameterModifier
 
             case ParameterModifierType.RelativeNonstackable:
             {
-                var relative = false;
+                var hasPenalty = false;
                 var minRel = 1f;
 
-                var nonRelative = false;
+                var hasBonus = false;
                 var maxRel = 1f;
 
                 for (int i = 0; i < entryList.Count; i++)
@@ -363,27 +363,27 @@ public class ParameterModifier
                     if (val > maxRel)
                     {
                         maxRel = val;
-                        nonRelative = true;
+                        hasBonus = true;
                     }
 
                     if (val < minRel)
                     {
                         minRel = val;
-                        relative = true;
+                        hasPenalty = true;
                     }
                 }
 
-                if (nonRelative && relative)
+                if (hasBonus && hasPenalty)
                 {
                     // With both a boost and a reduction, A is their average, e.g. 1.5 and 0.8 give
                     // 1.15.
                     _A = 0.5f * (minRel + maxRel);
                 }
-                else if (nonRelative)
+                else if (hasBonus)
                 {
                     _A = maxRel;
                 }
-                else if (relative)
+                else if (hasPenalty)
                 {
                     _A = minRel;
                 }
