@@ -1307,7 +1307,7 @@ public class MainMenuDlg : Dialog
     {
         Hashtable props = new Hashtable();
         props.Add(PlayerProperties.PlayerType, PlayerType.Player);
-        props.Add(PlayerProperties.Slot, (byte)255);
+        props.Add(PlayerProperties.Slot, byte.MaxValue);
         props.Add(PlayerProperties.LevelLoaded, false); 
         props.Add(PlayerProperties.Team, TeamType.Neutral);
         props.Add(PlayerProperties.Hero, Profile.Instance.SelectedHero);

@@ -77,7 +77,7 @@ public class SelectRoomDlg : Dialog
 				continue;
 			
 			object type = room.customProperties[RoomProperties.MatchType];
-			if(type == null || (int)type != 0)
+			if(type == null || (int)type != (int)MatchType.UnlimitedPick)
 				continue;
 				
 			GameObject go	=	Instantiate(RoomItemPrefab) as GameObject;

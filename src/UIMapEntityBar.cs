@@ -19,7 +19,7 @@ public class UIMapEntityBar : MonoBehaviour, ICacheable
 
 	void Awake()
 	{
-		if( _Layer == 0 )
+		if( _Layer == MapLayerName.None )
 			_Layer = TxtHelper.ToEnum<MapLayerName>( Layer );
 		_TM = transform;
 		Offset.y = MapLayer.GetDepth( _Layer );

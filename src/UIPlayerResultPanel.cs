@@ -48,7 +48,7 @@ public class UIPlayerResultPanel : MonoBehaviour
 
 		// Six slots, indexed by SlotType value, so _Items and ItemPlaces must share that order;
 		// non-garment slots stay null.
-		_Items = new PackedSprite[6];
+		_Items = new PackedSprite[(int)SlotType.Count];
 		for(int i = 0; i < _Items.Length; ++i)
 		{
 			InventorySlot slot = _Hero.Inventory[ (SlotType) i ];
@@ -246,7 +246,7 @@ public class UIPlayerResultPanel : MonoBehaviour
 	void UpdateGarment()
 	{
 		Inventory inv = _Hero.Inventory;
-		for(int i = 0; i < 6; ++i )
+		for(int i = 0; i < (int)SlotType.Count; ++i )
 		{
 			InventorySlot slot = inv[ (SlotType)i ];
 			if( ItemHelper.IsInventoryType( slot.Type, InventoryType.Garment ) )
