@@ -379,7 +379,7 @@ public class RoomDlg : Dialog
         int countPoints = 0, countEnemies = 0;
         int playerCount = 0;
 
-        int team2 = botJoinTeam == TeamType.Blue ? (int)TeamType.Red : (int)TeamType.Blue;
+        TeamType enemyTeam = botJoinTeam == TeamType.Blue ? TeamType.Red : TeamType.Blue;
         for (int i = 0; i < maxPlayersInTeam; i++) {
             enemy = SearchPlayer(botJoinTeam, i);
             if (enemy != null) {
@@ -389,7 +389,7 @@ public class RoomDlg : Dialog
         }
 
         for (int i = 0; i < maxPlayersInTeam; i++) {
-            enemy = SearchPlayer((TeamType)team2, i);
+            enemy = SearchPlayer(enemyTeam, i);
             if (enemy != null) {
                 countEnemies += enemy.SkillPoints;
                 playerCount++;
@@ -636,7 +636,7 @@ public class RoomDlg : Dialog
     }
     
     public static bool TeamHasEmptyPlace(PhotonPlayer player) {
-        TeamType team = (TeamType)((int)player.customProperties[PlayerProperties.Team] == (int)TeamType.Red ? TeamType.Blue : TeamType.Red);
+        TeamType team = (int)player.customProperties[PlayerProperties.Team] == (int)TeamType.Red ? TeamType.Blue : TeamType.Red;
         int playerCount = GetPlayerCountInTeam(team);
         return playerCount < PhotonNetwork.room.maxPlayers / 2;
     }
@@ -780,7 +780,7 @@ public class RoomDlg : Dialog
                 return;
         }
         
-        player.customProperties[PlayerProperties.Hero] = (HeroType)hero;
+        player.customProperties[PlayerProperties.Hero] = newHero;
         player.customProperties[PlayerProperties.Skills] = skills;
         player.SetCustomProperties(player.customProperties);
 
