@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class UINewsPanel : MonoBehaviour
@@ -11,7 +10,7 @@ public class UINewsPanel : MonoBehaviour
 
 	private void Start()
 	{
-		Button.OnClick += new Action<int>(OnClick);
+		Button.OnClick += OnClick;
 	}
 
 	public void Setup(NewsData newsData)
