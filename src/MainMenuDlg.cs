@@ -632,38 +632,38 @@ public class MainMenuDlg : Dialog
 
     void SetupHeroButtons()
     {
-        bool __AvailableHeroes = _Profile.HeroCount != 1;
-        int __FirstHeroIndex = HeroScrollList.SnappedItem.Index;
-        PrevHero.controlIsEnabled = __AvailableHeroes && __FirstHeroIndex != 0;
+        bool severalHeroes = _Profile.HeroCount != 1;
+        int heroIndex = HeroScrollList.SnappedItem.Index;
+        PrevHero.controlIsEnabled = severalHeroes && heroIndex != 0;
 
-        bool __Enabled = !_Profile.GetHero(_Profile.SelectedHero).Locked;
-        PlayPveBtn.controlIsEnabled = __Enabled;
-        PlayPvpBtn.controlIsEnabled = __Enabled;
+        bool unlocked = !_Profile.GetHero(_Profile.SelectedHero).Locked;
+        PlayPveBtn.controlIsEnabled = unlocked;
+        PlayPvpBtn.controlIsEnabled = unlocked;
          
-        NextHero.controlIsEnabled = __AvailableHeroes && __FirstHeroIndex+1 < HeroScrollList.Count;
+        NextHero.controlIsEnabled = severalHeroes && heroIndex+1 < HeroScrollList.Count;
     }
 
     void OnNextHero()
     {
         SoundManager.Play(SoundName.Click);
-        int __FirstHeroIndex = HeroScrollList.SnappedItem.Index;
+        int heroIndex = HeroScrollList.SnappedItem.Index;
          
-        if (__FirstHeroIndex + 1 == HeroScrollList.Count)
+        if (heroIndex + 1 == HeroScrollList.Count)
             return;
 
-        HeroScrollList.ScrollToItem(__FirstHeroIndex + 1, HeroScrollList.minSnapDuration);
+        HeroScrollList.ScrollToItem(heroIndex + 1, HeroScrollList.minSnapDuration);
     }
 
     void OnPrevHero()
     {
         SoundManager.Play(SoundName.Click);
 
-        int __FirstHeroIndex = HeroScrollList.SnappedItem.Index;
+        int heroIndex = HeroScrollList.SnappedItem.Index;
          
-        if (__FirstHeroIndex - 1 < 0)
+        if (heroIndex - 1 < 0)
             return;
 
-        HeroScrollList.ScrollToItem(__FirstHeroIndex - 1, HeroScrollList.minSnapDuration);
+        HeroScrollList.ScrollToItem(heroIndex - 1, HeroScrollList.minSnapDuration);
     }
 
     void OnCoins()
