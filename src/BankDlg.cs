@@ -199,7 +199,7 @@ public class BankDlg : Dialog
         for (int n = 0; n < pages; n++)
         {
             GameObject page = new GameObject("Page" + n);
-            UIListItemContainer page1 = page.AddComponent<UIListItemContainer>();
+            UIListItemContainer container = page.AddComponent<UIListItemContainer>();
             page.transform.localPosition = Vector3.zero;
 
             int cntInPage = ItemsPerPage;
@@ -226,8 +226,8 @@ public class BankDlg : Dialog
                 items++;
             }
 
-            page1.Start();
-            ScrollList.AddItem(page1.gameObject);
+            container.Start();
+            ScrollList.AddItem(container.gameObject);
         }
     }
 
