@@ -29,8 +29,8 @@ public class UIBuffAuraList : MonoBehaviour
         item.name = buff.BuffConfig.PictureName + buff.GUID;
         item.transform.parent = transform;
         item.transform.localPosition = new Vector3(distance * items.Count, 0f);
-        UIBuffItem auraItem = item.GetComponent<UIBuffItem>();
-        auraItem.Setup(buff);
+        UIBuffItem buffItem = item.GetComponent<UIBuffItem>();
+        buffItem.Setup(buff);
         items.Add(item);
     }
 
