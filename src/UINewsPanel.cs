@@ -30,9 +30,9 @@ public class UINewsPanel : MonoBehaviour
 		}
 		else
 		{
-			Vector3 localPosition2 = Button.transform.localPosition;
-			localPosition2.z = 10f;
-			Button.transform.localPosition = localPosition2;
+			Vector3 localPosition = Button.transform.localPosition;
+			localPosition.z = 10f;
+			Button.transform.localPosition = localPosition;
 			Button.enabled = false;
 		}
 	}
