@@ -284,8 +284,7 @@ public class BankDlg : Dialog
 
     public void Update()
     {
-        // Update can still run while the object is hidden, so Escape is ignored unless the dialog
-        // is visible.
+        // Escape is ignored unless the dialog is visible.
         if(!gameObject.activeSelf)
         {
             return;

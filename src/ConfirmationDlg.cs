@@ -76,7 +76,7 @@ public class ConfirmationDlg : Dialog
     #region Unity Events
     public void Update()
     {
-        // Escape counts as cancel even while hidden, because the update does not check visibility.
+        // Escape counts as cancel; Update runs only while the dialog is shown.
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             OnClose();
