@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class UINewsPanel : MonoBehaviour
@@ -11,7 +10,7 @@ public class UINewsPanel : MonoBehaviour
 
 	private void Start()
 	{
-		Button.OnClick += new Action<int>(OnClick);
+		Button.OnClick += OnClick;
 	}
 
 	public void Setup(NewsData newsData)
@@ -31,9 +30,9 @@ public class UINewsPanel : MonoBehaviour
 		}
 		else
 		{
-			Vector3 localPosition2 = Button.transform.localPosition;
-			localPosition2.z = 10f;
-			Button.transform.localPosition = localPosition2;
+			Vector3 localPosition = Button.transform.localPosition;
+			localPosition.z = 10f;
+			Button.transform.localPosition = localPosition;
 			Button.enabled = false;
 		}
 	}
