@@ -134,8 +134,8 @@ public class Effect : MonoBehaviour, ICacheable
 	/// </summary>
 	public void ExtractFromCache()
 	{
-		// Only the child objects are deactivated on pooling, so this guard only catches a root
-		// that was deactivated outside this class.
+		// The root holds _Objects[0], so pooling deactivates it too; an active root means the
+		// effect is already in use.
 		if(gameObject.activeSelf) {
 			Debug.Log("Effect active " + name);
 			return;
