@@ -166,8 +166,6 @@ public class VisibilityAlgorithm
 
 	private bool	CheckIntersection(Vector3 p1, Vector3 p2, Vector3 p3, Vector3 p4, out float t, out float s)
 	{
-		float ua;
-
 		float x1 = p2.x - p1.x;
 		float y1 = p2.z - p1.z;
 
